@@ -1,0 +1,17 @@
+using System;
+using System.Drawing;
+
+namespace BelreTo.Controls
+{
+    public class TALBEVANCropEventArgs : EventArgs
+    {
+        private RectangleF data;
+        /// <summary>
+        /// RectangleF is a struct, so handlers get a copy and cannot alter this rectangle.
+        /// </summary>
+        public RectangleF Data
+        {
+            get { return data; }
+        }
+    }
+}

@@ -1,0 +1,285 @@
+using System;
+using System.Collections.Generic;
+using System.Threading;
+using System.Windows.Forms;
+using Atalasoft.EZTwain;
+
+namespace MivaTo
+{
+    public partial class MivaToForm : Form
+    {
+        #region Scanning - Controls
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+        private static void updateTrackControl(m.av rangeVal, ComboBox combobox)
+        {
+            vm(mo, j.bg.aje(18978));
+            float minimum = float.Parse(bgy(rangeVal).ToString());
+            float maximum = bgc(bgz(rangeVal).ToString());
+            float step = bgc(bha(rangeVal).ToString());
+            List<string> list = new List<string>();
+            float value = minimum;
+            // The loop test is maximum + 1 so that maximum itself is listed even after float
+            // rounding. For example, min 100, max 300 and step 100 give "100", "200", "300". The
+            // step must be positive, or the loop never ends.
+            while (value < maximum + 1f)
+            {
+                list.Add(value.ToString());
+                value += step;
+            }
+            bbi(combobox, list);
+        }
+
+        private static void setTrackBarRange(TrackBar trackBar, m.av rangeVal, int value)
+        {
+            // Range bounds are cast to int, so fractional limits are truncated. For example, 0.5
+            // to 255.9 becomes 0 to 255.
+            trackBar.Minimum = (int)float.Parse(bgy(rangeVal).ToString());
+            trackBar.Maximum = (int)float.Parse(bgz(rangeVal).ToString());
+            // Minimum and Maximum are set first so the clamp uses the new bounds. An unclamped
+            // Value outside them would make TrackBar throw ArgumentOutOfRangeException.
+            trackBar.Value = Math.Max(trackBar.Minimum, Math.Min(trackBar.Maximum, value));
+            trackBar.Enabled = true;
+        }
+
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+        private void updateRangeTrackBars(bool isBW)
+        {
+            vm(mo, ayu(j.bg.aje(19028), isBW.ToString()));
+            if (isBW)
+            {
+                object thresholdRange = bhb(mn);
+                double currentThreshold = EZTwain.GetCurrentThreshold();
+                int threshold;
+                // Parsing the double's text fails for fractional values such as "128.5". When it
+                // fails, threshold stays 0, and the trackbar then clamps 0 to its minimum.
+                int.TryParse(currentThreshold.ToString(), out threshold);
+                if (ayr(thresholdRange.GetType().Name, j.bg.aje(19116)))
+                {
+                    m.av rangeVal = (m.av)thresholdRange;
+                    bbq(rangeVal, threshold);
+                    // This method runs on the loader thread, so every control change goes through
+                    // Invoke. Invoke blocks until the UI thread has finished, so values captured
+                    // in lambdas are set by the time the next line reads them.
+                    ji.Invoke(new MethodInvoker(() => setTrackBarRange(ji, rangeVal, threshold)));
+                    return;
+                }
+                ji.Invoke(new MethodInvoker(ux));
+                ji.Invoke(new MethodInvoker(uy));
+                return;
+            }
+
+            object contrastRange = bhc(mn);
+            int contrastCapability = EZTwain.CONTAINER_CurrentValueInt(EZTwain.GetCurrent(4355));
+            int currentContrast = EZTwain.GetCurrent(contrastCapability);
+            int contrast;
+            int.TryParse(currentContrast.ToString(), out contrast);
+            if (ayr(bhd(contrastRange.GetType()), j.bg.aje(19130)))
+            {
+                m.av rangeVal = (m.av)contrastRange;
+                bbq(rangeVal, contrast);
+                lr.Invoke(new MethodInvoker(() => setTrackBarRange(lr, rangeVal, contrast)));
+            }
+            else
+            {
+                lr.Invoke(new MethodInvoker(uz));
+                lr.Invoke(new MethodInvoker(va));
+                lr.Invoke(new MethodInvoker(vb));
+            }
+
+            int brightness = EZTwain.CONTAINER_CurrentValueInt(EZTwain.Get(4353));
+            object brightnessRange = bhe(mn);
+            if (ayr(bhd(brightnessRange.GetType()), j.bg.aje(19144)))
+            {
+                m.av rangeVal = (m.av)brightnessRange;
+                bbq(rangeVal, brightness);
+                ja.Invoke(new MethodInvoker(() => setTrackBarRange(ja, rangeVal, brightness)));
+                return;
+            }
+            ja.Invoke(new MethodInvoker(vc));
+            ja.Invoke(new MethodInvoker(vd));
+            ja.Invoke(new MethodInvoker(ve));
+        }
+
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+        private void checkboxGrayscaleOrBWBool(bool isBW)
+        {
+            vm(mo, baz(j.bg.aje(19158), isBW));
+            ji.Invoke(new MethodInvoker(() => ji.Visible = isBW));
+            jj.Invoke(new MethodInvoker(() => jj.Visible = isBW));
+            jf.Invoke(new MethodInvoker(() => jf.Visible = !isBW));
+            je.Invoke(new MethodInvoker(() => je.Visible = !isBW));
+            ja.Invoke(new MethodInvoker(() => ja.Visible = !isBW));
+            lr.Invoke(new MethodInvoker(() => lr.Visible = !isBW));
+        }
+
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+        private void updateCapabilityControls()
+        {
+            vm(mo, j.bg.aje(19294));
+            js.Invoke(new MethodInvoker(vg));
+            if (EZTwain.HasFeeder())
+                js.Invoke(new MethodInvoker(vh));
+            if (EZTwain.ProbablyHasFlatbed())
+                js.Invoke(new MethodInvoker(vi));
+            js.Invoke(new MethodInvoker(vj));
+
+            if (EZTwain.IsFeederSelected())
+            {
+                int index = 0;
+                // index is written inside the Invoke lambda. Reading it right after is valid only
+                // because Invoke is synchronous.
+                js.Invoke(new MethodInvoker(() => index = js.Items.Count > 0 ? 0 : -1));
+                if (index > -1)
+                    js.Invoke(new MethodInvoker(() => js.SelectedIndex = index));
+            }
+            else
+            {
+                int index = 0;
+                // An empty list gives Count - 1 = -1, so the guard below skips the selection.
+                js.Invoke(new MethodInvoker(() => index = js.Items.Count - 1));
+                if (index > -1)
+                    js.Invoke(new MethodInvoker(() => js.SelectedIndex = index));
+            }
+
+            var supportedPageSizes = mn.acc();
+            jm.Invoke(new MethodInvoker(() => jm.DataSource = supportedPageSizes));
+            int pageIndex = 0;
+            // This re-applies whatever index binding the DataSource chose. If the list is empty
+            // the index is -1 and is skipped.
+            jm.Invoke(new MethodInvoker(() => pageIndex = jm.SelectedIndex));
+            if (pageIndex > -1)
+                jm.Invoke(new MethodInvoker(() => jm.SelectedIndex = pageIndex));
+
+            object resolutions = bhf(mn);
+            // A range-shaped capability fills the combo from min, max and step. Any other shape is
+            // treated as a List<object> of discrete values.
+            if (((string)bhd(resolutions.GetType())).Equals(j.bg.aje(19322)))
+            {
+                m.av rangeVal = (m.av)resolutions;
+                bbq(rangeVal, EZTwain.GetXResolution());
+                jb.Invoke(new MethodInvoker(() => updateTrackControl(rangeVal, jb)));
+            }
+            else
+            {
+                List<object> listVal = (List<object>)resolutions;
+                jb.Invoke(new MethodInvoker(() => jb.DataSource = listVal));
+                int resolutionIndex = 0;
+                // The match uses the string form of the current X resolution, so the list items
+                // must format the same way. If nothing matches, the selection is left alone.
+                jb.Invoke(new MethodInvoker(() => resolutionIndex = jb.FindStringExact(EZTwain.GetXResolution().ToString())));
+                if (resolutionIndex > -1)
+                    jb.Invoke(new MethodInvoker(() => jb.SelectedIndex = resolutionIndex));
+            }
+
+            var supportedPixelTypes = mn.ace();
+            jg.Invoke(new MethodInvoker(() => jg.DataSource = supportedPixelTypes));
+            int colorIndex = 0;
+            jg.Invoke(new MethodInvoker(() => colorIndex = jg.SelectedIndex));
+            if (colorIndex > -1)
+                jg.Invoke(new MethodInvoker(() => jg.SelectedIndex = colorIndex));
+            bool isBW = false;
+            // bey is read twice inside one Invoke so that the null check and the comparison see
+            // the same UI state.
+            jg.Invoke(new MethodInvoker(() => isBW = bey(jg) != null && ayr(bey(jg).ToString(), j.bg.aje(19486))));
+            // Visibility is switched before the ranges are loaded, so only the threshold controls
+            // or only the brightness and contrast controls show for the mode.
+            checkboxGrayscaleOrBWBool(isBW);
+            updateRangeTrackBars(isBW);
+
+            if (EZTwain.HasFeeder())
+                iy.Invoke(new MethodInvoker(vk));
+            int numberOfImages = EZTwain.CONTAINER_CurrentValueInt(EZTwain.GetCurrent(1));
+            // The page count is clamped into the NumericUpDown's bounds, because setting Value
+            // outside them throws.
+            iw.Invoke(new MethodInvoker(() => iw.Value = Math.Max(iw.Minimum, Math.Min(iw.Maximum, numberOfImages))));
+        }
+        #endregion
+
+        #region Scanning - Source List
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+        private void openSelectedSource()
+        {
+            mo.fh(j.bg.aje(19200));
+            // From state 4 upward a source is already open, so it is left as it is rather than
+            // closed and reopened.
+            if (EZTwain.State() >= 4)
+                return;
+            // The source is closed and the source manager unloaded before OpenSource, so the open
+            // starts fresh with the name in the combo.
+            EZTwain.CloseSource();
+            EZTwain.UnloadSourceManager();
+            string source = "";
+            jk.Invoke(new MethodInvoker(() => source = jk.Text));
+            EZTwain.OpenSource(source);
+        }
+
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+        private void refreshSources()
+        {
+            vm(mo, j.bg.aje(19246));
+            openSelectedSource();
+            np(false);
+            jk.Invoke(new MethodInvoker(vf));
+            // Loading runs on a separate thread so the form keeps responding while the driver is
+            // queried. Controls are disabled by np(false) here and re-enabled by np(true) at the
+            // end of loadSelectedSource.
+            mr = new Thread(new ThreadStart(loadSelectedSource));
+            mr.Start();
+        }
+
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+        private void selectDefaultSource()
+        {
+            vm(mo, j.bg.aje(19336));
+            int index = 0;
+            string sourceName = (string)bjs();
+            jk.Invoke(new MethodInvoker(() => index = jk.FindStringExact(sourceName)));
+            if (index > -1)
+                jk.Invoke(new MethodInvoker(() => jk.SelectedIndex = index));
+            refreshSources();
+        }
+
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+        private void loadSelectedSource()
+        {
+            mo.fh(j.bg.aje(19380));
+            // ub(true) and ub(false) bracket the whole load. The second call also runs when
+            // OpenSource fails.
+            jk.Invoke(new ad(ub), new object[] { true });
+            EZTwain.CloseSource();
+            string source = "";
+            jk.Invoke(new MethodInvoker(() => source = jk.Text));
+            if (EZTwain.OpenSource(source))
+            {
+                // Units are set before any capability is read, so resolution values come back in
+                // that unit.
+                EZTwain.SetCurrentUnits(0);
+                updateCapabilityControls();
+            }
+            jk.Invoke(new MethodInvoker(vl));
+            jk.Invoke(new ad(ub), new object[] { false });
+            np(true);
+        }
+
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+        private void refreshButton_Click(object sender, EventArgs e)
+        {
+            vm(mo, j.bg.aje(19408));
+            refreshSources();
+        }
+
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+        private void colorComboBox_SelectedIndexChanged(object sender, EventArgs e)
+        {
+            bool isBW = false;
+            // Changing colour mode reopens the source first, so the threshold, brightness and
+            // contrast ranges are read from a live source.
+            openSelectedSource();
+            if (bey(jg) != null)
+                isBW = ayr(bey(jg).ToString(), j.bg.aje(19486));
+            checkboxGrayscaleOrBWBool(isBW);
+            updateRangeTrackBars(isBW);
+        }
+        #endregion
+    }
+}

@@ -1,0 +1,441 @@
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.Windows.Forms;
+using Microsoft.VisualBasic.PowerPacks;
+using FreeImageAPI;
+using System.Threading;
+using Touchless.Vision.Camera;
+using System.ComponentModel;
+using System.IO;
+using System.Runtime.CompilerServices;
+
+namespace MivaTo
+{
+    public partial class MivaToForm : Form
+    {
+        #region UI Windows.forms Buttons
+
+        /// <summary>
+        ///     Shows how many images of the given panel are selected, next to the total number of its controls.
+        /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private void UpdateImageCountLabel(Panel panel)
+        {
+            // Only gm gets its own label; any other panel updates lb from he, not from the panel
+            // passed in.
+            vm(mo, j.bg.aje(12836));
+
+            if (panel.Equals(gm))
+            {
+                int selectedCount = GetImagesFromPanel(gm, true);
+
+                la.Text = string.Format(j.bg.aje(12888), selectedCount, gm.Controls.Count);
+            }
+            else
+            {
+                lb.Text = string.Format(j.bg.aje(12954), GetImagesFromPanel(he, true), he.Controls.Count);
+            }
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private void ButtonControls()
+        {
+            int bmpCount = GetImagesFromPanel(gm, true);
+
+            // The first button needs at least one control in gm, while the second needs at least
+            // one counted image, so the second can stay disabled with thumbnails present.
+            hu.Enabled = gm.Controls.Count > 0;
+
+            go.Enabled = bmpCount > 0;
+        }
+
+        #region Private Controls
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private int GetImagesFromPanel(Panel pnlSource, bool getSelectedBitmapsOnly = true)
+        {
+            vm(mo, j.bg.aje(13020) + getSelectedBitmapsOnly.ToString());
+
+            int foundBitmapsCounter = 0;
+
+            foreach (Control control in pnlSource.Controls)
+            {
+                var customPictureBox = control as CustomPictureBox;
+
+                // Boxes whose selector is hidden never count, whatever getSelectedBitmapsOnly
+                // says.
+                if (customPictureBox == null || !customPictureBox.Selector.Visible)
+                    continue;
+
+                // When getSelectedBitmapsOnly is false, only boxes not on the expand canvas are
+                // counted; an editable box on the expand canvas counts only when selected-only
+                // counting is asked for.
+                if ((customPictureBox.IsEditable && getSelectedBitmapsOnly) || !customPictureBox.IsOnExpandCanvas)
+                    foundBitmapsCounter++;
+            }
+
+            return foundBitmapsCounter;
+        }
+        #endregion Private Controls
+
+        #endregion UI Windows.forms Buttons
+
+        #region MivaToObjects
+
+        /// <summary>
+        ///     Lists the available cameras, selects the one used last time and applies the selected capture size.
+        /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private void FindAvailableCams()
+        {
+            Helper.WriteLine(j.bg.aje(13090));
+
+            li.Items.Clear();
+
+            Helper.WriteLine(j.bg.aje(13146));
+
+            using (var av = CameraService.AvailableCameras.GetEnumerator())
+                while (av.MoveNext())
+                {
+                    var camera = av.Current;
+
+                    Helper.WriteLine(j.bg.aje(13206) + camera.Name);
+
+                    li.Items.Add(camera);
+                }
+
+            // With no cameras, no selection is made and the capture size is left untouched.
+            if (li.Items.Count <= 0)
+                return;
+
+            Helper.WriteLine(j.bg.aje(13256));
+
+            int indexer = li.FindString(lx.SelectedAddress);
+
+            Helper.WriteLine(string.Format(j.bg.aje(13316), indexer));
+
+            // FindString returns -1 when the remembered camera is not listed, so the first camera
+            // is taken instead.
+            if (indexer <= -1)
+                li.SelectedIndex = 0;
+            else
+                li.SelectedIndex = indexer;
+
+            Helper.WriteLine(j.bg.aje(13372));
+
+            // The capture size list is filled only after the camera is selected, because it
+            // depends on that camera.
+            blj(li, lm, lx.SelectedScanner);
+
+            Helper.WriteLine(j.bg.aje(13442));
+
+            // No capture size is selected, so 0 by 0 is passed.
+            if (lm.SelectedItem == null)
+            {
+                Helper.WriteLine(j.bg.aje(13628));
+
+                th(0, 0);
+
+                return;
+            }
+
+            Size captureSize = ti(lm.SelectedItem.ToString());
+
+            Helper.WriteLine(j.bg.aje(13524));
+
+            th(captureSize.Width, captureSize.Height);
+        }
+        #endregion MivaToObjects
+
+        #region Class Events
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private void Form1Load(object sender, EventArgs e)
+        {
+            Helper.WriteLine(j.bg.aje(13738));
+
+            // Only values 1 to 4 are applied; the setting is one-based and the tab index is
+            // zero-based, so 2 selects the second tab.
+            if (lx.DefaultTab > 0 && lx.DefaultTab < 5)
+                gj.SelectedIndex = lx.DefaultTab - 1;
+
+            mj = new m.bc(this);
+
+            Helper.WriteLine(j.bg.aje(13788));
+
+            FindAvailableCams();
+
+            Helper.WriteLine(j.bg.aje(13830));
+
+            tf();
+
+            Helper.WriteLine(j.bg.aje(13872));
+
+            tp();
+
+            Helper.WriteLine(j.bg.aje(13914));
+
+            rh(false);
+
+            Helper.WriteLine(j.bg.aje(13956));
+
+            bba(gm, new EventHandler(oc));
+
+            Helper.WriteLine(j.bg.aje(13998));
+        }
+
+        /// <summary>
+        ///     Enables or disables tabs and the notice label according to the current licence state.
+        /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private void ApplyLicenseState()
+        {
+            vm(mo, j.bg.aje(14040));
+
+            string licenseState = (string)bjl();
+            string licenseText = (string)bjm();
+
+            le.Text = licenseText;
+
+            // The three checks are independent; a state matching none of them leaves the tabs and
+            // labels as they were.
+            if (licenseState == j.bg.aje(14070))
+            {
+                it.Enabled = false;
+                gl.Enabled = false;
+
+                ShowNoticeLabel(true);
+                ld.Visible = true;
+            }
+
+            if (licenseState == j.bg.aje(14084))
+            {
+                it.Enabled = false;
+
+                ShowNoticeLabel(false);
+                ld.Visible = true;
+            }
+
+            if (licenseState == j.bg.aje(14104))
+            {
+                ShowNoticeLabel(false);
+                ld.Visible = false;
+            }
+        }
+
+        /// <summary>
+        ///     Shows the notice label on its panel, creating it when needed; otherwise removes it.
+        /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private void ShowNoticeLabel(bool show)
+        {
+            vm(mo, j.bg.aje(14116));
+
+            bool found = false;
+            Label noticeLabel = null;
+
+            // The first label found on he is taken as the notice; any other label there would be
+            // treated the same way.
+            foreach (Control control in he.Controls)
+            {
+                if (control is Label)
+                {
+                    found = true;
+                    noticeLabel = control as Label;
+                    break;
+                }
+            }
+
+            if (!show)
+            {
+                if (found)
+                    he.Controls.Remove(noticeLabel);
+
+                return;
+            }
+
+            if (found)
+            {
+                noticeLabel.Visible = true;
+
+                return;
+            }
+
+            var label = new Label();
+            label.AutoSize = true;
+            label.Font = new Font(j.bg.aje(14188), 15.75f, FontStyle.Bold, GraphicsUnit.Point, 238);
+            label.ForeColor = bip();
+            label.Location = new Point(4, 13);
+            label.Name = j.bg.aje(14232);
+            label.Size = new Size(759, 25);
+            label.TabIndex = 0;
+            label.Text = j.bg.aje(14268);
+
+            noticeLabel = label;
+
+            // The panel is emptied before the new label is added, so every thumbnail on he is
+            // removed when the notice is first shown.
+            he.Controls.Clear();
+            he.Controls.Add(noticeLabel);
+        }
+
+        /// <summary>
+        ///     Remembers the selected camera and capture size when the form closes.
+        /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private void QueryDestroyMain(object sender, CancelEventArgs e)
+        {
+            bfa(km);
+
+            tl();
+
+            bool changed = false;
+
+            if (lx.RememberLastUsedCamera)
+            {
+                // No selection is stored as an empty string, so a later FindString on it falls
+                // back to the first camera.
+                string camera = li.SelectedItem == null ? "" : li.SelectedItem.ToString();
+
+                if (lx.SelectedAddress != camera)
+                {
+                    lx.SelectedAddress = camera;
+                    changed = true;
+                }
+            }
+
+            if (lx.RememberLastUsedScanner)
+            {
+                string resolution = lm.SelectedItem == null ? "" : lm.SelectedItem.ToString();
+
+                if (lx.SelectedScanner != resolution)
+                {
+                    lx.SelectedScanner = resolution;
+                    changed = true;
+                }
+            }
+
+            // Settings are written only when a remembered value actually changed.
+            if (changed)
+                lx.Save();
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private static string GetTempFilePath()
+        {
+            vm(mo, j.bg.aje(14414));
+
+            string folderName = j.bg.aje(14452);
+            string folder = Path.Combine((string)bjn(), folderName);
+
+            // CreateDirectory also creates any missing parent folders.
+            if (!Directory.Exists(folder))
+                Directory.CreateDirectory(folder);
+
+            return Path.Combine(folder, j.bg.aje(14472));
+        }
+
+        /// <summary>
+        ///     Starts the background thread that saves the images.
+        /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private void StartSaving(bool saveAll)
+        {
+            vm(mo, j.bg.aje(14502) + saveAll.ToString());
+
+            qw(2);
+
+            no(true);
+
+            // md and fo are set before the thread starts, because SaveImages reads both on the new
+            // thread.
+            md = saveAll;
+
+            fp = new Thread(new ThreadStart(SaveImages));
+
+            fo = false;
+
+            // The timer starts after the thread, so its first tick can already see the save
+            // running.
+            ku.Enabled = true;
+
+            fp.Start();
+
+            ku.Start();
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private void SaveImages()
+        {
+            vm(mo, j.bg.aje(14568));
+
+            nj(true);
+
+            // When md is set, the whole list lz is saved; otherwise only thumbnails whose selector
+            // is visible are collected.
+            List<BitmapInfo> bitmaps = lz;
+
+            // With no thumbnails in gm nothing is saved, but the finishing step below still runs
+            // unless fo is set.
+            if (gm.Controls.Count > 0)
+            {
+                try
+                {
+                    if (!md)
+                    {
+                        bitmaps = new List<BitmapInfo>();
+
+                        foreach (CustomPictureBox thumbnail in qd())
+                        {
+                            // Each thumbnail keeps the picture box it stands for in its Tag; the
+                            // selector and bitmap are read from that box.
+                            var pictureBox = (CustomPictureBox)thumbnail.Tag;
+
+                            if (pictureBox.Selector.Visible)
+                                bitmaps.Add(pictureBox.BitmapInfo);
+                        }
+                    }
+
+                    ra(bitmaps, j.bg.aje(14616), (string)bjo());
+                }
+                catch (Exception ex)
+                {
+                    // Save errors are reported by message only, so the thread does not end with an
+                    // unhandled exception.
+                    bck(ex.Message);
+                }
+            }
+
+            // fo starts false for every save; qx is skipped only when fo has been set during the
+            // save.
+            if (!fo)
+                qx();
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private DialogResult PromptToSaveChanges()
+        {
+            vm(mo, j.bg.aje(14628));
+
+            // The prompt appears only when mb exists and rc reports true; otherwise No is returned
+            // as if the user declined.
+            if (mb != null && rc())
+                return MessageBox.Show(j.bg.aje(14656), j.bg.aje(14728), MessageBoxButtons.YesNoCancel);
+
+            return DialogResult.No;
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private void TryStartSaving(bool saveAll)
+        {
+            vm(mo, j.bg.aje(14756));
+
+            // Saving starts only when qr returns true.
+            if (qr())
+                StartSaving(saveAll);
+        }
+
+        #endregion Class Events
+    }
+}

@@ -1,0 +1,391 @@
+using System;
+using System.Drawing;
+using System.Runtime.CompilerServices;
+using System.Windows.Forms;
+namespace MivaTo
+{
+    public partial class MivaToForm : Form
+    {
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private void ColorModeChanged()
+        {
+            mo.fh("Change custom color");
+            if (mb == null)
+            {
+                return;
+            }
+            ClearPictureBoxImage();
+            // The colour settings are changed on the object held by the selected page's
+            // BitmapInfo, and that same object goes into both actions.
+            ColorInfo value = (ColorInfo)mb.BitmapInfo.ColorInfo;
+            value.ColorType = ju.Text;
+            value.Threshold = iq.Value;
+            // The existing colour action is updated first, then AddAction records it again after
+            // the preview is rebuilt.
+            Action.UpdateAction(mi, new Action(ActionType.ColorType, value));
+            ip = CreateThumbnailImage();
+            mb.BitmapInfo.Color = ju.Text;
+            hw.BackgroundImage = ImageUtil.GetWorkingImage(ip, value);
+            // Threshold controls appear only in the "B&W Threshold" mode, and only that mode
+            // copies the slider value into BitmapInfo.
+            ShowThresholdControls(ju.Text == "B&W Threshold");
+            if (ju.Text == "B&W Threshold")
+            {
+                mb.BitmapInfo.Threshold = iq.Value;
+            }
+            AddAction(mi, new Action(ActionType.ColorType, value));
+            // When il is checked, changes stay on the preview; otherwise the action list is
+            // applied to the bitmap right away.
+            if (!il.Checked)
+            {
+                ApplyActionsToBitmap();
+            }
+            GC.Collect();
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private void ThresholdTrackBar_ValueChanged(object sender, EventArgs e)
+        {
+            mo.fh("Change threshold");
+            hx.SetToolTip(iq, iq.Value.ToString());
+            // A threshold move redraws only when the page is already in threshold mode; otherwise
+            // it just refreshes the tooltip.
+            if (mb.BitmapInfo.Color == "B&W Threshold")
+            {
+                ColorModeChanged();
+            }
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private void ClearPictureBoxImage()
+        {
+            mo.fh("Disposing the picture box image...");
+            // The image is disposed but stays assigned, so callers must give BackgroundImage a new
+            // image before the box paints again.
+            if (hw.BackgroundImage != null)
+            {
+                Image workImg = hw.BackgroundImage;
+                workImg.Dispose();
+            }
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private void ContrastChanged()
+        {
+            mo.fh("Change contrast");
+            // The contrast action is reset to 0 before the new value is added, so the preview
+            // builds from a thumbnail without the old contrast.
+            Action.UpdateAction(mi, new Action(ActionType.Contrast, 0));
+            if (ip != null)
+            {
+                ip.Dispose();
+            }
+            ip = CreateThumbnailImage();
+            ClearPictureBoxImage();
+            hw.BackgroundImage = ImageUtil.AdjustContrast(ip, hh.Value);
+            // ip is disposed once the adjusted copy exists; later handlers still check it for null
+            // before disposing again.
+            ip.Dispose();
+            hx.SetToolTip(hh, hh.Value.ToString());
+            AddAction(mi, new Action(ActionType.Contrast, hh.Value));
+            if (!il.Checked)
+            {
+                ApplyActionsToBitmap();
+            }
+            hw.Refresh();
+            GC.Collect();
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private void SaturationChanged()
+        {
+            mo.fh("Change hue");
+            // Saturation resets to 100, its neutral value here, before the slider value is
+            // recorded.
+            Action.UpdateAction(mi, new Action(ActionType.Saturation, 100));
+            ClearPictureBoxImage();
+            if (ip != null)
+            {
+                ip.Dispose();
+            }
+            ip = CreateThumbnailImage();
+            hw.BackgroundImage = ImageUtil.AdjustHSLSaturation(ip, (float)hi.Value);
+            ip.Dispose();
+            hx.SetToolTip(hi, hi.Value.ToString());
+            AddAction(mi, new Action(ActionType.Saturation, hi.Value));
+            if (!il.Checked)
+            {
+                ApplyActionsToBitmap();
+            }
+            hw.Refresh();
+            GC.Collect();
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private void AddAction(System.Collections.Generic.List<Action> actionList, Action action)
+        {
+            mo.fh(string.Format("{0} {1}", action.ActionType, action.Value));
+            Action.AddAction(actionList, action);
+            // Some action lists disable controls; the undo control lf is enabled after any added
+            // action.
+            if (Action.ToDisableControlType(actionList))
+            {
+                DisableControls(true);
+            }
+            lf.Enabled = true;
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private void ResizeImage()
+        {
+            mo.fh("Resize using updown");
+            if (hw.BackgroundImage == null)
+            {
+                return;
+            }
+            int width = Convert.ToInt32(hj.Text);
+            int height = Convert.ToInt32(hk.Text);
+            // With aspect locking on, the height comes from the width and the current preview,
+            // replacing any typed height.
+            if (hp.Checked)
+            {
+                height = ImageUtil.GetProportionalHeight(width, (Bitmap)hw.BackgroundImage);
+                hk.Text = height.ToString();
+            }
+            // mc marks a resize, so later page painting copies the size-box values into
+            // BitmapInfo.
+            mc = true;
+            if (ip != null)
+            {
+                ip.Dispose();
+            }
+            ip = CreateThumbnailImage();
+            try
+            {
+                hw.BackgroundImage = ImageUtil.ResizeBitmap(ip, width, height);
+            }
+            catch (Exception)
+            {
+                MessageBox.Show("Unable to resize the image.");
+                return;
+            }
+            if (il.Checked)
+            {
+                UpdatePictureBoxUI();
+            }
+            else
+            {
+                ApplyActionsToBitmap();
+            }
+            hw.Size = new Size(hw.BackgroundImage.Width, hw.BackgroundImage.Height);
+            lt = height;
+            ls = width;
+            AddAction(mi, new Action(ActionType.Resize, new Size(width, height)));
+            hw.Refresh();
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private void WidthValueTextBox_TextChanged(object sender, EventArgs e)
+        {
+            mo.fh("Width changed, keeping the aspect ratio");
+            if (!mf)
+            {
+                return;
+            }
+            if (!hp.Checked)
+            {
+                return;
+            }
+            try
+            {
+                if (string.IsNullOrEmpty(hk.Text))
+                {
+                    return;
+                }
+                if (string.IsNullOrEmpty(hj.Text))
+                {
+                    return;
+                }
+                // Any parse failure, a value below 1 or a missing preview image lands in the empty
+                // catch, leaving the height box as it was.
+                int width = Convert.ToInt32(hj.Text);
+                if (width < 1)
+                {
+                    throw new Exception();
+                }
+                int imageWidth = hw.BackgroundImage.Width;
+                // Ratio is width over height of the current preview, so a 400x300 preview gives
+                // 1.333 and a typed width of 200 becomes height 150. Rounding happens before the
+                // int conversion.
+                float ratio = Convert.ToSingle(imageWidth.ToString()) / hw.BackgroundImage.Height;
+                double height = Math.Round((double)(width / ratio));
+                int newHeight = Convert.ToInt32(height.ToString());
+                hk.Text = newHeight.ToString();
+            }
+            catch (Exception)
+            {
+            }
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private void HeightValueTextBox_TextChanged(object sender, EventArgs e)
+        {
+            mo.fh("Height changed, keeping the aspect ratio");
+            if (!mg)
+            {
+                return;
+            }
+            if (!hp.Checked)
+            {
+                return;
+            }
+            try
+            {
+                // Unlike the width handler, empty text is not checked first; Convert.ToInt32
+                // throws on it and the empty catch swallows that.
+                int height = Convert.ToInt32(hk.Text);
+                if (height < 1)
+                {
+                    throw new Exception();
+                }
+                int imageWidth = hw.BackgroundImage.Width;
+                // Height times the preview's width/height ratio; with a 400x300 preview a height
+                // of 150 gives width 200.
+                float ratio = Convert.ToSingle(imageWidth.ToString()) / hw.BackgroundImage.Height;
+                double width = Math.Round((double)(height * ratio));
+                int newWidth = Convert.ToInt32(width.ToString());
+                hj.Text = newWidth.ToString();
+            }
+            catch (Exception)
+            {
+            }
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private void OnRotate(bool isRotateRight)
+        {
+            mo.fh("Rotating " + isRotateRight.ToString());
+            Bitmap workImg = (Bitmap)hw.BackgroundImage;
+            hw.BackgroundImage = ImageUtil.RotateImage(workImg, isRotateRight);
+            hw.Size = new Size(hw.BackgroundImage.Width, hw.BackgroundImage.Height);
+            // These boxes are written from the stored size before rotation, then rewritten from
+            // the rotated image below, so ls and lt end up as the rotated width and height.
+            hj.Text = ls.ToString();
+            hk.Text = lt.ToString();
+            ls = Convert.ToInt32(hj.Text);
+            lt = Convert.ToInt32(hk.Text);
+            if (isRotateRight)
+            {
+                mh++;
+            }
+            else
+            {
+                mh--;
+            }
+            // mh holds the quarter-turn count and wraps within 0..3, so four right turns return it
+            // to 0 and a left turn from 0 gives 3.
+            if (mh > 3)
+            {
+                mh = 0;
+            }
+            if (mh < 0)
+            {
+                mh = 3;
+            }
+            RotationValue rotationValue = new RotationValue();
+            rotationValue.Absolute = mh;
+            // Absolute and Relative both receive the wrapped count, not the single step just
+            // taken.
+            rotationValue.Relative = mh;
+            AddAction(mi, new Action(ActionType.Rotation, rotationValue));
+            // After a quarter turn width and height swap, so the size boxes take the new image
+            // dimensions.
+            hj.Text = hw.BackgroundImage.Width.ToString();
+            hk.Text = hw.BackgroundImage.Height.ToString();
+            ls = int.Parse(hj.Text);
+            lt = Convert.ToInt32(hk.Text);
+            if (il.Checked)
+            {
+                UpdatePictureBoxUI();
+            }
+            hw.Refresh();
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private void cmd_Left_Clicked(object sender, EventArgs e)
+        {
+            OnRotate(false);
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private void cmd_Right_Clicked(object sender, EventArgs e)
+        {
+            OnRotate(true);
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private void DisablePictureBoxBorder()
+        {
+            mo.fh("Disabling picture box borders...");
+            foreach (CustomPictureBox pictureBox in gm.Controls)
+            {
+                pictureBox.IsPictureBoxBorderEnable = false;
+            }
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private void PaintPictureBoxBitmap(CustomPictureBox pictureBox, Bitmap bmp)
+        {
+            mo.fh("Painting the picture box...");
+            BitmapInfo bitmapInfo = (BitmapInfo)pictureBox.BitmapInfo;
+            // Width and height come from the text boxes only after a resize has happened.
+            if (mc)
+            {
+                pictureBox.BitmapInfo.Height = int.Parse(hk.Text);
+                pictureBox.BitmapInfo.Width = Convert.ToInt32(hj.Text);
+            }
+            bitmapInfo.Rotation = mh;
+            // On first load the current colour becomes the original; later, a colour equal to the
+            // original is cleared to an empty string.
+            if (bitmapInfo.IsFirstLoad)
+            {
+                bitmapInfo.OriginalColorType = bitmapInfo.Color;
+            }
+            else if (bitmapInfo.OriginalColorType == bitmapInfo.Color)
+            {
+                bitmapInfo.Color = "";
+            }
+            bitmapInfo.Brightness = hg.Value;
+            bitmapInfo.Contrast = hh.Value;
+            bitmapInfo.Saturation = hi.Value;
+            decimal value = kv.Value;
+            bitmapInfo.MaximumPageSize = Convert.ToInt32(value.ToString());
+            // Without a supplied bitmap the page is reloaded from the temp folder and every
+            // recorded action is replayed on it.
+            if (bmp == null)
+            {
+                bmp = (Bitmap)pictureBox.BitmapInfo.LoadImage(lx.TempFolder);
+                bmp = ImageUtil.ExecuteActions(bmp, mi);
+            }
+            if (bitmapInfo.IsFirstLoad)
+            {
+                bitmapInfo.Image = bmp;
+                bitmapInfo.Image = ImageUtil.ApplyColorType(bitmapInfo.Color, bitmapInfo.Image);
+                // Rotation is reset to 0 on first load after the rotation count was written above.
+                bitmapInfo.Rotation = 0;
+            }
+            bitmapInfo.Thumbnail = ImageUtil.CreateThumbnail(bmp);
+            bitmapInfo.Thumbnail = ImageUtil.ApplyColorType(bitmapInfo.Color, bitmapInfo.Thumbnail);
+            pictureBox.PictureBox.BackgroundImage = bitmapInfo.Thumbnail;
+            SetCurrentPictureBox(pictureBox);
+            // Every action in mi is appended to the page's own list, so repeated paints add the
+            // same actions again.
+            foreach (Action action in mi)
+            {
+                pictureBox.BitmapInfo.Actions.Add(action);
+            }
+            pictureBox.IsPictureBoxBorderEnable = false;
+            gm.Refresh();
+        }
+    }
+}

@@ -1,0 +1,18 @@
+namespace ScanEditor
+{
+    internal class FlagEventArgs : System.EventArgs
+    {
+        private bool mvarFlag;
+
+        /// <summary>
+        /// Read-only, so handlers cannot change the flag.
+        /// </summary>
+        public bool Flag
+        {
+            get
+            {
+                return mvarFlag;
+            }
+        }
+    }
+}
