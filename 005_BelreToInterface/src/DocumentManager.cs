@@ -1,4 +1,3 @@
-using PdfPrintingNet;
 using System;
 using System.IO;
 using Path = System.IO.Path;
