@@ -7,15 +7,23 @@ namespace MivaTo.Tests
 {
     public class TWLogTests
     {
+        private static TWLog NewLogIn(string folder)
+        {
+            TWLog log = TWLog.Instance;
+            log.Settings.IsLoggingEnabled = true;
+            log.Settings.LogFolder = folder;
+            log.Settings.MaxFileNumber = 1;
+            log.Settings.MaxFileSize = 5;
+            return log;
+        }
+
         // As DxCameraControl sets it up: debug (clear text) logging switched on in code.
         [Fact]
         public void MessageAtAnAllowedLevelReachesTheFileAndAFilteredOneDoesNot()
         {
             string folder = Path.Combine(Path.GetTempPath(), "twlog-" + Guid.NewGuid().ToString("N"));
-            TWLog log = TWLog.Instance;
+            TWLog log = NewLogIn(folder);
             log.Settings.IsDebug = true;
-            log.Settings.IsLoggingEnabled = true;
-            log.Settings.LogFolder = folder;
             log.Settings.LogLevel = LogLevel.MEDIUM;
 
             log.Debug("kept message", LogLevel.MEDIUM, true);
@@ -25,6 +33,25 @@ namespace MivaTo.Tests
             Assert.Contains("[MEDIUM]", text);
             Assert.Contains("kept message", text);
             Assert.DoesNotContain("dropped message", text);
+        }
+
+        [Fact]
+        public void RotatingThePlainLogLeavesTheOlderDebugLogAlone()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), "twlog-" + Guid.NewGuid().ToString("N"));
+            TWLog log = NewLogIn(folder);
+            log.Settings.LogLevel = LogLevel.INFO;
+            log.Settings.IsDebug = false;
+            log.Settings.MaxFileSize = 0; // every existing file counts as full
+
+            log.Debug("debug entry");
+            string debugLog = Assert.Single(Directory.GetFiles(folder, "*.dbg.log"));
+            File.SetLastWriteTime(debugLog, DateTime.Now.AddDays(-1));
+            log.Write("first entry");
+            log.Write("second entry");
+
+            foreach (var f in Directory.GetFiles(folder)) Console.Error.WriteLine("FILE " + f + " " + File.GetLastWriteTime(f)); Console.Error.WriteLine("WHO " + System.Security.Principal.WindowsIdentity.GetCurrent().Name);
+            Assert.Contains("debug entry", File.ReadAllText(debugLog));
         }
     }
 }

@@ -746,7 +746,9 @@ namespace TWLogging
             string logFileName = LogsDirectory + "\\user-" + 0 + ".log";
             try
             {
-                string[] files = Directory.GetFiles(LogsDirectory, pattern);
+                // Only names whose wildcard part is the file number count, so the pattern of the
+                // plain log does not also take the debug log.
+                string[] files = Array.FindAll(Directory.GetFiles(LogsDirectory, pattern), f => Regex.IsMatch(Path.GetFileName(f), "^" + Regex.Escape(pattern).Replace("\\*", "\\d+") + "$"));
                 DateTime[] workTimes = new DateTime[files.Length];
                 for (int i = 0; i < files.Length; i++)
                 {

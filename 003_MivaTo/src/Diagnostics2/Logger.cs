@@ -31,6 +31,13 @@ namespace Diagnostics2 {
         private static object object_settings = new object();
 
         [MethodImpl(MethodImplOptions.NoInlining)]
+        private Logger()
+        {
+            this.Config = new LoggerSettings();
+            this.LoadConfiguration();
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
 		internal RegistryLocation GetLocation() {
 			return this.ConfigRegKey;
 		}
@@ -794,7 +801,9 @@ namespace Diagnostics2 {
 			string destFileName = string.Concat(new object[] { path, StringTable.dnq(46556), 0, StringTable.dnq(46516) });
 			try
 			{
-                string[] files = Directory.GetFiles(path, fileExt);
+                // Only names whose wildcard part is the file number count, so the pattern of the
+                // plain log does not also take the debug log.
+                string[] files = Array.FindAll(Directory.GetFiles(path, fileExt), f => Regex.IsMatch(Path.GetFileName(f), "^" + Regex.Escape(fileExt).Replace("\\*", "\\d+") + "$"));
 				System.DateTime[] dateTime = new DateTime[files.Length];
 				for (int i = 0; i < files.Length; i++)
 				{
