@@ -50,8 +50,29 @@ namespace MivaTo.Tests
             log.Write("first entry");
             log.Write("second entry");
 
-            foreach (var f in Directory.GetFiles(folder)) Console.Error.WriteLine("FILE " + f + " " + File.GetLastWriteTime(f)); Console.Error.WriteLine("WHO " + System.Security.Principal.WindowsIdentity.GetCurrent().Name);
             Assert.Contains("debug entry", File.ReadAllText(debugLog));
+        }
+
+        // The INI file beside TWLogging.dll is read through kernel32's private-profile calls.
+        [Fact]
+        public void LevelAndSwitchComeFromTheIniFileBesideTheAssembly()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), "twlog-" + Guid.NewGuid().ToString("N"));
+            string ini = Path.Combine(Path.GetDirectoryName(new Uri(typeof(TWLog).Assembly.CodeBase).LocalPath), "tw2016log.ini");
+            File.WriteAllText(ini, "[Log]\r\nEnabled=True\r\nLevel=ERROR\r\nFolder=" + folder + "\r\nMaxFileSize=5\r\n");
+            try
+            {
+                TWLog log = TWLog.Instance;
+                log.Initialize();
+                Assert.Equal(LogLevel.ERROR, log.Settings.LogLevel);
+                Assert.True(log.Settings.IsLoggingEnabled);
+                log.Debug("read from the ini", LogLevel.ERROR, true);
+                Assert.Contains("read from the ini", File.ReadAllText(Assert.Single(Directory.GetFiles(folder))));
+            }
+            finally
+            {
+                File.Delete(ini);
+            }
         }
     }
 }
