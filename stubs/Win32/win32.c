@@ -176,6 +176,20 @@ int DwmIsCompositionEnabled(int *enabled)
     return 0;
 }
 
+/* ---- user32: window messages ---- */
+
+/* The program's windows are Mono's own, whose procedures a native call cannot reach: a message
+ * sent gets no answer and a window has no rectangle to report. */
+intptr_t SendMessage(void *window, int message, intptr_t wparam, intptr_t lparam)
+{
+    return 0;
+}
+
+int GetWindowRect(void *window, void *rect)
+{
+    return 0;
+}
+
 /* ---- gdi32 / user32: device contexts and DIB sections over libgdiplus ---- */
 
 /* Under Mono an HBITMAP is a libgdiplus bitmap (Bitmap.GetHbitmap, Image.FromHbitmap). */

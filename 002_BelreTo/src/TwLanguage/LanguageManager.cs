@@ -22,6 +22,13 @@ namespace TwLanguage
 
         public static GetSelectedLanguageCustomFunc GetSelectedLanguageCustom;
 
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public LanguageManager(string languageRootDir)
+        {
+            language_root_dir = languageRootDir;
+            control_lang_table = new Dictionary<string, string>();
+        }
+
         //--------------------------------------------------------------------------------------
         // merges all xml files in filesToMerge into the final XML file named mergeToXML
         [MethodImpl(MethodImplOptions.NoInlining)]public static void MergeXMLs(List<String> filesToMerge, String mergeToXML)

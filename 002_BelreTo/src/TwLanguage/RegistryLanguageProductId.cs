@@ -1,8 +1,8 @@
 namespace TwLanguage
 {
     /// <summary>
-    /// Product ids for language settings; values start at zero and follow declaration order, so new
-    /// products go before NotConfigured.
+    /// Product ids for language settings; values start at zero and follow declaration order. The
+    /// program stores NotConfigured as 6, so later products follow it.
     /// </summary>
     public enum RegistryLanguageProductId
     {
@@ -13,5 +13,9 @@ namespace TwLanguage
         TSWebCamServer,
         TSWebCamClient,
 		NotConfigured,
+        TWAIN_MivaTo,
+        Utilize,
+        pelmeVik2_Converter,
+        UI_TWAIN,
     }
 }

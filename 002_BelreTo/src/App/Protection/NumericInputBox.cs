@@ -49,6 +49,26 @@ namespace App.Protection
 
 
 
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public NumericInputBox()
+        {
+            InitializeComponent();
+            eventHandlers = new System.ComponentModel.EventHandlerList();
+            m_style = new TwDefaultStyle();
+            textBox.TextChanged += new EventHandler(TextBox_TextChanged);
+            textBox.MouseWheel += new MouseEventHandler(TextBox_MouseWheel);
+            textBox.LostFocus += new EventHandler(TextBox_LostFocus);
+        }
+
+        /// <summary>
+        /// The text put back when the box is left empty or holds no number.
+        /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        string GetDefaultText()
+        {
+            return "0";
+        }
+
         #region UpDown Properties
         [System.ComponentModel.EditorBrowsable(System.ComponentModel.EditorBrowsableState.Always), System.ComponentModel.Browsable(true), System.ComponentModel.Bindable(true), System.ComponentModel.DesignerSerializationVisibility(System.ComponentModel.DesignerSerializationVisibility.Visible)]
         public int Value
@@ -155,7 +175,7 @@ namespace App.Protection
             {
                 eh = (EventHandler)(eventHandlers[NumericInputBox.EventValueChanged]);
                 if (eh != null)
-                    eh("", e);
+                    eh(this, e);
             }
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -329,15 +349,12 @@ namespace App.Protection
         [MethodImpl(MethodImplOptions.NoInlining)]
         void TextBox_LostFocus(object sender, EventArgs e)
         {
+            // Valid text is left as typed; empty or invalid text is reset.
             if (IsNullOrEmpty(textBox.Text))
             {
                 textBox.Text = GetDefaultText();
             }
-            else if (IsValid(textBox.Text))
-            {
-                IncreaseValue();
-            }
-            else
+            else if (!IsValid(textBox.Text))
             {
                 textBox.Text = GetDefaultText();
             }
@@ -394,11 +411,7 @@ namespace App.Protection
             {
                 textBox.Text = GetDefaultText();
             }
-            else if (IsValid(textBox.Text))
-            {
-                DecreaseValue();
-            }
-            else
+            else if (!IsValid(textBox.Text))
             {
                 textBox.Text = GetDefaultText();
             }

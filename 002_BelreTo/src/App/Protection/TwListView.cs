@@ -14,6 +14,16 @@ namespace App.Protection
         private ListView owner;
         private int scrollOffset;
 
+        /// <summary>
+        /// Subclasses the list view's header window so that its layout messages come here.
+        /// </summary>
+        internal ListViewMessageWindow(IntPtr headerHandle, ListView owner)
+        {
+            this.headerHandle = headerHandle;
+            this.SetOwner(owner);
+            this.AssignHandle(headerHandle);
+        }
+
         [global::System.Runtime.CompilerServices.MethodImpl(global::System.Runtime.CompilerServices.MethodImplOptions.NoInlining), global::System.Runtime.CompilerServices.SpecialName]
         public ListView GetOwner()
         {
@@ -105,7 +115,7 @@ namespace App.Protection
 
         private TextFormatFlags textFormatFlags = ((TextFormatFlags) 0);
 
-        private ITwStyle style = null;
+        private ITwStyle style = new TwDefaultStyle();
 
         private Brush brush = null;
 

@@ -21,6 +21,13 @@ namespace BelreTo.Controls
 
 		private int _barPos;
 
+		public TwProgressBar()
+		{
+			this._currentTheme = new TwDefaultStyle();
+			this._progressBrush = new SolidBrush(this._currentTheme.GetControlHighlightColor());
+			this.SetStyle(ControlStyles.UserPaint | ControlStyles.OptimizedDoubleBuffer, true);
+		}
+
 		protected override void OnHandleCreated(EventArgs e)
 		{
 			base.OnHandleCreated(e);

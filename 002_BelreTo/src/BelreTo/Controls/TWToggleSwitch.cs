@@ -32,6 +32,15 @@ namespace BelreTo.Controls
 
 		protected EventHandlerList valueChangedEventDelegates;
 
+		public TwToggleSwitch()
+		{
+			this.valueChangedEventDelegates = new EventHandlerList();
+			this._currentTheme = new TwDefaultStyle();
+			// The drawn height of the switch image, which DrawToggle centres in the control.
+			this._size = TwUtil.GetDPIScaledValue(TALBEVANResources.Toggle_Off.Height);
+			this.InitializeComponent();
+		}
+
 		private void InitializeComponent()
 		{
 			this.SuspendLayout();

@@ -36,6 +36,13 @@ namespace BelreTo.Controls
         private DrawItemState state;
         private IContainer components;
 
+        public TwComboBox()
+        {
+            this.style = new TwDefaultStyle();
+            this.InitializeComponent();
+            this.SetStyle(ControlStyles.UserPaint, true);
+        }
+
         private void RedrawPromptText()
         {
             using (Graphics graphics = base.CreateGraphics())
@@ -196,8 +203,12 @@ namespace BelreTo.Controls
         {
             Size preferredSize = this.GetPreferredSize(Size.Empty);
             // ItemHeight follows the measured text height each time this paints, so the list rows
-            // follow the font and DPI scaling.
-            this.ItemHeight = preferredSize.Height;
+            // follow the font and DPI scaling. An equal height is no change, as on Windows; under
+            // Mono every assignment repaints at once, which would recurse without end.
+            if (this.ItemHeight != preferredSize.Height)
+            {
+                this.ItemHeight = preferredSize.Height;
+            }
             e.Graphics.DrawImage(TALBEVANResources.DropDownArrow, this.Width - 20, (this.Height / 2) - 6);
             if (this.DropDownStyle != ComboBoxStyle.Simple && this.hasSelection)
             {

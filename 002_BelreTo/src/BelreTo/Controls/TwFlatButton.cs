@@ -27,6 +27,11 @@ namespace BelreTo.Controls
 
         #endregion
 
+        public TwFlatButton()
+        {
+            style = new TwDefaultStyle();
+        }
+
         #region Public Properties
 
         /// <summary>

@@ -11,6 +11,11 @@ namespace BelreTo.Controls
     {
         private TwFlatTabControl tabControl;
 
+        public TwFlatTabControlFilter(TwFlatTabControl tabControl)
+        {
+            this.tabControl = tabControl;
+        }
+
         [MethodImpl(MethodImplOptions.NoInlining)]
         public bool PreFilterMessage(ref Message msg)
         {

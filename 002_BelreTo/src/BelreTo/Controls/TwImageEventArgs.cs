@@ -12,6 +12,13 @@ namespace BelreTo.Controls
         private string storageKey;
         private int imageId;
 
+        public TwImageEventArgs(int imageId, string storageKey, string fileFullPath)
+        {
+            this.imageId = imageId;
+            this.storageKey = storageKey;
+            this.fileFullPath = fileFullPath;
+        }
+
         public string StorageKey
         {
             get { return this.storageKey; }

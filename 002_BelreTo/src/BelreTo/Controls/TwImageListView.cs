@@ -67,6 +67,28 @@ namespace BelreTo.Controls
 
         private ContextMenu subItemMultiContextMenu;
 
+        public TwImageListView()
+        {
+            this.scrollBar = new HScrollBar();
+            this.selectedImageIndexes = new List<int>();
+            this.activeControls = new Queue<ImageThumbnail>();
+            this.customData = new Dictionary<int, object>();
+            this.storageItems = new List<StorageItem>();
+            this.currentStyle = new TwDefaultStyle();
+            this.listEventDelegates = new EventHandlerList();
+            this.itemEditEventDelegates = new EventHandlerList();
+            this.itemCountChangeEventDelegates = new EventHandlerList();
+            this.itemSelectedChangeEventDelegates = new EventHandlerList();
+            // Stored thumbnails are at most this size, at the 4:3 ratio of the strip's slots.
+            this.thumbSize = new System.Drawing.Size(160, 120);
+            this.cutIndex = -1;
+            this.pasteIndex = -1;
+            this.InitializeComponent();
+            this.scrollBar.Scroll += this.OnScrollBarScroll;
+            this.MouseWheel += this.OnWheel;
+            this.Controls.Add(this.scrollBar);
+        }
+
         private System.Drawing.Size ThumbnailSize
         {
             get
@@ -314,8 +336,7 @@ namespace BelreTo.Controls
                 {
                     Bitmap bitmap = TwUtil.GetFromMultiPage(fileFullPath, num);
                     // Each page is stored under the file path followed by a dash and the page
-                    // number, for example "scan.tif-2". This is the same key form that
-                    // AddImage(IImageInfo) builds for PDF pages.
+                    // number, for example "scan.tif-2".
                     string text = fileFullPath + "-" + num;
                     DocumentManager.SetObject(text, TwUtil.ImageToByte(bitmap));
                     StorageItem storageItem = new StorageItem(DocumentManager, text, TwUtil.ResizeBitmap(bitmap, thumbSize.Width, thumbSize.Height, true, PixelFormat.Format32bppArgb), fileFullPath);
@@ -374,12 +395,12 @@ namespace BelreTo.Controls
         {
             StorageItem storageItem = null;
             string storageKey = imageInfo.StorageKey;
-            // A PDF page without a key gets a key from its path and page number and is extracted
-            // into the store. Any other item with a null key is skipped. An existing key is given
-            // an extra reference instead.
+            // A PDF page without a key gets the key the document manager stores extracted pages
+            // under, "file___page", and is extracted into the store. Any other item with a null key
+            // is skipped. An existing key is given an extra reference instead.
             if (string.IsNullOrEmpty(storageKey) && imageInfo is PdfImageInfo)
             {
-                storageKey = ((PdfImageInfo)imageInfo).FilePath + "-" + ((PdfImageInfo)imageInfo).PageNum;
+                storageKey = ((PdfImageInfo)imageInfo).FilePath + "___" + ((PdfImageInfo)imageInfo).PageNum;
                 this.DocumentManager.ExtractPage(((PdfImageInfo)imageInfo).FilePath, ((PdfImageInfo)imageInfo).PageNum, ((PdfImageInfo)imageInfo).PDFResolution);
             }
             else

@@ -14,6 +14,12 @@ namespace BelreTo.Controls
          private TwLanguage.RegistryLanguageProductId _productId;
          private IContainer components;
 
+        public TwLanguageComponent(IContainer container)
+        {
+            container.Add(this);
+            InitializeComponent();
+        }
+
         /// <summary>
         /// Each entry names a type whose strings are exported to the XML and loaded at runtime;
         /// names that cannot be resolved are skipped on export.

@@ -11,6 +11,11 @@ namespace BelreTo.Controls
     /// </summary>
     public class TwListEventArgs : EventArgs
     {
+        public TwListEventArgs(string buttonName)
+        {
+            ButtonName = buttonName;
+        }
+
         public string ButtonName
         {
             get;

@@ -21,6 +21,24 @@ public partial class TwListViewEx : Control
     private readonly int headerHeight;
 
     /// <summary>
+    /// Prefix of the menu buttons' control names, before the key they were added under.
+    /// </summary>
+    private const string EmojiKeyName = "menuButton_";
+
+    public TwListViewEx()
+    {
+        headerHeight = TwUtil.GetDPIScaledValue(25);
+        style = new TwDefaultStyle();
+        outlinePen = new Pen(style.GetControlBorderColor());
+        outlineBrush = new SolidBrush(style.GetControlHighlightDarkColor());
+        imageDictionary = new Dictionary<string, Bitmap>();
+        buttonClickEventDelegates = new EventHandlerList();
+        listView = new StyledListView();
+        listView.BorderStyle = BorderStyle.None;
+        View = View.Details;
+    }
+
+    /// <summary>
     /// ListView that this control extends
     /// </summary>
     private StyledListView listView;

@@ -9,6 +9,11 @@ namespace BelreTo.Controls
     {
         private string itemName;
 
+        public TwMenuItemEventArgs(string itemName)
+        {
+            this.itemName = itemName;
+        }
+
         public string ItemName
         {
             [MethodImpl(MethodImplOptions.NoInlining)]

@@ -80,6 +80,18 @@ namespace BelreTo.Controls
         private static readonly object EventOnCustomButtonClick = new object();
         protected EventHandlerList customClickEventDelegates = new EventHandlerList();
 
+        public TwPageView()
+        {
+            customFooterButton = new TwButton();
+            footerPanel = new TwPanel();
+            looper = new System.Windows.Forms.Timer();
+            loadingBar = new PulseAnimation();
+            StatusText = "";
+            SetTwStyle(new TwDefaultStyle());
+            InitContainer();
+            InitFooterPanel();
+        }
+
         /// <summary>
         /// Setting this requires customFooterButton to exist, because it is written without a null
         /// check.

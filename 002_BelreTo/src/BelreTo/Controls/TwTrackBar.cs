@@ -30,6 +30,13 @@ namespace BelreTo.Controls
 		protected EventHandlerList valueChangedEventDelegates;
 		private IContainer components;
 
+		public TwTrackBar()
+		{
+			valueChangedEventDelegates = new EventHandlerList();
+			Style = new TwDefaultStyle();
+			InitializeComponent();
+		}
+
 		[Category("Behavior")]
 		[Description("")]
 		public int MinValue

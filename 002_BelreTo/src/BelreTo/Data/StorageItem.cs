@@ -14,6 +14,25 @@ namespace BelreTo.Data
 
         public string FilePath;
 
+        /// <summary>
+        /// The thumbnail is converted to bytes at once, since callers dispose it right after.
+        /// </summary>
+        public StorageItem(IDocumentManager documentManager, string storageKey, Image thumbnail)
+        {
+            DocumentManager = documentManager;
+            StorageKey = storageKey;
+            if (thumbnail != null)
+            {
+                _byteArray = ConvertImageToByteArray(thumbnail);
+            }
+        }
+
+        public StorageItem(IDocumentManager documentManager, string storageKey, Image thumbnail, string filePath)
+            : this(documentManager, storageKey, thumbnail)
+        {
+            FilePath = filePath;
+        }
+
 
         private Byte[] ConvertImageToByteArray(Image imageIn)
         {
@@ -22,8 +41,7 @@ namespace BelreTo.Data
         }
 
         /// <summary>
-        /// Decodes the stored bytes; _byteArray is not assigned here, so it must be set before this
-        /// is called.
+        /// Decodes the thumbnail bytes taken when the item was made.
         /// </summary>
         public Bitmap GetThumbnailImage()
         {

@@ -17,7 +17,8 @@ namespace BelreTo.Fonts
 
         /// <summary>
         /// Returns a FontFamily instance for the font name if the font is installed on the system.
-        /// Otherwise, returns the matching embedded private font (or <c>null</c> if there is none).
+        /// Otherwise, returns the matching embedded private font (or the generic sans serif family if
+        /// there is none).
         /// </summary>
         /// <param name="fontName">Font name</param>
         /// <returns>FontFamily instance or <c>null</c></returns>
@@ -33,9 +34,11 @@ namespace BelreTo.Fonts
             {
                 return result;
             }
-            // Not in the private font collection yet, load the embedded font and try again
+            // Not in the private font collection yet, load the embedded font and try again; when it
+            // holds no family of that name (Segoe UI cannot be shipped), the generic sans serif
+            // family stands in.
             AddPrivateFont();
-            return GetEmbeddedPrivateFont(fontName);
+            return GetEmbeddedPrivateFont(fontName) ?? FontFamily.GenericSansSerif;
         }
 
         /// <summary>

@@ -14,6 +14,12 @@ namespace BelreTo.Forms
 		private ITwStyle _twStyle;
 		private System.ComponentModel.IContainer components;
 
+		public TwBlankForm()
+		{
+			this.InitializeComponent();
+			this._twStyle = new TwDefaultStyle();
+		}
+
 		public void SetTwStyle(ITwStyle twStyle)
 		{
 			this._twStyle = twStyle;

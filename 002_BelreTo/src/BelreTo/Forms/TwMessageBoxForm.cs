@@ -33,6 +33,12 @@ namespace BelreTo.Forms
 
 		private FlowLayoutPanel flowLayoutPanel1;
 
+		public TwMessageBoxForm()
+		{
+			InitializeComponent();
+			tableLayoutPanel1.CellPaint += tableLayoutPanel1_CellPaint;
+		}
+
 		public Bitmap MessageIcon
 		{
 			get

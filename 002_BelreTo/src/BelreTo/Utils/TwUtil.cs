@@ -94,6 +94,8 @@ namespace BelreTo.Utils
 				// 96 DPI baseline. At 144 DPI the factor is 1.5. The result is cached for the life
 				// of the process, so a later change of display scaling is not picked up.
 				TwUtil.dpiScale = (float)TwUtil.GetDeviceCaps(hdc, 88) / 96f;
+				graphics.ReleaseHdc(hdc);
+				graphics.Dispose();
 			}
 			return TwUtil.dpiScale;
 		}
@@ -329,9 +331,10 @@ namespace BelreTo.Utils
 			Control.ControlCollection controls = parent.Controls;
 			int index = controls.IndexOf(control);
 			Bitmap bitmap = null;
-			// Only siblings at a lower index than this control are walked. In Windows Forms these
-			// lie above it in z-order, so each intersecting one is drawn into the shared bitmap.
-			// Any failure from a single sibling is swallowed, and that sibling is skipped.
+			// Only siblings at a higher index than this control are walked. In Windows Forms these
+			// lie below it in z-order, so each intersecting one is drawn into the shared bitmap at
+			// its place relative to the control. Any failure from a single sibling is swallowed,
+			// and that sibling is skipped.
 			for (int i = controls.Count - 1; i > index; i--)
 			{
 				try
@@ -344,7 +347,7 @@ namespace BelreTo.Utils
 						{
 							bitmap = new Bitmap(control.Width, control.Height);
 						}
-						sibling.DrawToBitmap(bitmap, new Rectangle(new Point(20, 20), control.Size));
+						sibling.DrawToBitmap(bitmap, new Rectangle(siblingBounds.X - bounds.X, siblingBounds.Y - bounds.Y, siblingBounds.Width, siblingBounds.Height));
 					}
 				}
 				catch (Exception)
@@ -353,9 +356,8 @@ namespace BelreTo.Utils
 			}
 			if (bitmap != null)
 			{
-				// The bitmap is painted across the whole client area, using the control's bounds
-				// as the source rectangle.
-				g.DrawImage(bitmap, control.ClientRectangle, bounds, GraphicsUnit.Pixel);
+				// The bitmap is in the control's own coordinates and covers its client area.
+				g.DrawImage(bitmap, control.ClientRectangle, new Rectangle(Point.Empty, control.Size), GraphicsUnit.Pixel);
 				bitmap.Dispose();
 			}
 		}

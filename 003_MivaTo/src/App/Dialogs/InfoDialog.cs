@@ -5,9 +5,6 @@ using System.Windows.Forms;
 using System.Runtime.CompilerServices;
 using BelreTo.Controls;
 using BelreTo.Forms;
-using BelreTo.Layouts;
-using BelreTo.Services;
-using BelreTo.Structures;
 using BelreTo.Styles;
 
 namespace App.Dialogs

@@ -5,9 +5,6 @@ using System.Runtime.CompilerServices;
 using System.Windows.Forms;
 using BelreTo.Controls;
 using BelreTo.Forms;
-using BelreTo.Layouts;
-using BelreTo.Services;
-using BelreTo.Structures;
 using BelreTo.Styles;
 
 namespace App.Dialogs

@@ -1,0 +1,8 @@
+using System.Windows.Forms;
+
+namespace BelreTo.Controls
+{
+    public class TwRadioButton : RadioButton
+    {
+    }
+}
