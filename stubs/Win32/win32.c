@@ -10,6 +10,7 @@
 #include <stdio.h>
 #include <stdlib.h>
 #include <string.h>
+#include <unistd.h>
 
 /* ---- kernel32: private-profile (INI) files ---- */
 
@@ -188,6 +189,24 @@ intptr_t SendMessage(void *window, int message, intptr_t wparam, intptr_t lparam
 int GetWindowRect(void *window, void *rect)
 {
     return 0;
+}
+
+/* The licence runtime disables the main window and ends the process when a licence ends. */
+int EnableWindow(void *window, int enable)
+{
+    return 0;
+}
+
+void *GetCurrentProcess(void)
+{
+    return (void *)(intptr_t)-1;
+}
+
+int TerminateProcess(void *process, unsigned code)
+{
+    if (process != (void *)(intptr_t)-1)
+        return 0;
+    _exit((int)code);
 }
 
 /* ---- gdi32 / user32: device contexts and DIB sections over libgdiplus ---- */

@@ -557,7 +557,7 @@ namespace Licensing2
 				// The flag is set after the try, so a failed query is cached and not repeated.
 				DataClient.ProcessorIdLoaded = true;
 			}
-			if (DataClient.CachedProcessorId == string.Empty)
+			if (DataClient.CachedProcessorId == null)
 			{
 				DataClient.CachedProcessorId = "";
 			}
@@ -582,7 +582,7 @@ namespace Licensing2
 				catch
 				{
 				}
-				if (DataClient.CachedBaseBoardSerial == string.Empty)
+				if (DataClient.CachedBaseBoardSerial == null)
 				{
 					DataClient.CachedBaseBoardSerial = "";
 				}
@@ -634,7 +634,7 @@ namespace Licensing2
 				}
 				DataClient.MacAddressLoaded = true;
 			}
-			if (DataClient.CachedMacAddress == string.Empty)
+			if (DataClient.CachedMacAddress == null)
 			{
 				DataClient.CachedMacAddress = "";
 			}
@@ -714,7 +714,7 @@ namespace Licensing2
 					DataClient.CachedEthernetMac = DataClient.GetMacAddress();
 				}
 				DataClient.EthernetMacLoaded = true;
-				if (DataClient.CachedEthernetMac == string.Empty)
+				if (DataClient.CachedEthernetMac == null)
 				{
 					DataClient.CachedEthernetMac = "";
 				}

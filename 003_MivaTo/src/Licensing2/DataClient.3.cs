@@ -180,11 +180,11 @@ namespace Licensing2 {
             internal void CheckExpiry(object state) {
                 if ((System.DateTime.Now - this.lastVerified).TotalSeconds > this.maxAgeSeconds) {
 
-                    if (App.Core.LicenseGuard.GetCurrentLicense().IHDFHFIGEGOHOHJEPJDBJPJPECGCHLGKKMLM() == App.Core.ImportSource.HardDisk) {
-                        App.Core.LicenseGuard.GetCurrentLicense().HBKJPDKEMIGGOHDDPFKEFCKDBAGCEPFELEDE(App.Core.LicenseStatus.Expired);
+                    if (App.Core.LicenseGuard.GetCurrentLicense().GetStatus() == Cryptography.KeyLocation.HDD) {
+                        App.Core.LicenseGuard.GetCurrentLicense().SetCachedRecord(App.Core.LicenseStatus.Expired);
                     }
-                    if (App.Core.LicenseGuard.GetCurrentLicense().IHDFHFIGEGOHOHJEPJDBJPJPECGCHLGKKMLM() == App.Core.ImportSource.ExternalAssembly) {
-                        App.Core.LicenseGuard.GetCurrentLicense().HNLBBCFHAAEPHHHKOEHDDFGDIKDMKBKAFPAI(App.Core.LicenseStatus.Expired);
+                    if (App.Core.LicenseGuard.GetCurrentLicense().GetStatus() == Cryptography.KeyLocation.ExternalAssembly) {
+                        App.Core.LicenseGuard.GetCurrentLicense().SetPendingRecord(App.Core.LicenseStatus.Expired);
                     }
 
                     this.DisposeTimer();
@@ -219,7 +219,7 @@ namespace Licensing2 {
                         output.Close();
                         cryptoStream.Close();
                         if (decrypted != null && decrypted.Length == 8) {
-                            if (DataClient.dsf(decrypted, nonce, 0, 0, 8)) {
+                            if (DataClient.BytesMatch(decrypted, nonce, 0, 0, 8)) {
                                 this.lastVerified = System.DateTime.Now;
                             }
                         }
@@ -256,11 +256,11 @@ namespace Licensing2 {
             /// <summary>
             /// daemon service proxy
             /// </summary>
-            private IDataService serviceChannel;
+            private ICipherService serviceChannel;
 
             private DataClient.ActivationOptions info;
 
-            private System.ServiceModel.ChannelFactory<IDataService> channelFactory;
+            private System.ServiceModel.ChannelFactory<ICipherService> channelFactory;
 
             private bool isOpeningChannel;
 
@@ -268,7 +268,7 @@ namespace Licensing2 {
                 DataClient.LicenseValidator2.ApplyLicenseInfo(options);
             }
 
-            public ServiceLicenseChecker(ulong issuedTicks, byte[] payload, System.Guid licenseId, int maxAgeSeconds, string serverUrl, int productCode, DataClient.ActivationOptions info, IDataService serviceChannel, System.ServiceModel.ChannelFactory<IDataService> channelFactory) {
+            public ServiceLicenseChecker(ulong issuedTicks, byte[] payload, System.Guid licenseId, int maxAgeSeconds, string serverUrl, int productCode, DataClient.ActivationOptions info, ICipherService serviceChannel, System.ServiceModel.ChannelFactory<ICipherService> channelFactory) {
                 this.issuedTicks = issuedTicks;
                 this.payload = payload;
                 this.licenseId = licenseId;
@@ -335,11 +335,11 @@ namespace Licensing2 {
 
             internal void CheckLicense(object state) {
                 if ((System.DateTime.Now - this.lastVerified).TotalSeconds > this.maxAgeSeconds) {
-                    if (App.Core.LicenseGuard.GetCurrentLicense().IHDFHFIGEGOHOHJEPJDBJPJPECGCHLGKKMLM() == App.Core.ImportSource.HardDisk) {
-                        App.Core.LicenseGuard.GetCurrentLicense().HBKJPDKEMIGGOHDDPFKEFCKDBAGCEPFELEDE(App.Core.LicenseStatus.Expired);
+                    if (App.Core.LicenseGuard.GetCurrentLicense().GetStatus() == Cryptography.KeyLocation.HDD) {
+                        App.Core.LicenseGuard.GetCurrentLicense().SetCachedRecord(App.Core.LicenseStatus.Expired);
                     }
-                    if (App.Core.LicenseGuard.GetCurrentLicense().IHDFHFIGEGOHOHJEPJDBJPJPECGCHLGKKMLM() == App.Core.ImportSource.ExternalAssembly) {
-                        App.Core.LicenseGuard.GetCurrentLicense().HNLBBCFHAAEPHHHKOEHDDFGDIKDMKBKAFPAI(App.Core.LicenseStatus.Expired);
+                    if (App.Core.LicenseGuard.GetCurrentLicense().GetStatus() == Cryptography.KeyLocation.ExternalAssembly) {
+                        App.Core.LicenseGuard.GetCurrentLicense().SetPendingRecord(App.Core.LicenseStatus.Expired);
                     }
                     this.DisposeTimer();
                     App.Core.LicenseGuard.ScheduleValidation();
@@ -372,18 +372,18 @@ namespace Licensing2 {
                     System.Array.Copy(nonce, 0, request, 9, 8);
                     System.Array.Copy(this.licenseId.ToByteArray(), 0, request, 17, 16);
                     System.Array.Copy(this.payload, 0, request, 33, this.payload.Length);
-                    byte[] response = this.serviceChannel.Transform(request);
+                    byte[] response = this.serviceChannel.TransformBytes(request);
 
                     if (response != null && response.Length >= 8) {
                         byte[] signedData = response;
-                        if (DataClient.ActivationOptions.eaa(signedData)) {
+                        if (DataClient.ActivationOptions.IsValidResponse(signedData)) {
                             System.IO.MemoryStream stream = new System.IO.MemoryStream(signedData);
                             System.IO.BinaryReader reader = new System.IO.BinaryReader(stream);
                             stream.Position = 0;
                             byte[] signature = reader.ReadBytes(reader.ReadInt32());
                             byte[] content = reader.ReadBytes((int)(stream.Length - 4 - signature.Length));
                             reader.Close();
-                            if (DataClient.dsf(nonce, content, 0, 0, 8) && DataClient.dsf(this.licenseId.ToByteArray(), content, 0, 8, 16)) {
+                            if (DataClient.BytesMatch(nonce, content, 0, 0, 8) && DataClient.BytesMatch(this.licenseId.ToByteArray(), content, 0, 8, 16)) {
                                 this.lastVerified = System.DateTime.Now;
                             }
                         }

@@ -57,9 +57,9 @@ namespace Licensing2
                 t[10 + byteUsername.Length] = Convert.ToByte(byteMachine.Length);
                 Array.Copy(byteMachine, 0, t, 11 + byteUsername.Length, byteMachine.Length);
                 EndpointAddress endpointAddress = new EndpointAddress(new Uri(serviceOptions.ServiceUrl));
-                ChannelFactory<IDataService> channelFactory = new ChannelFactory<IDataService>(new NetTcpBinding(), endpointAddress);
-                IDataService remoteStorage = channelFactory.CreateChannel();
-                byte[] bytes = remoteStorage.Transform(t);
+                ChannelFactory<ICipherService> channelFactory = new ChannelFactory<ICipherService>(new NetTcpBinding(), endpointAddress);
+                ICipherService remoteStorage = channelFactory.CreateChannel();
+                byte[] bytes = remoteStorage.TransformBytes(t);
                 // An explicit refusal is a leading byte of 1. It is checked before the empty test,
                 // so a refusal reports Denied and not Failed.
                 if (bytes != null && bytes.Length > 0 && bytes[0] == 1)
@@ -772,12 +772,12 @@ namespace Licensing2
                     System.Reflection.AssemblyTrademarkAttribute trademark = (System.Reflection.AssemblyTrademarkAttribute)assembly.GetCustomAttributes(attributeType, false)[0];
                     return trademark.Trademark.ToString();
                 }
-                else if (attributeType == Type.GetTypeFromHandle(Handles.ModuleHandleResolver.GetTypeHandle(16777705)))
+                else if (attributeType == typeof(System.Reflection.AssemblyVersionAttribute))
                 {
                     Version version = assembly.GetName().Version;
                     return version.ToString().Replace(Localization.StringTable.Get(70416), "").Replace(Localization.StringTable.Get(70424), "");
                 }
-                else if (attributeType == Type.GetTypeFromHandle(Handles.ModuleHandleResolver.GetTypeHandle(16777610)))
+                else if (attributeType == typeof(System.Reflection.AssemblyName))
                 {
                     return assembly.GetName().Name;
                 }

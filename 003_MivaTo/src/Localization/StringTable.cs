@@ -68,6 +68,14 @@ namespace Localization
         }
 
         /// <summary>
+        /// The block cipher of the licence runtime's stored state and server replies.
+        /// </summary>
+        internal static SymmetricAlgorithm dnn()
+        {
+            return Aes.Create();
+        }
+
+        /// <summary>
         /// The file the assembly was loaded from; callers read it through ToString().
         /// </summary>
         internal static object GetLocation(Assembly assembly)

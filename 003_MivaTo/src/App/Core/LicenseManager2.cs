@@ -1,5 +1,8 @@
 using System;
 using System.Collections;
+using Licensing2;
+using ImportSource = Cryptography.KeyLocation;
+using LicenseRecord = App.Core.LicenseStatus;
 
 namespace App.Core
 {
@@ -495,10 +498,10 @@ namespace App.Core
 				// lock, so a read never overlaps a write made through this class.
 				lock (DataClient.dpl)
 				{
-					DataClient.dtm(true);
-					DataClient.dsp(ref licenseFile, null, true);
-					DataClient.dsr(ref licenseFile, GetType(), null);
-					DataClient.dss(ref licenseFile, null, true);
+					DataClient.CreateLicenseKey(true);
+					DataClient.LoadSettingsFromRegistry(ref licenseFile, null, true);
+					DataClient.ReadAssemblyDirectorySettings(ref licenseFile, GetType(), null);
+					DataClient.LoadFileSettings(ref licenseFile, null, true);
 					// If the calls leave the reference null, a fresh LicenseFile is used, so the
 					// caller gets whatever a new instance holds in dwo rather than a
 					// NullReferenceException.
@@ -538,10 +541,10 @@ namespace App.Core
 				// ReadLicenseData or WriteLicenseData cannot see or save a half-updated file.
 				lock (DataClient.dpl)
 				{
-					DataClient.dtm(true);
-					DataClient.dsp(ref licenseFile, null, true);
-					DataClient.dsr(ref licenseFile, GetType(), null);
-					DataClient.dss(ref licenseFile, null, true);
+					DataClient.CreateLicenseKey(true);
+					DataClient.LoadSettingsFromRegistry(ref licenseFile, null, true);
+					DataClient.ReadAssemblyDirectorySettings(ref licenseFile, GetType(), null);
+					DataClient.LoadFileSettings(ref licenseFile, null, true);
 					// With no existing file, a new one is created, and after the assignment below
 					// it carries only the given text.
 					if (licenseFile == null)
@@ -554,7 +557,7 @@ namespace App.Core
 					// Any exception from this call or an earlier one is swallowed by the catch
 					// below. The method gives no sign of failure, so a caller must read the data
 					// back to confirm it was saved.
-					DataClient.dsu(ref licenseFile, GetType(), true, null);
+					DataClient.SaveSettings(ref licenseFile, GetType(), true, null);
 				}
 			}
 			catch

@@ -1,3 +1,8 @@
+using Licensing2;
+using Localization;
+using Startup2;
+using LicenseRecord = App.Core.LicenseStatus;
+
 namespace App.Core
 {
     internal static class LicenseAccess
@@ -19,7 +24,7 @@ namespace App.Core
     }
     internal class LicenseGuard
     {            
-        private static LicenseManager2 currentLicense=null;
+        internal static LicenseManager2 currentLicense=null;
 
         internal delegate void StateChangedHandler();
 
@@ -152,7 +157,7 @@ namespace App.Core
                 {
                     // Any exception here, including a type-load failure in GetTypes, is swallowed
                     // so that licence checks are never interrupted by a hook.
-                    System.Type[] types = System.Type.GetTypeFromHandle(ModuleHandleResolver.GetTypeHandle(33554655)).Assembly.GetTypes();
+                    System.Type[] types = typeof(LicenseGuard).Assembly.GetTypes();
                     for (int typeIndex = 0; typeIndex < types.Length; typeIndex++)
                     {
                         object[] attributes = types[typeIndex].GetCustomAttributes(false);
@@ -248,7 +253,7 @@ namespace App.Core
                 // constructor sets it.
                 if (!isLocked && !isInvalid)
                 {
-                    new DataClient().dsv(System.ComponentModel.LicenseManager.CurrentContext, System.Type.GetTypeFromHandle(ModuleHandleResolver.GetTypeHandle(33554689)), null, true, false, false, false, "", "", null, false, false, false);
+                    new DataClient().dsv(System.ComponentModel.LicenseManager.CurrentContext, typeof(LicenseGuard), null, true, false, false, false, "", "", null, false, false, false);
                     CheckObfuscationAttributes();
                 }
                 return currentLicense;
@@ -286,7 +291,7 @@ namespace App.Core
                 if (context != null)
                 {
                     // The saved key is stored as Base64 because SetSavedLicenseKey takes a string.
-                    context.SetSavedLicenseKey(System.Type.GetTypeFromHandle(ModuleHandleResolver.GetTypeHandle(33554648)), System.Convert.ToBase64String(licenseKey));
+                    context.SetSavedLicenseKey(typeof(LicenseGuard), System.Convert.ToBase64String(licenseKey));
                 }
             }
             catch
@@ -338,7 +343,7 @@ namespace App.Core
             {
                 // Both overloads load under the same lock as GetCurrentLicense, then run the same
                 // marker scan and notifications.
-                new DataClient().dsv(System.ComponentModel.LicenseManager.CurrentContext, System.Type.GetTypeFromHandle(ModuleHandleResolver.GetTypeHandle(33554692)), null, true, true, false, false, "", licenseText, null, false, false, false);
+                new DataClient().dsv(System.ComponentModel.LicenseManager.CurrentContext, typeof(LicenseGuard), null, true, true, false, false, "", licenseText, null, false, false, false);
                 CheckObfuscationAttributes();
             }
         }
@@ -348,7 +353,7 @@ namespace App.Core
         {
             lock (DataClient.dpl)
             {
-                new DataClient().dsv(System.ComponentModel.LicenseManager.CurrentContext, System.Type.GetTypeFromHandle(ModuleHandleResolver.GetTypeHandle(33554692)), null, true, true, false, false, "", "", licenseKey, false, false, false);
+                new DataClient().dsv(System.ComponentModel.LicenseManager.CurrentContext, typeof(LicenseGuard), null, true, true, false, false, "", "", licenseKey, false, false, false);
                 CheckObfuscationAttributes();
             }
         }
