@@ -24,7 +24,7 @@ namespace Colors
         {
             // && binds tighter than ||, so this reads (Advanced and transferable) or Full or
             // evaluation.
-            return LicenseChecker2.FallbackInstance.PrimaryTier == LicenseTier.Advanced && LicenseChecker2.FallbackInstance.IsTransferable || LicenseChecker2.FallbackInstance.PrimaryTier == LicenseTier.Full || LicenseChecker2.FallbackInstance.IsEvaluation;
+            return LicenseChecker2.FallbackInstance.PrimaryTier == LicenseTier.Advanced && LicenseChecker2.FallbackInstance.IsTransferable || LicenseChecker2.FallbackInstance.PrimaryTier == LicenseTier.flatbedCamera || LicenseChecker2.FallbackInstance.IsEvaluation;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -35,7 +35,7 @@ namespace Colors
             // runs.
             if (!StringTable.dnp(12))
             {
-                if (li.PrimaryTier == LicenseTier.Basic)
+                if (li.PrimaryTier == LicenseTier.feeder)
                 {
                     return MessageStrings.LocalizedText31182 + li.DaysUsed.ToString() + StringTable.dnq(9072) + MessageStrings.LocalizedText31216;
                 }
@@ -65,7 +65,7 @@ namespace Colors
 
             // Full tier, or a transferable evaluation, gets the fixed status text; everything else
             // falls back to the days-used text.
-            if (li.PrimaryTier == LicenseTier.Full || li.IsTransferable && li.IsEvaluation)
+            if (li.PrimaryTier == LicenseTier.flatbedCamera || li.IsTransferable && li.IsEvaluation)
             {
                 return MessageStrings.LocalizedText31396;
             }

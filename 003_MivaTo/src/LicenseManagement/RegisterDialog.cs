@@ -10,6 +10,7 @@ using System.Windows.Forms;
 using Diagnostics2;
 using Licensing;
 using Localization;
+using StringTable = Localization.StringTable;
 
 
 namespace LicenseManagement
@@ -480,7 +481,7 @@ namespace LicenseManagement
 					SetCounts(licensed, used);
 					// The caller's flag is cleared only for a Rejected binding. Any other
 					// non-valid tier that produces a message still sets it.
-					canContinue = binding.Tier != LicenseChecker.ValidationStatus.Rejected;
+					canContinue = binding.Tier != LicenseChecker.ValidationStatus.NotRegistered;
 					return false;
 				}
 				used = binding.LinkCode;
@@ -539,11 +540,11 @@ namespace LicenseManagement
 		{
 			this.buttonBuy.Show();
 			this.licenseInfoListView.Items.Clear();
-			this.labelLicenseDays.Text = LicenseChecker2.RegistrationKey;
+			this.labelLicenseDays.Text = LicenseChecker2.AppVersion;
 			bool valid = LicenseChecker2.IsLicenseValid();
 			this.buttonActivate.Visible = false;
 			machineId = getMachineId();
-			license = LicenseChecker.BuildLicenseKey(LicenseChecker.GetMachineSid(), m_nameID, LicenseChecker2.RegistrationKey.Replace(StringTable.GetString(10930), ""));
+			license = LicenseChecker.BuildLicenseKey(LicenseChecker.GetMachineSid(), m_nameID, LicenseChecker2.AppVersion.Replace(StringTable.GetString(10930), ""));
 			this.licenseTextBox.Text = license;
 			this.RecompileDateString();
 
@@ -588,7 +589,7 @@ namespace LicenseManagement
 				UsageHistory history = LicenseChecker.LoadLicenseData(m_nameID, "");
 				if (history == null)
 				{
-					this.labelStatus.Text = Constants.GetNoLicenseText(m_nameID) + GetStatusSuffix();
+					this.labelStatus.Text = Constants.GetInstallErrorText(m_nameID) + GetStatusSuffix();
 					return;
 				}
 				if (!LicenseChecker.ValidateLicense(history, ref message, m_nameID, ref LicenseChecker2.ActiveLicense, ref daysLeft))
@@ -605,7 +606,7 @@ namespace LicenseManagement
 				UsageHistory usage = LicenseChecker.LoadLicenseData(m_nameID, "");
 				if (usage == null)
 				{
-					this.labelStatus.Text = Constants.GetNoLicenseText(m_nameID) + GetStatusSuffix();
+					this.labelStatus.Text = Constants.GetInstallErrorText(m_nameID) + GetStatusSuffix();
 					return;
 				}
 				LicenseChecker.CheckTrialPeriod(usage, LicenseChecker2.ActiveLicense, ref message, m_nameID, ref daysLeft, true);
@@ -638,7 +639,7 @@ namespace LicenseManagement
 		{
 			this.buttonBuy.Show();
 			this.licenseInfoListView.Items.Clear();
-			this.labelLicenseDays.Text = LicenseChecker2.RegistrationKey;
+			this.labelLicenseDays.Text = LicenseChecker2.AppVersion;
 
 			bool valid = false;
 			if (!Constants.IsNetworkEdition(m_nameID))
@@ -658,7 +659,7 @@ namespace LicenseManagement
 			if (Constants.IsNetworkEdition(m_nameID))
 				license = machineId;
 			else
-				license = LicenseChecker.BuildLicenseKey(LicenseChecker.GetMachineSid(), m_nameID, LicenseChecker2.RegistrationKey.Replace(StringTable.GetString(10930), ""));
+				license = LicenseChecker.BuildLicenseKey(LicenseChecker.GetMachineSid(), m_nameID, LicenseChecker2.AppVersion.Replace(StringTable.GetString(10930), ""));
 			// The machine id is shown first. Later branches may swap it for the built license key.
 			this.licenseTextBox.Text = machineId;
 			PopulateLicenseInfoListView();
@@ -810,7 +811,7 @@ namespace LicenseManagement
 				}
 
 				ProductSettings settings = LicenseChecker.ParseLicense(pairs, ref errMsg);
-				if (settings.Transport == ProductSettings.ConnectionKind.Unsupported)
+				if (settings.Transport == ProductSettings.ConnectionKind.Invalid)
 				{
 					MessageService.Show(errMsg, ProductNameStr, MessageBoxButtons.OK, MessageBoxIcon.Hand, MessageBoxDefaultButton.Button1);
 					return;
@@ -819,7 +820,7 @@ namespace LicenseManagement
 				ProductSettings.ConnectionKind state = LicenseChecker.EvaluateLicenseStatus(settings, ref errMsg, m_nameID);
 				// Only Direct or Proxy results run the installer. Other results show errMsg, or a
 				// description of the state when errMsg is empty.
-				if (state == ProductSettings.ConnectionKind.Direct || state == ProductSettings.ConnectionKind.Proxy)
+				if (state == ProductSettings.ConnectionKind.Licensed || state == ProductSettings.ConnectionKind.TrialActive)
 				{
 					Process installer = new Process();
 					installer.StartInfo.Arguments = StringTable.GetString(37432) + path + StringTable.GetString(48166) + ProductNameStr;

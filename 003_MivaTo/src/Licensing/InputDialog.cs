@@ -16,6 +16,13 @@ namespace Licensing
         private System.Windows.Forms.Button btnOK;
         private System.Windows.Forms.GroupBox gbMustSupply;
 
+        public InputDialog(int appCode, string appName)
+        {
+            InitializeComponent();
+            this.appCode = appCode;
+            this.appName = appName;
+        }
+
         /// <summary>
         /// Blank or whitespace-only input is rejected before any registration attempt; the dialog
         /// closes only when registration succeeds.
@@ -24,7 +31,7 @@ namespace Licensing
         {
             if (string.IsNullOrEmpty(this.tbTransactionID.Text.Trim()))
             {
-                MessageService.ddm(Localization.StringTable.dnq(46652), this.appName, MessageBoxButtons.OK, MessageBoxIcon.Exclamation, MessageBoxDefaultButton.Button1);
+                MessageService.Show(Localization.StringTable.dnq(46652), this.appName, MessageBoxButtons.OK, MessageBoxIcon.Exclamation, MessageBoxDefaultButton.Button1);
                 return;
             }
 
@@ -32,13 +39,13 @@ namespace Licensing
             // unchanged.
             if (LicenseChecker2.TryRegisterKey(tbTransactionID.Text, this.appCode))
             {
-                MessageService.ddm(Localization.StringTable.dnq(46724) + this.appName, this.appName, MessageBoxButtons.OK, MessageBoxIcon.Asterisk, MessageBoxDefaultButton.Button1);
+                MessageService.Show(Localization.StringTable.dnq(46724) + this.appName, this.appName, MessageBoxButtons.OK, MessageBoxIcon.Asterisk, MessageBoxDefaultButton.Button1);
                 this.Close();
             }
             else
             {
                 // On failure the dialog stays open so the user can correct the code and retry.
-                MessageService.ddm(Localization.StringTable.dnq(46792), this.appName, MessageBoxButtons.OK, MessageBoxIcon.Asterisk, MessageBoxDefaultButton.Button1);
+                MessageService.Show(Localization.StringTable.dnq(46792), this.appName, MessageBoxButtons.OK, MessageBoxIcon.Asterisk, MessageBoxDefaultButton.Button1);
             }
         }
 

@@ -15,7 +15,7 @@ namespace Licensing
 
         private void ItemListForm_Load(object sender, EventArgs e)
         {
-            foreach (string item in KeyHelper.dmc(this.appCode).dlx)
+            foreach (string item in KeyHelper.GetKeyInfo(this.appCode).Languages)
             {
                 this.lb.Items.Add(item);
             }

@@ -1277,7 +1277,7 @@ namespace Licensing
 			// 15, day 10 leaves 5 days, day 15 is still accepted with 0, and day 16 is expired.
 			if (DateTime.Today.CompareTo(startDate.AddDays((double)settings.PortNumber)) > 0)
 			{
-				message = Constants.FormatProductText(product, StringTable.TextValue29);
+				message = Constants.FormatMessage(product, StringTable.TextValue29);
 				return false;
 			}
 			daysLeft = startDate.AddDays((double)settings.PortNumber).Subtract(DateTime.Today).Days;

@@ -63,14 +63,14 @@ namespace Licensing
                 errorCode = 0;
                 Diagnostics2.Logger.GetInstance().Write(Localization.StringTable.GetString(55362), Diagnostics2.LogLevel.Info);
                 settings = null;
-                if (!Constants.IsServiceMode(context))
+                if (!Constants.IsNetworkEdition(context))
                 {
                     settings = LicenseChecker.CreateDefaultSettings();
                 }
                 Diagnostics2.Logger.GetInstance().Write(Localization.StringTable.GetString(55394), Diagnostics2.LogLevel.Info);
                 // In silent mode the key file check is skipped. Otherwise error 16 is reported
                 // with the install text and every other code with the access text.
-                if (!Constants.IsSilentMode(context) && !LicenseChecker.CheckKeyFile(context, ref errorCode))
+                if (!Constants.IsEvaluationBuild(context) && !LicenseChecker.CheckKeyFile(context, ref errorCode))
                 {
                     if (errorCode == 16)
                     {
@@ -84,7 +84,7 @@ namespace Licensing
                 }
                 Diagnostics2.Logger.GetInstance().Write(Localization.StringTable.GetString(55446), Diagnostics2.LogLevel.Info);
                 history = null;
-                if (!Constants.IsServiceMode(context))
+                if (!Constants.IsNetworkEdition(context))
                 {
                     Diagnostics2.Logger.GetInstance().Write(Localization.StringTable.GetString(55482), Diagnostics2.LogLevel.Info);
                     if (!LicenseChecker.CheckFileAccess(context, ref errorCode))
@@ -118,7 +118,7 @@ namespace Licensing
                 filesChanged = false;
                 // Service mode never validates files. filesValid stays false, so the trial path
                 // below is always taken there.
-                if (Constants.IsServiceMode(context))
+                if (Constants.IsNetworkEdition(context))
                 {
                     filesValid = false;
                 }
@@ -186,7 +186,7 @@ namespace Licensing
             // the fallback activation path, others use EnsureRegistered.
             if (!showDialog)
             {
-                if (Constants.IsServiceMode(context))
+                if (Constants.IsNetworkEdition(context))
                 {
                     if (!TryActivate(context, store))
                     {
@@ -309,7 +309,7 @@ namespace Licensing
             {
                 InitializeLicense(context);
             }
-            if (Constants.IsSilentMode(context) && IsLicenseValid(FallbackInstance))
+            if (Constants.IsEvaluationBuild(context) && IsLicenseValid(FallbackInstance))
             {
                 return false;
             }

@@ -286,7 +286,16 @@ namespace Licensing
                 feeder = 1,
                 duplex = 8,
                 flatbedCamera = 7,
-                callback = 5
+                callback = 5,
+                // The tiers the licence scheme's dialogs and checks name besides these.
+                Site = 9,
+                Professional = 10,
+                Personal = 11,
+                Enterprise = 12,
+                Oem = 13,
+                Subscription = 14,
+                Standard = 15,
+                Advanced = 16
             }
         }
     }

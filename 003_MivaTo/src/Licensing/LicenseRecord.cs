@@ -214,7 +214,7 @@ namespace Licensing
             }
             if (this.PrimaryTier == LicenseReader.LicenseFlags.LicenseTier.feeder)
             {
-                return Constants.dkn(context, StringTable.TextValue46 + this.DaysUsed.ToString() + Localization.StringTable.dnq(9072) + StringTable.TextValue47);
+                return Constants.FormatMessage(context, StringTable.TextValue46 + this.DaysUsed.ToString() + Localization.StringTable.dnq(9072) + StringTable.TextValue47);
             }
             if (this.IsLifetime && this.IsTransferable)
             {

@@ -15,6 +15,14 @@ namespace Licensing
         private System.Windows.Forms.TextBox tbLicensee;
         private System.Windows.Forms.Button btnExactRegFile;
 
+        public MainForm(string license, string machineId, int appCode)
+        {
+            InitializeComponent();
+            this.appCode = appCode;
+            this.tbTransactionID.Text = license;
+            this.tbLicensee.Text = machineId;
+        }
+
         private void btnExactRegFile_Click(object sender, EventArgs e)
         {
             ItemListForm dialog = new ItemListForm(appCode);

@@ -19,7 +19,7 @@ namespace Messages
       // debug is set by TryValidateFiles and selects whether full validation is tried before the
       // trial check.
       bool debug = false;
-      if (!Constants.dlm(5) && LicenseChecker.TryValidateFiles(ref debug, 5))
+      if (!Constants.IsNetworkEdition(5) && LicenseChecker.TryValidateFiles(ref debug, 5))
         return ValidateLicenseData(debug);
       return CheckRegistration();
     }
@@ -44,13 +44,13 @@ namespace Messages
       if (LicenseChecker2.FallbackInstance == null)
         LicenseChecker2.InitializeLicense(5);
       // A valid license under this condition is rejected outright, before its tier is looked at.
-      if (Constants.dln(5) && LicenseChecker2.IsLicenseValid(LicenseChecker2.FallbackInstance))
+      if (Constants.IsEvaluationBuild(5) && LicenseChecker2.IsLicenseValid(LicenseChecker2.FallbackInstance))
         return false;
-      LicenseReader.LicenseFlags.LicenseTier tier = LicenseChecker2.FallbackInstance.cxr;
+      LicenseReader.LicenseFlags.LicenseTier tier = LicenseChecker2.FallbackInstance.PrimaryTier;
       if (tier == LicenseReader.LicenseFlags.LicenseTier.Enterprise)
         return true;
       // Standard only passes when the extra flag cxx is set; Enterprise and Site pass without it.
-      if (tier == LicenseReader.LicenseFlags.LicenseTier.Standard && LicenseChecker2.FallbackInstance.cxx)
+      if (tier == LicenseReader.LicenseFlags.LicenseTier.Standard && LicenseChecker2.FallbackInstance.IsTransferable)
         return true;
       return tier == LicenseReader.LicenseFlags.LicenseTier.Site;
     }
@@ -62,7 +62,7 @@ namespace Messages
       {
         // Any exception here, such as a missing entry or a null instance, is swallowed, so the
         // license counts as not blocked.
-        if (LicenseChecker2.FallbackInstance.cxo[StringTable.dnq(9162)].ToString().ToLower().Contains(StringTable.dnq(9176)))
+        if (LicenseChecker2.FallbackInstance.Properties[StringTable.dnq(9162)].ToString().ToLower().Contains(StringTable.dnq(9176)))
           return true;
       }
       catch
@@ -118,9 +118,9 @@ namespace Messages
           // Access code 4 gets a different message prefix; every failure code is appended to the
           // text shown.
           if (info == 4)
-            MessageService.ddm(Constants.dlk(5) + StringTable.dnq(26760) + info, StringTable.dnq(26790), MessageBoxButtons.OK, MessageBoxIcon.Hand, MessageBoxDefaultButton.Button1);
+            MessageService.Show(Constants.GetInstallErrorText(5) + StringTable.dnq(26760) + info, StringTable.dnq(26790), MessageBoxButtons.OK, MessageBoxIcon.Hand, MessageBoxDefaultButton.Button1);
           else
-            MessageService.ddm(Constants.dll(5) + StringTable.dnq(26760) + info, StringTable.dnq(26790), MessageBoxButtons.OK, MessageBoxIcon.Hand, MessageBoxDefaultButton.Button1);
+            MessageService.Show(Constants.GetAccessErrorText(5) + StringTable.dnq(26760) + info, StringTable.dnq(26790), MessageBoxButtons.OK, MessageBoxIcon.Hand, MessageBoxDefaultButton.Button1);
           return false;
         }
         Logger.GetInstance().Write(StringTable.dnq(26822), LogLevel.Info);
@@ -131,7 +131,7 @@ namespace Messages
         return true;
       Logger.GetInstance().Write(StringTable.dnq(26910), LogLevel.Info);
       // A null history is reported with the fixed code 128, not an access code.
-      MessageService.ddm(Constants.dlk(5) + StringTable.dnq(26996) + 128, StringTable.dnq(26790), MessageBoxButtons.OK, MessageBoxIcon.Hand, MessageBoxDefaultButton.Button1);
+      MessageService.Show(Constants.GetInstallErrorText(5) + StringTable.dnq(26996) + 128, StringTable.dnq(26790), MessageBoxButtons.OK, MessageBoxIcon.Hand, MessageBoxDefaultButton.Button1);
       return false;
     }
 
@@ -139,7 +139,7 @@ namespace Messages
     internal static string GetScannerName()
     {
       bool debug = false;
-      if (!Constants.dlm(5) && LicenseChecker.TryValidateFiles(ref debug, 5))
+      if (!Constants.IsNetworkEdition(5) && LicenseChecker.TryValidateFiles(ref debug, 5))
         return ScannerHelper.GetNameFromLicense(debug);
       return ScannerHelper.GetNameFromLicenseEntries();
     }
@@ -193,12 +193,12 @@ namespace Messages
         return StringTable.dnq(17590);
       // Entries are scanned in stored order and the first key that matches returns its value; keys
       // containing the marker are skipped even if they would match.
-      for (int index = 0; index < LicenseChecker2.FallbackInstance.cxo.Count; index++)
+      for (int index = 0; index < LicenseChecker2.FallbackInstance.Properties.Count; index++)
       {
-        string key = LicenseChecker2.FallbackInstance.cxo.Keys[index];
+        string key = LicenseChecker2.FallbackInstance.Properties.Keys[index];
         if (key.Contains(StringTable.dnq(9118)))
           continue;
-        string str = LicenseChecker2.FallbackInstance.cxo.Values[index];
+        string str = LicenseChecker2.FallbackInstance.Properties.Values[index];
         if (key.ToLower().Equals(StringTable.dnq(27058)))
           return str;
       }

@@ -12,7 +12,7 @@ namespace Startup
             bool alreadyResetTrialDays = false;
             // The dialog gets true only when the first check fails and the file validation
             // succeeds; the reset flag it returns is not used here.
-            return new RegistrationDialog(!Constants.dlm(5) && LicenseChecker.TryValidateFiles(ref alreadyResetTrialDays, 5));
+            return new RegistrationDialog(!Constants.IsNetworkEdition(5) && LicenseChecker.TryValidateFiles(ref alreadyResetTrialDays, 5));
         }
     }
 }

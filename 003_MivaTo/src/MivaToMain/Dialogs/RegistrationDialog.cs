@@ -167,7 +167,7 @@ namespace MivaToMain.Dialogs
         {
             try
             {
-                Constants.dkx(5);
+                Constants.GetInstallFolder(5);
                 OpenFileDialog openFilePath = new OpenFileDialog();
                 string desktopPath = System.Environment.GetFolderPath(Environment.SpecialFolder.Desktop);
                 openFilePath.InitialDirectory = desktopPath;
@@ -199,7 +199,7 @@ namespace MivaToMain.Dialogs
                     System.Threading.Thread.Sleep(100);
                 }
                 runLicense.Join();
-                string appPath = Constants.dkx(5);
+                string appPath = Constants.GetInstallFolder(5);
                 if (string.IsNullOrEmpty(licenseKey))
                 {
                     return;
@@ -250,7 +250,7 @@ namespace MivaToMain.Dialogs
             {
                 if (history == null)
                 {
-                    pageView.TitleText = Constants.dlk(5) + getTitleSuffix();
+                    pageView.TitleText = Constants.GetInstallErrorText(5) + getTitleSuffix();
                     return;
                 }
                 if (!LicenseChecker.ValidateLicense(history, ref message, 5, ref settings, ref remaining))
@@ -265,7 +265,7 @@ namespace MivaToMain.Dialogs
                 UsageHistory currentHistory = LicenseChecker.LoadLicenseData(5, "");
                 if (currentHistory == null)
                 {
-                    pageView.TitleText = Constants.dlk(5) + getTitleSuffix();
+                    pageView.TitleText = Constants.GetInstallErrorText(5) + getTitleSuffix();
                     return;
                 }
                 LicenseChecker.CheckTrialPeriod(currentHistory, settings, ref message, 5, ref remaining, true);
@@ -294,13 +294,13 @@ namespace MivaToMain.Dialogs
                     return;
                 }
                 ProductSettings settings = LicenseChecker.ParseLicense(fields, ref message);
-                if (settings.Transport == ProductSettings.ConnectionKind.Disabled)
+                if (settings.Transport == ProductSettings.ConnectionKind.Invalid)
                 {
                     TwMessageBox.Show(message, "MivaTo", MessageBoxButtons.OK, MessageBoxIcon.Hand, MessageBoxDefaultButton.Button1);
                     return;
                 }
                 ProductSettings.ConnectionKind status = LicenseChecker.EvaluateLicenseStatus(settings, ref message, 5);
-                if (status == ProductSettings.ConnectionKind.Online || status == ProductSettings.ConnectionKind.Offline)
+                if (status == ProductSettings.ConnectionKind.Licensed || status == ProductSettings.ConnectionKind.TrialActive)
                 {
                     Process activation = new Process();
                     activation.StartInfo.Arguments = Strings.dnq(37432) + fileName + Strings.dnq(37438);
@@ -355,9 +355,9 @@ namespace MivaToMain.Dialogs
         private string getTitleSuffix()
         {
             string suffix = "";
-            if (Constants.dln(5))
+            if (Constants.IsEvaluationBuild(5))
             {
-                if (Constants.dlm(5))
+                if (Constants.IsNetworkEdition(5))
                 {
                     suffix = Strings.dnq(37510) + LicenseStrings.TextValue58;
                 }
@@ -366,7 +366,7 @@ namespace MivaToMain.Dialogs
                     suffix = Strings.dnq(37510) + LicenseStrings.TextValue59;
                 }
             }
-            else if (Constants.dlm(5))
+            else if (Constants.IsNetworkEdition(5))
             {
                 suffix = Strings.dnq(37510) + LicenseStrings.TextValue60;
             }
@@ -390,12 +390,12 @@ namespace MivaToMain.Dialogs
             keyTextBox.Text = code;
             pageView.TitleText = ScanStatus.GetStatusText();
             LicenseRecord license = LicenseChecker2.FallbackInstance;
-            if (license.PrimaryTier == LicenseReader.LicenseFlags.LicenseTier.Expired)
+            if (license.PrimaryTier == LicenseReader.LicenseFlags.LicenseTier.Personal)
             {
                 pageView.SetHeaderBackgroundColor(Color.Red);
                 return;
             }
-            if (license.PrimaryTier == LicenseReader.LicenseFlags.LicenseTier.Pending)
+            if (license.PrimaryTier == LicenseReader.LicenseFlags.LicenseTier.Professional)
             {
                 if (!license.IsTransferable)
                 {
@@ -463,8 +463,8 @@ namespace MivaToMain.Dialogs
             {
                 message = LicenseStrings.TextValue42;
             }
-            else if (license.PrimaryTier == LicenseReader.LicenseFlags.LicenseTier.Upgrade
-                || (license.PrimaryTier == LicenseReader.LicenseFlags.LicenseTier.Pending && license.IsTransferable))
+            else if (license.PrimaryTier == LicenseReader.LicenseFlags.LicenseTier.Site
+                || (license.PrimaryTier == LicenseReader.LicenseFlags.LicenseTier.Professional && license.IsTransferable))
             {
                 Process activation = new Process();
                 activation.StartInfo.Arguments = Strings.dnq(37432) + fileName + Strings.dnq(37560);
@@ -481,19 +481,19 @@ namespace MivaToMain.Dialogs
                     LicenseChecker2.ActiveLicense = null;
                 }
             }
-            else if (license.PrimaryTier == LicenseReader.LicenseFlags.LicenseTier.Expired)
+            else if (license.PrimaryTier == LicenseReader.LicenseFlags.LicenseTier.Personal)
             {
-                message = Constants.dkn(5, LicenseStrings.TextValue62);
+                message = Constants.FormatMessage(5, LicenseStrings.TextValue62);
             }
-            else if (license.PrimaryTier == LicenseReader.LicenseFlags.LicenseTier.WrongMachine)
+            else if (license.PrimaryTier == LicenseReader.LicenseFlags.LicenseTier.Enterprise)
             {
                 message = LicenseStrings.TextValue63;
             }
-            else if (license.PrimaryTier == LicenseReader.LicenseFlags.LicenseTier.Revoked)
+            else if (license.PrimaryTier == LicenseReader.LicenseFlags.LicenseTier.Oem)
             {
                 message = LicenseStrings.TextValue64;
             }
-            else if (license.PrimaryTier == LicenseReader.LicenseFlags.LicenseTier.Corrupted)
+            else if (license.PrimaryTier == LicenseReader.LicenseFlags.LicenseTier.Subscription)
             {
                 message = LicenseStrings.TextValue65;
             }
@@ -515,10 +515,10 @@ namespace MivaToMain.Dialogs
         {
             if (!FeatureGate.dex())
             {
-                TwMessageBox.Show(LicenseStrings.TextValue69, Constants.dkw(5), MessageBoxButtons.OK, MessageBoxIcon.Exclamation, MessageBoxDefaultButton.Button1);
+                TwMessageBox.Show(LicenseStrings.TextValue69, Constants.GetProductName(5), MessageBoxButtons.OK, MessageBoxIcon.Exclamation, MessageBoxDefaultButton.Button1);
                 return;
             }
-            InfoDialog infoDialog = new InfoDialog(5, Constants.dkw(5));
+            InfoDialog infoDialog = new InfoDialog(5, Constants.GetProductName(5));
             infoDialog.ShowDialog();
         }
 
