@@ -279,18 +279,18 @@ namespace Colors {
             // The offset is scaled from 0..255 onto the 0..1 range the colour matrix uses; the
             // last row adds it to red, green and blue.
             float value = ((float)offset / 255);
-            ColorMatrixFilter filter = new ColorMatrixFilter();
+            MivaTo.CustomColorMatrix filter = new MivaTo.CustomColorMatrix();
 
-            filter.SetColorMatrix(
+            filter.Matrix =
                 new float[][]
                 {
                 new[]{1f, 0f, 0f, 0f, 0f},
                 new[]{0f, 1f, 0f, 0f, 0f},
                 new[]{0f, 0f, 1f, 0f, 0f},
                 new[] {0f, 0f, 0f, 1f, 0f},
-                new[]{value, value, value, 1f, 1f}});
+                new[]{value, value, value, 1f, 1f}};
 
-            return filter.ApplyColorMatrix(bitmap);
+            return filter.Apply(bitmap);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]

@@ -19,6 +19,15 @@ namespace Colors
 
         private object _StepSize;
 
+        /// <summary>A range as the device gave it; its current value is set later.</summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public ScanRange(object minimum, object maximum, object step)
+        {
+            SetMinValue(minimum);
+            SetMaxValue(maximum);
+            SetStepSize(step);
+        }
+
         public object Value
         {
             [MethodImpl(MethodImplOptions.NoInlining)]

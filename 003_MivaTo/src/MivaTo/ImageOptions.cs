@@ -81,7 +81,7 @@ namespace MivaTo
             if (!isValueEqualType())
             {
                 string msg = "value object doesn't match action type";
-                throw new MivaToException(msg);
+                throw new m.ScanException(msg);
             }
             else
             {

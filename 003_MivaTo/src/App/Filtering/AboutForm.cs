@@ -15,6 +15,11 @@ namespace App.Filtering
         private LinkLabel platformLinkLabel;
         private BelreTo.Controls.TwLanguageComponent languageComponent;
 
+        public AboutForm()
+        {
+            InitializeComponent();
+        }
+
         private void CloseButton_Click(object sender, EventArgs e)
         {
             base.Close();
