@@ -41,6 +41,7 @@ namespace MivaTo
 
         private Bitmap mThumbnail;
         private Bitmap mBitmapImage;
+        private ColorInfo mColorInfo;
 
 
         public string ColorType
@@ -157,6 +158,40 @@ namespace MivaTo
         {
             get { return mBitmapImage; }
             set { mBitmapImage = value; }
+        }
+
+        /// <summary>
+        /// The colour settings (type and threshold) of this page. The object is kept, so a change
+        /// made on it is seen by every action that holds it.
+        /// </summary>
+        public object ColorInfo
+        {
+            get
+            {
+                if (mColorInfo == null)
+                {
+                    mColorInfo = new ColorInfo();
+                    mColorInfo.ColorType = mColorType;
+                    mColorInfo.Threshold = mThreshold;
+                }
+                return mColorInfo;
+            }
+        }
+
+        /// <summary>True until the page's first edit is committed, which records its actions.</summary>
+        public bool IsFirstLoad
+        {
+            get { return mActions.Count == 0; }
+        }
+
+        public bool Clean { get; set; }
+
+        public bool Split { get; set; }
+
+        /// <summary>The page's picture as it was loaded, before any edit.</summary>
+        public Image LoadImage(string tempFolder)
+        {
+            return ImageUtil.LoadPage(this, ConfigUtil.DefaultDocumentResolution);
         }
 
         public bool FromCamera

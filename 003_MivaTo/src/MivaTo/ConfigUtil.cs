@@ -150,6 +150,18 @@ namespace MivaTo
             }
         }
 
+        /// <summary>The document resolution until the config file says otherwise.</summary>
+        public const int DefaultDocumentResolution = 150;
+
+        /// <summary>The folder for the program's temporary files.</summary>
+        public string TempFolder
+        {
+            get
+            {
+                return Path.GetTempPath();
+            }
+        }
+
         /// <summary>
         /// The constructor that creates and reads the config file.
         /// </summary>
@@ -179,7 +191,7 @@ namespace MivaTo
                 Selection_y1 = 0;
                 Selection_y2 = 0;
                 DefaultTab = 1;
-                DocumentResolution = 150;
+                DocumentResolution = DefaultDocumentResolution;
 
                 string[] lines = File.ReadAllLines(GetConfigFilePath());
                 foreach (string line in lines)

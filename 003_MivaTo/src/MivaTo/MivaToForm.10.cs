@@ -13,21 +13,21 @@ namespace MivaTo
         #region "Methods"
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        private void SetControlsEnabled(Boolean state)
+        private void tg(Boolean state)
         {
-            this.gh.Enabled = state;
-            this.gi.Enabled = state;
-            this.gn.Enabled = state;
+            this.button1.Enabled = state;
+            this.button2.Enabled = state;
+            this.button3.Enabled = state;
             this.li.Enabled = state;
             this.lm.Enabled = state;
-            this.lk.Enabled = state;
+            this.button4.Enabled = state;
         }
 
         /// <summary>
         /// Function to initialize Camera.
         /// </summary>
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        private void StartCamera(int width = 0, int height = 0)
+        private void th(int width = 0, int height = 0)
         {
             // The whole start sequence runs only when this check passes; otherwise the call does
             // nothing.
@@ -42,9 +42,9 @@ namespace MivaTo
                     message[3] = height;
                     Console.WriteLine(string.Concat(message));
 
-                    this.gi.Enabled = true;
-                    this.gh.Enabled = false;
-                    this.gn.Enabled = true;
+                    this.button2.Enabled = true;
+                    this.button1.Enabled = false;
+                    this.button3.Enabled = true;
 
                     Camera camera = (Camera)this.li.SelectedItem;
                     Helper.WriteLine(j.bg.aje(17922));
@@ -85,7 +85,7 @@ namespace MivaTo
                     this.ml.Camera.Fps = 20;
                     this.ml.NewFrame += new Action<IFrameSource, Frame, double>(this.OnNewFrame);
                     Console.WriteLine(j.bg.aje(18328));
-                    this.gg.Paint += new PaintEventHandler(this.OnPreviewPaint);
+                    this.pictureBox1.Paint += new PaintEventHandler(this.OnPreviewPaint);
                     this.ml.StartFrameCapture();
                     Console.WriteLine(j.bg.aje(18364));
 
@@ -127,7 +127,7 @@ namespace MivaTo
             // handled twice.
             Size size = this.ParseResolution(this.lm.SelectedItem.ToString());
             this.StopCamera();
-            this.StartCamera(size.Width, size.Height);
+            this.th(size.Width, size.Height);
         }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
@@ -147,7 +147,7 @@ namespace MivaTo
         }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        private void ReleaseCamera()
+        private void tl()
         {
             mo.fh(j.bg.aje(18562));
             if (this.ml != null)
@@ -158,7 +158,7 @@ namespace MivaTo
                 // to.
                 this.ml.Camera.Dispose();
                 this.SetFrameSource(null);
-                this.gg.Paint -= new PaintEventHandler(this.OnPreviewPaint);
+                this.pictureBox1.Paint -= new PaintEventHandler(this.OnPreviewPaint);
             }
         }
 
@@ -180,7 +180,7 @@ namespace MivaTo
             // Only the latest frame is kept; painting reads it later on the UI thread, and
             // Invalidate queues that repaint rather than drawing here.
             mm = (Bitmap)frame.Image;
-            this.gg.Invalidate();
+            this.pictureBox1.Invalidate();
         }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
@@ -195,7 +195,7 @@ namespace MivaTo
         }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        private void ResizePreview()
+        private void tp()
         {
             try
             {
@@ -203,12 +203,12 @@ namespace MivaTo
                 int height = this.ml.Camera.CaptureHeight;
                 int width = this.ml.Camera.CaptureWidth;
                 Size size = this.FitPreviewSize(width, height);
-                this.gg.Height = size.Height;
+                this.pictureBox1.Height = size.Height;
                 // Height and Width are set one at a time and then Size sets both together; any
                 // failure, such as no active frame source, is swallowed so resizing never
                 // interrupts the caller.
-                this.gg.Width = size.Width;
-                this.gg.Size = size;
+                this.pictureBox1.Width = size.Width;
+                this.pictureBox1.Size = size;
             }
             catch
             {
@@ -248,16 +248,16 @@ namespace MivaTo
         {
             mo.fh(string.Concat(j.bg.aje(18660), stopped.ToString()));
             // Start is enabled only while stopped; stop and settings only while running.
-            this.gh.Enabled = stopped;
-            this.gi.Enabled = !stopped;
-            this.gn.Enabled = !stopped;
+            this.button1.Enabled = stopped;
+            this.button2.Enabled = !stopped;
+            this.button3.Enabled = !stopped;
         }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         private void StopCamera()
         {
             mo.fh(j.bg.aje(18722));
-            this.ReleaseCamera();
+            this.tl();
             this.UpdateCameraButtons(true);
         }
 
@@ -318,12 +318,12 @@ namespace MivaTo
             // The combo box handler is detached before its data source is bound by the worker
             // thread.
             vm(true);
-            this.jk.SelectedIndexChanged -= new EventHandler(this.ul);
+            this.jk.SelectedIndexChanged -= new EventHandler(this.refreshButton_Click);
             ayq(this, bjr());
             Atalasoft.EZTwain.EZTwain.UniversalLicense(j.bg.aje(18834), 0);
             Atalasoft.EZTwain.EZTwain.SetAppTitle(j.bg.aje(18864));
-            this.hd.Enabled = true;
-            this.mn = new m.az(mo);
+            this.toolStripContainer1.Enabled = true;
+            this.mn = new Colors.DeviceOptions();
             // Source enumeration runs on a separate thread so the form stays responsive; every
             // control update from it goes through Invoke.
             this.mq = new Thread(new ThreadStart(this.LoadSourcesWorker));
@@ -344,20 +344,20 @@ namespace MivaTo
             this.jk.Invoke(new MethodInvoker(this.uu));
             // The state is set to connected before enumeration and reverted below if nothing is
             // found.
-            this.jk.Invoke(new ad(this.SetConnectionState), new object[] { true });
+            this.jk.Invoke(new ShowAutoCorrectation(this.SetConnectionState), new object[] { true });
 
-            this.mp = m.az.acl();
+            this.mp = Colors.DeviceOptions.ListSourceNames();
             // With no sources found the form is marked disconnected and the worker ends without
             // binding the list.
             if (this.mp.Count == 0)
             {
-                this.jk.Invoke(new ad(this.SetConnectionState), new object[] { false });
+                this.jk.Invoke(new ShowAutoCorrectation(this.SetConnectionState), new object[] { false });
                 this.jk.Invoke(new MethodInvoker(this.uv));
                 return;
             }
 
-            this.jk.Invoke(new ac(this.BindSourceList));
-            this.uj();
+            this.jk.Invoke(new RefreshControlsDelegate(this.BindSourceList));
+            this.selectDefaultSource();
             this.jk.Invoke(new MethodInvoker(this.uw));
         }
 
@@ -375,7 +375,7 @@ namespace MivaTo
         }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        private static void ConfigureTrackBar(m.av setting, TrackBar trackBar)
+        private static void ConfigureTrackBar(Colors.ScanRange setting, TrackBar trackBar)
         {
             mo.fh(j.bg.aje(18926));
 

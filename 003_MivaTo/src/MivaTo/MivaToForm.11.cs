@@ -10,7 +10,7 @@ namespace MivaTo
     {
         #region Scanning - Controls
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        private static void updateTrackControl(m.av rangeVal, ComboBox combobox)
+        private static void updateTrackControl(Colors.ScanRange rangeVal, ComboBox combobox)
         {
             vm(mo, j.bg.aje(18978));
             float minimum = float.Parse(bgy(rangeVal).ToString());
@@ -29,7 +29,7 @@ namespace MivaTo
             bbi(combobox, list);
         }
 
-        private static void setTrackBarRange(TrackBar trackBar, m.av rangeVal, int value)
+        private static void setTrackBarRange(TrackBar trackBar, Colors.ScanRange rangeVal, int value)
         {
             // Range bounds are cast to int, so fractional limits are truncated. For example, 0.5
             // to 255.9 becomes 0 to 255.
@@ -55,16 +55,16 @@ namespace MivaTo
                 int.TryParse(currentThreshold.ToString(), out threshold);
                 if (ayr(thresholdRange.GetType().Name, j.bg.aje(19116)))
                 {
-                    m.av rangeVal = (m.av)thresholdRange;
+                    Colors.ScanRange rangeVal = (Colors.ScanRange)thresholdRange;
                     bbq(rangeVal, threshold);
                     // This method runs on the loader thread, so every control change goes through
                     // Invoke. Invoke blocks until the UI thread has finished, so values captured
                     // in lambdas are set by the time the next line reads them.
-                    ji.Invoke(new MethodInvoker(() => setTrackBarRange(ji, rangeVal, threshold)));
+                    trackBar7.Invoke(new MethodInvoker(() => setTrackBarRange(trackBar7, rangeVal, threshold)));
                     return;
                 }
-                ji.Invoke(new MethodInvoker(ux));
-                ji.Invoke(new MethodInvoker(uy));
+                trackBar7.Invoke(new MethodInvoker(ux));
+                trackBar7.Invoke(new MethodInvoker(uy));
                 return;
             }
 
@@ -75,41 +75,41 @@ namespace MivaTo
             int.TryParse(currentContrast.ToString(), out contrast);
             if (ayr(bhd(contrastRange.GetType()), j.bg.aje(19130)))
             {
-                m.av rangeVal = (m.av)contrastRange;
+                Colors.ScanRange rangeVal = (Colors.ScanRange)contrastRange;
                 bbq(rangeVal, contrast);
-                lr.Invoke(new MethodInvoker(() => setTrackBarRange(lr, rangeVal, contrast)));
+                trackBar6.Invoke(new MethodInvoker(() => setTrackBarRange(trackBar6, rangeVal, contrast)));
             }
             else
             {
-                lr.Invoke(new MethodInvoker(uz));
-                lr.Invoke(new MethodInvoker(va));
-                lr.Invoke(new MethodInvoker(vb));
+                trackBar6.Invoke(new MethodInvoker(uz));
+                trackBar6.Invoke(new MethodInvoker(va));
+                trackBar6.Invoke(new MethodInvoker(vb));
             }
 
             int brightness = EZTwain.CONTAINER_CurrentValueInt(EZTwain.Get(4353));
             object brightnessRange = bhe(mn);
             if (ayr(bhd(brightnessRange.GetType()), j.bg.aje(19144)))
             {
-                m.av rangeVal = (m.av)brightnessRange;
+                Colors.ScanRange rangeVal = (Colors.ScanRange)brightnessRange;
                 bbq(rangeVal, brightness);
-                ja.Invoke(new MethodInvoker(() => setTrackBarRange(ja, rangeVal, brightness)));
+                trackBar8.Invoke(new MethodInvoker(() => setTrackBarRange(trackBar8, rangeVal, brightness)));
                 return;
             }
-            ja.Invoke(new MethodInvoker(vc));
-            ja.Invoke(new MethodInvoker(vd));
-            ja.Invoke(new MethodInvoker(ve));
+            trackBar8.Invoke(new MethodInvoker(vc));
+            trackBar8.Invoke(new MethodInvoker(vd));
+            trackBar8.Invoke(new MethodInvoker(ve));
         }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         private void checkboxGrayscaleOrBWBool(bool isBW)
         {
             vm(mo, baz(j.bg.aje(19158), isBW));
-            ji.Invoke(new MethodInvoker(() => ji.Visible = isBW));
-            jj.Invoke(new MethodInvoker(() => jj.Visible = isBW));
-            jf.Invoke(new MethodInvoker(() => jf.Visible = !isBW));
-            je.Invoke(new MethodInvoker(() => je.Visible = !isBW));
-            ja.Invoke(new MethodInvoker(() => ja.Visible = !isBW));
-            lr.Invoke(new MethodInvoker(() => lr.Visible = !isBW));
+            trackBar7.Invoke(new MethodInvoker(() => trackBar7.Visible = isBW));
+            label20.Invoke(new MethodInvoker(() => label20.Visible = isBW));
+            label17.Invoke(new MethodInvoker(() => label17.Visible = !isBW));
+            label18.Invoke(new MethodInvoker(() => label18.Visible = !isBW));
+            trackBar8.Invoke(new MethodInvoker(() => trackBar8.Visible = !isBW));
+            trackBar6.Invoke(new MethodInvoker(() => trackBar6.Visible = !isBW));
         }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
@@ -141,37 +141,37 @@ namespace MivaTo
                     js.Invoke(new MethodInvoker(() => js.SelectedIndex = index));
             }
 
-            var supportedPageSizes = mn.acc();
-            jm.Invoke(new MethodInvoker(() => jm.DataSource = supportedPageSizes));
+            var supportedPageSizes = mn.GetOptionNames();
+            comboBox5.Invoke(new MethodInvoker(() => comboBox5.DataSource = supportedPageSizes));
             int pageIndex = 0;
             // This re-applies whatever index binding the DataSource chose. If the list is empty
             // the index is -1 and is skipped.
-            jm.Invoke(new MethodInvoker(() => pageIndex = jm.SelectedIndex));
+            comboBox5.Invoke(new MethodInvoker(() => pageIndex = comboBox5.SelectedIndex));
             if (pageIndex > -1)
-                jm.Invoke(new MethodInvoker(() => jm.SelectedIndex = pageIndex));
+                comboBox5.Invoke(new MethodInvoker(() => comboBox5.SelectedIndex = pageIndex));
 
             object resolutions = bhf(mn);
             // A range-shaped capability fills the combo from min, max and step. Any other shape is
             // treated as a List<object> of discrete values.
             if (((string)bhd(resolutions.GetType())).Equals(j.bg.aje(19322)))
             {
-                m.av rangeVal = (m.av)resolutions;
+                Colors.ScanRange rangeVal = (Colors.ScanRange)resolutions;
                 bbq(rangeVal, EZTwain.GetXResolution());
-                jb.Invoke(new MethodInvoker(() => updateTrackControl(rangeVal, jb)));
+                comboBox4.Invoke(new MethodInvoker(() => updateTrackControl(rangeVal, comboBox4)));
             }
             else
             {
                 List<object> listVal = (List<object>)resolutions;
-                jb.Invoke(new MethodInvoker(() => jb.DataSource = listVal));
+                comboBox4.Invoke(new MethodInvoker(() => comboBox4.DataSource = listVal));
                 int resolutionIndex = 0;
                 // The match uses the string form of the current X resolution, so the list items
                 // must format the same way. If nothing matches, the selection is left alone.
-                jb.Invoke(new MethodInvoker(() => resolutionIndex = jb.FindStringExact(EZTwain.GetXResolution().ToString())));
+                comboBox4.Invoke(new MethodInvoker(() => resolutionIndex = comboBox4.FindStringExact(EZTwain.GetXResolution().ToString())));
                 if (resolutionIndex > -1)
-                    jb.Invoke(new MethodInvoker(() => jb.SelectedIndex = resolutionIndex));
+                    comboBox4.Invoke(new MethodInvoker(() => comboBox4.SelectedIndex = resolutionIndex));
             }
 
-            var supportedPixelTypes = mn.ace();
+            var supportedPixelTypes = mn.GetOptionLabels();
             jg.Invoke(new MethodInvoker(() => jg.DataSource = supportedPixelTypes));
             int colorIndex = 0;
             jg.Invoke(new MethodInvoker(() => colorIndex = jg.SelectedIndex));
@@ -187,11 +187,11 @@ namespace MivaTo
             updateRangeTrackBars(isBW);
 
             if (EZTwain.HasFeeder())
-                iy.Invoke(new MethodInvoker(vk));
+                checkBox5.Invoke(new MethodInvoker(vk));
             int numberOfImages = EZTwain.CONTAINER_CurrentValueInt(EZTwain.GetCurrent(1));
             // The page count is clamped into the NumericUpDown's bounds, because setting Value
             // outside them throws.
-            iw.Invoke(new MethodInvoker(() => iw.Value = Math.Max(iw.Minimum, Math.Min(iw.Maximum, numberOfImages))));
+            numericUpDown2.Invoke(new MethodInvoker(() => numericUpDown2.Value = Math.Max(numericUpDown2.Minimum, Math.Min(numericUpDown2.Maximum, numberOfImages))));
         }
         #endregion
 
@@ -243,9 +243,9 @@ namespace MivaTo
         private void loadSelectedSource()
         {
             mo.fh(j.bg.aje(19380));
-            // ub(true) and ub(false) bracket the whole load. The second call also runs when
+            // SetConnectionState(true) and SetConnectionState(false) bracket the whole load. The second call also runs when
             // OpenSource fails.
-            jk.Invoke(new ad(ub), new object[] { true });
+            jk.Invoke(new ShowAutoCorrectation(SetConnectionState), new object[] { true });
             EZTwain.CloseSource();
             string source = "";
             jk.Invoke(new MethodInvoker(() => source = jk.Text));
@@ -257,7 +257,7 @@ namespace MivaTo
                 updateCapabilityControls();
             }
             jk.Invoke(new MethodInvoker(vl));
-            jk.Invoke(new ad(ub), new object[] { false });
+            jk.Invoke(new ShowAutoCorrectation(SetConnectionState), new object[] { false });
             np(true);
         }
 

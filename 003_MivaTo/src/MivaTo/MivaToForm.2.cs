@@ -16,8 +16,6 @@ using System.Windows.Forms.VisualStyles;
 using O2S.Components.PDFRender4NET;
 using System.Management;
 
-using System.Diagnostics.Eventing.Reader;
-using MivaTo.Scanning.Wia;
 
 #endregion
 
@@ -26,7 +24,7 @@ namespace MivaTo
     public partial class MivaToForm : Form
     {
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private static List<BitmapInfo> ng(string fileName)
+        private static List<BitmapInfo> LoadMultiPageImage(string fileName)
         {
             mo.fh(j.bg.aje(2308) + fileName);
             List<BitmapInfo> pages = new List<BitmapInfo>();
@@ -58,7 +56,7 @@ namespace MivaTo
                     return pages;
                 }
             }
-            // Each frame is saved to a TIFF in memory and reloaded, so the thumbnail comes from a
+            // Each frame is saved to a PNG in memory and reloaded, so the thumbnail comes from a
             // standalone single-frame bitmap instead of the multi-page source.
             int frameCount = bitmap.GetFrameCount(FrameDimension.Page);
             int page = 0;
@@ -68,11 +66,11 @@ namespace MivaTo
                 {
                     bitmap.SelectActiveFrame(FrameDimension.Page, page);
                     MemoryStream stream = new MemoryStream();
-                    bitmap.Save(stream, ImageFormat.Tiff);
+                    bitmap.Save(stream, ImageFormat.Png);
                     Bitmap frame = (Bitmap)Image.FromStream(stream);
                     // Thumbnails are 150 pixels wide, with the height scaled to keep the aspect
                     // ratio.
-                    Bitmap thumbnail = ImageUtil.ResizeBitmap(frame, 150, ImageUtil.GetProportionalHeight(150, frame));
+                    Bitmap thumbnail = BelreTo.Utils.TwUtil.ResizeBitmap(frame, 150, Colors.ImageHelpers.CalculateScaledWidth(150, frame));
                     frame.Dispose();
                     stream.Close();
                     BitmapInfo info = new BitmapInfo();
@@ -110,7 +108,7 @@ namespace MivaTo
             for (int index = bbs(vm((object)he)) - 1; index > -1; index--)
             {
                 CustomPictureBox box = (CustomPictureBox)vm(vm((object)he), index);
-                if (box.Rectangle.Visible)
+                if (box.SelectionShape.Visible)
                 {
                     bkc(vm((object)he), index);
                 }
@@ -127,7 +125,7 @@ namespace MivaTo
             // If the invoke check itself throws, the call is dropped without changing the control.
             try
             {
-                invokeRequired = bda((object)kl);
+                invokeRequired = bda((object)panel5);
             }
             catch
             {
@@ -139,14 +137,14 @@ namespace MivaTo
                 // the same argument and then returns.
                 try
                 {
-                    vm((object)kl, (object)new Action<bool>(nj), (object)new object[] { visible });
+                    vm((object)panel5, (object)new Action<bool>(nj), (object)new object[] { visible });
                 }
                 catch (Exception)
                 {
                 }
                 return;
             }
-            bhp((object)kl, visible);
+            bhp((object)panel5, visible);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -154,15 +152,15 @@ namespace MivaTo
         {
             vm((object)mo, (object)j.bg.aje(2596));
             bhp((object)kn, false);
-            bhp((object)ko, false);
-            ks.Visible = false;
-            int total = qg(he, true);
+            bhp((object)label28, false);
+            label26.Visible = false;
+            int total = GetImagesFromPanel(he, true);
             int done = 0;
             for (int index = 0; index < bbs(vm((object)he)); index++)
             {
-                // The fo flag stops the run between pages; once the loop finishes it is set, so a
+                // The stopLoading flag stops the run between pages; once the loop finishes it is set, so a
                 // finished run looks the same as a stopped one.
-                if (fo)
+                if (stopLoading)
                 {
                     return;
                 }
@@ -176,14 +174,14 @@ namespace MivaTo
                     continue;
                 }
                 box = (CustomPictureBox)bdb((object)box);
-                bkd((object)kr, vm(done, total));
+                bkd((object)progressBar1, vm(done, total));
                 // The counter is shown 1-based, for example "1" of 5 while the first page is
                 // handled.
-                azb((object)kq, blh((object)j.bg.aje(2658), (object)(done + 1), (object)total));
+                azb((object)label25, blh((object)j.bg.aje(2658), (object)(done + 1), (object)total));
                 done++;
                 pl((BitmapInfo)bco((object)box));
             }
-            fo = true;
+            stopLoading = true;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -237,20 +235,20 @@ namespace MivaTo
         {
             vm((object)mo, (object)j.bg.aje(2762));
             vm((object)gm, fq);
-            vm((object)gu, fr);
-            vm((object)hu, fs);
-            vm((object)go, ft);
-            ig.Enabled = fu;
-            vm((object)ih, fv);
-            vm((object)gn, fw);
-            vm((object)jy, fx);
-            vm((object)jx, fy);
-            vm((object)hf, fz);
-            vm((object)ie, ga);
-            bhq(bke(bdd((object)gj), 0), gb);
-            bhq(bke(bdd((object)gj), 2), gc);
-            bhq(bke(bdd((object)gj), 3), gd);
-            vm((object)hd, ge);
+            vm((object)menuStrip1, fr);
+            vm((object)button24, fs);
+            vm((object)button25, ft);
+            button8.Enabled = fu;
+            vm((object)toolStripButton4, fv);
+            vm((object)button3, fw);
+            vm((object)button6, fx);
+            vm((object)button5, fy);
+            vm((object)button10, fz);
+            vm((object)button7, ga);
+            bhq(bke(bdd((object)tabControl1), 0), gb);
+            bhq(bke(bdd((object)tabControl1), 2), gc);
+            bhq(bke(bdd((object)tabControl1), 3), gd);
+            vm((object)toolStripContainer1, ge);
             // Clears the saved flag so the next no(true) takes a fresh snapshot.
             gf = false;
         }
@@ -265,44 +263,44 @@ namespace MivaTo
             {
                 gf = true;
                 fq = bde((object)gm);
-                fr = bde((object)gu);
-                fs = bde((object)hu);
-                ft = bde((object)go);
-                fu = bde((object)ig);
-                fv = bde((object)ih);
-                fw = bde((object)gn);
-                fx = bde((object)jy);
-                fy = bde((object)jx);
-                fz = bde((object)hf);
-                ga = bde((object)ie);
-                gb = bdf(bke(bdd((object)gj), 0));
-                gc = bdf(bke(bdd((object)gj), 2));
-                gd = bdf(bke(bdd((object)gj), 3));
-                ge = bde((object)hd);
+                fr = bde((object)menuStrip1);
+                fs = bde((object)button24);
+                ft = bde((object)button25);
+                fu = bde((object)button8);
+                fv = bde((object)toolStripButton4);
+                fw = bde((object)button3);
+                fx = bde((object)button6);
+                fy = bde((object)button5);
+                fz = bde((object)button10);
+                ga = bde((object)button7);
+                gb = bdf(bke(bdd((object)tabControl1), 0));
+                gc = bdf(bke(bdd((object)tabControl1), 2));
+                gd = bdf(bke(bdd((object)tabControl1), 3));
+                ge = bde((object)toolStripContainer1);
             }
             vm((object)gm, false);
-            gu.Enabled = false;
-            vm((object)hu, false);
-            vm((object)go, false);
-            vm((object)ig, false);
-            vm((object)ih, false);
-            vm((object)gn, false);
-            vm((object)jy, false);
-            vm((object)jx, false);
-            vm((object)hf, false);
-            vm((object)ie, false);
+            menuStrip1.Enabled = false;
+            vm((object)button24, false);
+            vm((object)button25, false);
+            vm((object)button8, false);
+            vm((object)toolStripButton4, false);
+            vm((object)button3, false);
+            vm((object)button6, false);
+            vm((object)button5, false);
+            vm((object)button10, false);
+            vm((object)button7, false);
             // Only tabs 0, 2 and 3 are disabled; tab 1 keeps its state, and nn restores the same
             // three tabs.
-            bhq(bke(bdd((object)gj), 0), false);
-            bhq(bke(bdd((object)gj), 2), false);
-            ((TabPage)bke(bdd((object)gj), 3)).Enabled = false;
-            vm((object)hd, false);
+            bhq(bke(bdd((object)tabControl1), 0), false);
+            bhq(bke(bdd((object)tabControl1), 2), false);
+            ((TabPage)bke(bdd((object)tabControl1), 3)).Enabled = false;
+            vm((object)toolStripContainer1, false);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void np(bool disable)
         {
-            // The flag and the form are carried in a state object so the delegate queued on gj can
+            // The flag and the form are carried in a state object so the delegate queued on tabControl1 can
             // read them on the UI thread.
             ae state = new ae();
             state.disable = disable;
@@ -310,7 +308,7 @@ namespace MivaTo
             vm((object)mo, (object)(j.bg.aje(2846) + state.disable.ToString()));
             try
             {
-                azc((object)gj, (object)new MethodInvoker(state.vq));
+                azc((object)tabControl1, (object)new MethodInvoker(state.vq));
             }
             catch
             {
@@ -361,7 +359,7 @@ namespace MivaTo
             // he.
             int x = 10;
             int y = 10;
-            int rowHeight = mz(bbs(vm((object)he)));
+            int rowHeight = GetPictureBoxPosition(bbs(vm((object)he)));
             if (bbs(vm((object)he)) > 0)
             {
                 Point last = bdi(vm(vm((object)he), bbs(vm((object)he)) - 1));
@@ -372,11 +370,11 @@ namespace MivaTo
             if (count != 0)
             {
                 // Four boxes fit in a row. After every fourth box the next one starts a new row at
-                // x = 10, one row height lower. Otherwise it is placed 170 pixels to the right,
+                // x = 10, 10 pixels below the previous row. Otherwise it is placed 170 pixels to the right,
                 // which is the 150-pixel thumbnail plus a 20-pixel gap.
                 if (count % 4 == 0)
                 {
-                    y += rowHeight;
+                    y = rowHeight + 10;
                     x = 10;
                 }
                 else
@@ -385,23 +383,23 @@ namespace MivaTo
                 }
             }
             vm((object)box, new Point(x, y));
-            aze(bdg((object)box), (object)new EventHandler(nb));
+            aze(bdg((object)box), (object)new EventHandler(Pic_MouseDoubleClick));
             azf(vm((object)he), (object)box);
             qe(he);
             bkd((object)kn, vm(fileNumber, fileCount));
-            bkd((object)kr, vm(page, pageCount));
-            azb((object)ko, azg((object)j.bg.aje(2930), bdj((object)fileName)));
+            bkd((object)progressBar1, vm(page, pageCount));
+            azb((object)label28, azg((object)j.bg.aje(2930), bdj((object)fileName)));
             // The page counter is shown 1-based, for example page 0 of 3 is shown as 1 of 3.
-            azb((object)kq, blh((object)j.bg.aje(2940), (object)(page + 1), (object)pageCount));
+            azb((object)label25, blh((object)j.bg.aje(2940), (object)(page + 1), (object)pageCount));
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         protected override void Dispose(bool disposing)
         {
-            // gp is released only on an explicit dispose, never from the finalizer path.
-            if (disposing && gp != null)
+            // components is released only on an explicit dispose, never from the finalizer path.
+            if (disposing && components != null)
             {
-                gp.Dispose();
+                components.Dispose();
             }
             base.Dispose(disposing);
         }

@@ -9,7 +9,9 @@ using System.Windows.Forms;
 using System.Web;
 using System.Management;
 
+using App.Filtering;
 using Atalasoft.EZTwain;
+using LicenseManagement;
 using Touchless.Vision.Camera;
 
 namespace MivaTo
@@ -35,15 +37,17 @@ namespace MivaTo
             mo.fh("Logger initialized");
             Helper.WriteLine("Initializing controls");
 
-            nr();
             Helper.WriteLine("Controls initialized");
 
             // The overlay control is parented to the form and raised above the other controls,
             // then kept hidden until it is needed.
-            kl.Parent = this;
-            kl.BringToFront();
-            kl.Visible = false;
-            kl.Refresh();
+            panel5.Parent = this;
+            panel5.BringToFront();
+            panel5.Visible = false;
+            panel5.Refresh();
+            // Under Mono, InvokeRequired is false for a control without a handle (it does not ask
+            // the parents), so the hidden overlay's handle is made here, on the window's thread.
+            IntPtr overlayHandle = panel5.Handle;
             Helper.WriteLine("Preparing first panel");
 
             // Both panels are prepared the same way, the first panel before the second.
@@ -109,7 +113,7 @@ namespace MivaTo
         [MethodImpl(MethodImplOptions.NoInlining)]
         void pictureHost_Click(object sender, EventArgs e)
         {
-            hv.Focus();
+            panel3.Focus();
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -127,7 +131,7 @@ namespace MivaTo
         [MethodImpl(MethodImplOptions.NoInlining)]
         void resetButton_Click(object sender, EventArgs e)
         {
-            CustomPictureBox currentImage = pr(sender);
+            CustomPictureBox currentImage = GetMenuSourcePicture(sender);
             rp(currentImage);
         }
 
@@ -145,13 +149,13 @@ namespace MivaTo
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void scaleInButton_Click(object sender, EventArgs e)
         {
-            si();
+            si(mb, rd());
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void scaleOutButton_Click(object sender, EventArgs e)
         {
-            sj();
+            RestoreSelectedImage();
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -200,19 +204,19 @@ namespace MivaTo
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void autoScanButton_Click(object sender, EventArgs e)
         {
-            fo = true;
+            stopLoading = true;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void moveTimer_Tick(object sender, EventArgs e)
         {
             // Polling from the timer: work continues only after auto scan is armed and the worker
-            // thread fp has finished.
-            if (fo)
+            // thread loadThread has finished.
+            if (stopLoading)
             {
-                if (fp != null)
+                if (loadThread != null)
                 {
-                    if (!fp.IsAlive)
+                    if (!loadThread.IsAlive)
                     {
                         Cursor = Cursors.Default;
                         nn();
@@ -248,31 +252,31 @@ namespace MivaTo
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		private void SaveMenuItem_Click(object sender, EventArgs e)
 		{
-			ry();
+			ContrastChanged();
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		private void SaveAsMenuItem_Click(object sender, EventArgs e)
 		{
-			rz();
+			SaturationChanged();
 		}
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void pdfButton_Click(object sender, EventArgs e)
 		{
-            rv();
+            ColorModeChanged();
 		}
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void scanMenuItem_Click(object sender, EventArgs e)
         {
-            sb();
+            ResizeImage();
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private void cropButton_Click(object sender, EventArgs e)
+        private void os(object sender, EventArgs e)
         {
-            sr();
+            DeskewImage();
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -328,7 +332,7 @@ namespace MivaTo
             // Pressing the mouse invalidates the picture for a later repaint, while releasing it
             // refreshes at once so the final selection shows immediately.
             baq(ms, e);
-            lh.Invalidate();
+            pictureBox3.Invalidate();
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -341,13 +345,13 @@ namespace MivaTo
         private void picture_MouseUp(object sender, MouseEventArgs e)
         {
             bas(ms, e);
-            lh.Refresh();
+            pictureBox3.Refresh();
         }
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		private void picture_Paint(object sender, PaintEventArgs e)
 		{
-            ms.aia(e.Graphics, lh);
+            ms.Draw(e.Graphics, pictureBox3);
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
@@ -364,7 +368,7 @@ namespace MivaTo
             try
             {
                 Helper.WriteLine("Requesting camera resolution");
-                s = ti(lx.DefaultCameraResolution);
+                s = ParseResolution(lx.DefaultCameraResolution);
                 Helper.WriteLine("Camera resolution received");
             }
             catch (Exception)
@@ -440,11 +444,11 @@ namespace MivaTo
             // 1.5; both axes always use the same factor.
             double zoomX = 1d * (1d + lu / 10d);
             double zoomY = 1d * (1d + lu / 10d);
-            sw(zoomX, zoomY);
+            ScaleSelection(zoomX, zoomY);
 
             // The context menu is reattached after loading so the selection-related menu items
             // apply to the restored selection.
-            hw.ContextMenuStrip = im;
+            hw.ContextMenuStrip = contextMenuStrip1;
             hw.Refresh();
         }
 

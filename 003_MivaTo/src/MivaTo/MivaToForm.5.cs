@@ -9,16 +9,16 @@ namespace MivaTo
     public partial class MivaToForm : Form
     {
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private void AddImage(BitmapInfo bitmapInfo)
+        private void pl(BitmapInfo bitmapInfo)
         {
             if (j.bg.ajd(56))
             {
                 return;
             }
             mo.fh(j.bg.aje(11774));
-            Bitmap source = (Bitmap)bitmapInfo.Bitmap;
+            Bitmap source = (Bitmap)bitmapInfo.Thumbnail;
             CustomPictureBox picture = new CustomPictureBox();
-            // The thumbnail is a clone, so the box owns its own copy apart from bitmapInfo.Bitmap.
+            // The thumbnail is a clone, so the box owns its own copy apart from bitmapInfo.Thumbnail.
             Bitmap thumb = (Bitmap)source.Clone();
             // lz gets the entry before the box joins gm, so the two stay index-aligned; the delete
             // handlers remove from lz by the same index as the sorted picture list.
@@ -51,7 +51,7 @@ namespace MivaTo
             }
             picture.Location = new Point(15, top);
             picture.PictureBox.DoubleClick += new EventHandler(this.OnPictureDoubleClick);
-            picture.PictureBox.ContextMenuStrip = this.kc;
+            picture.PictureBox.ContextMenuStrip = this.contextMenuStrip2;
             picture.PictureBox.Click += new EventHandler(this.OnPictureClick);
             picture.SelectionShape.Visible = false;
             this.gm.Controls.Add(picture);
@@ -119,7 +119,7 @@ namespace MivaTo
         private void ShowSelectedImage()
         {
             mo.fh(j.bg.aje(11954));
-            int count = this.qg(this.gm, true);
+            int count = this.GetImagesFromPanel(this.gm, true);
             if (count == 0)
             {
                 MessageBox.Show(j.bg.aje(12004));
@@ -130,7 +130,7 @@ namespace MivaTo
                 MessageBox.Show(j.bg.aje(12052));
                 return;
             }
-            CustomPictureBox selected = this.oh();
+            CustomPictureBox selected = this.GetSelectedPictureBox();
             this.rp(selected);
         }
 
@@ -177,9 +177,9 @@ namespace MivaTo
                 }
             }
             // The preview is cleared even when nothing was deleted.
-            this.hw.Image = null;
+            this.hw.BackgroundImage = null;
             this.qe(this.gm);
-            this.hv.Refresh();
+            this.panel3.Refresh();
             this.gm.Refresh();
             this.qf();
         }
@@ -192,7 +192,7 @@ namespace MivaTo
             if (strip != null)
             {
                 // This assumes the menu was opened on the inner PictureBox, whose parent is the
-                // CustomPictureBox set up in AddImage.
+                // CustomPictureBox set up in pl.
                 return (CustomPictureBox)strip.SourceControl.Parent;
             }
             return null;
@@ -225,9 +225,9 @@ namespace MivaTo
                 CustomPictureBox next = list[i];
                 next.Location = new Point(next.Location.X, next.Location.Y - height);
             }
-            this.hw.Image = null;
+            this.hw.BackgroundImage = null;
             this.qe(this.gm);
-            this.hv.Refresh();
+            this.panel3.Refresh();
             this.gm.Refresh();
             this.qf();
         }
@@ -238,12 +238,12 @@ namespace MivaTo
             mo.fh(j.bg.aje(12336));
             // A count above one is refused with a message; zero shows another message, so true
             // means exactly one selected box.
-            if (this.qg(this.gm, true) > 1)
+            if (this.GetImagesFromPanel(this.gm, true) > 1)
             {
                 MessageBox.Show(j.bg.aje(12358));
                 return false;
             }
-            if (this.qg(this.gm, true) != 0)
+            if (this.GetImagesFromPanel(this.gm, true) != 0)
             {
                 return true;
             }
@@ -312,7 +312,7 @@ namespace MivaTo
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private void MoveFromMenu(bool up, object sender)
+        private void pw(bool up, object sender)
         {
             mo.fh(string.Concat(j.bg.aje(12588), up.ToString()));
             List<CustomPictureBox> list = this.GetPictures();
@@ -360,6 +360,12 @@ namespace MivaTo
                 {
                     SwapPositions(picture, list[next]);
                 }
+            }
+            // lz follows the column's new order, so later deletes and saves take the pages shown.
+            this.lz.Clear();
+            foreach (CustomPictureBox box in this.GetPictures())
+            {
+                this.lz.Add(box.BitmapInfo);
             }
             // The moved box may land at the other end of the column, so it is scrolled into view.
             this.gm.ScrollControlIntoView(picture);

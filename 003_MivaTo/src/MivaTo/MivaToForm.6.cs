@@ -20,9 +20,9 @@ namespace MivaTo
         ///     Shows how many images of the given panel are selected, next to the total number of its controls.
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private void UpdateImageCountLabel(Panel panel)
+        private void qe(Panel panel)
         {
-            // Only gm gets its own label; any other panel updates lb from he, not from the panel
+            // Only gm gets its own label; any other panel updates label3 from he, not from the panel
             // passed in.
             vm(mo, j.bg.aje(12836));
 
@@ -30,24 +30,24 @@ namespace MivaTo
             {
                 int selectedCount = GetImagesFromPanel(gm, true);
 
-                la.Text = string.Format(j.bg.aje(12888), selectedCount, gm.Controls.Count);
+                label29.Text = string.Format(j.bg.aje(12888), selectedCount, gm.Controls.Count);
             }
             else
             {
-                lb.Text = string.Format(j.bg.aje(12954), GetImagesFromPanel(he, true), he.Controls.Count);
+                label3.Text = string.Format(j.bg.aje(12954), GetImagesFromPanel(he, true), he.Controls.Count);
             }
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private void ButtonControls()
+        private void qf()
         {
             int bmpCount = GetImagesFromPanel(gm, true);
 
             // The first button needs at least one control in gm, while the second needs at least
             // one counted image, so the second can stay disabled with thumbnails present.
-            hu.Enabled = gm.Controls.Count > 0;
+            button24.Enabled = gm.Controls.Count > 0;
 
-            go.Enabled = bmpCount > 0;
+            button25.Enabled = bmpCount > 0;
         }
 
         #region Private Controls
@@ -65,7 +65,7 @@ namespace MivaTo
 
                 // Boxes whose selector is hidden never count, whatever getSelectedBitmapsOnly
                 // says.
-                if (customPictureBox == null || !customPictureBox.Selector.Visible)
+                if (customPictureBox == null || !customPictureBox.SelectionShape.Visible)
                     continue;
 
                 // When getSelectedBitmapsOnly is false, only boxes not on the expand canvas are
@@ -111,7 +111,7 @@ namespace MivaTo
 
             Helper.WriteLine(j.bg.aje(13256));
 
-            int indexer = li.FindString(lx.SelectedAddress);
+            int indexer = li.FindString(lx.DefaultCamera);
 
             Helper.WriteLine(string.Format(j.bg.aje(13316), indexer));
 
@@ -126,7 +126,7 @@ namespace MivaTo
 
             // The capture size list is filled only after the camera is selected, because it
             // depends on that camera.
-            blj(li, lm, lx.SelectedScanner);
+            blj(li, lm, lx.DefaultCameraResolution);
 
             Helper.WriteLine(j.bg.aje(13442));
 
@@ -140,7 +140,7 @@ namespace MivaTo
                 return;
             }
 
-            Size captureSize = ti(lm.SelectedItem.ToString());
+            Size captureSize = ParseResolution(lm.SelectedItem.ToString());
 
             Helper.WriteLine(j.bg.aje(13524));
 
@@ -158,7 +158,7 @@ namespace MivaTo
             // Only values 1 to 4 are applied; the setting is one-based and the tab index is
             // zero-based, so 2 selects the second tab.
             if (lx.DefaultTab > 0 && lx.DefaultTab < 5)
-                gj.SelectedIndex = lx.DefaultTab - 1;
+                tabControl1.SelectedIndex = lx.DefaultTab - 1;
 
             mj = new m.bc(this);
 
@@ -180,7 +180,7 @@ namespace MivaTo
 
             Helper.WriteLine(j.bg.aje(13956));
 
-            bba(gm, new EventHandler(oc));
+            bba(gm, new EventHandler(Toolstrip_MouseEnter));
 
             Helper.WriteLine(j.bg.aje(13998));
         }
@@ -189,38 +189,38 @@ namespace MivaTo
         ///     Enables or disables tabs and the notice label according to the current licence state.
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private void ApplyLicenseState()
+        private void qj()
         {
             vm(mo, j.bg.aje(14040));
 
             string licenseState = (string)bjl();
             string licenseText = (string)bjm();
 
-            le.Text = licenseText;
+            label13.Text = licenseText;
 
             // The three checks are independent; a state matching none of them leaves the tabs and
             // labels as they were.
             if (licenseState == j.bg.aje(14070))
             {
-                it.Enabled = false;
-                gl.Enabled = false;
+                tabPage4.Enabled = false;
+                tabPage2.Enabled = false;
 
                 ShowNoticeLabel(true);
-                ld.Visible = true;
+                label30.Visible = true;
             }
 
             if (licenseState == j.bg.aje(14084))
             {
-                it.Enabled = false;
+                tabPage4.Enabled = false;
 
                 ShowNoticeLabel(false);
-                ld.Visible = true;
+                label30.Visible = true;
             }
 
             if (licenseState == j.bg.aje(14104))
             {
                 ShowNoticeLabel(false);
-                ld.Visible = false;
+                label30.Visible = false;
             }
         }
 
@@ -286,7 +286,7 @@ namespace MivaTo
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void QueryDestroyMain(object sender, CancelEventArgs e)
         {
-            bfa(km);
+            bfa(button23);
 
             tl();
 
@@ -298,27 +298,27 @@ namespace MivaTo
                 // back to the first camera.
                 string camera = li.SelectedItem == null ? "" : li.SelectedItem.ToString();
 
-                if (lx.SelectedAddress != camera)
+                if (lx.DefaultCamera != camera)
                 {
-                    lx.SelectedAddress = camera;
+                    lx.DefaultCamera = camera;
                     changed = true;
                 }
             }
 
-            if (lx.RememberLastUsedScanner)
+            if (lx.RememberLastUsedResolution)
             {
                 string resolution = lm.SelectedItem == null ? "" : lm.SelectedItem.ToString();
 
-                if (lx.SelectedScanner != resolution)
+                if (lx.DefaultCameraResolution != resolution)
                 {
-                    lx.SelectedScanner = resolution;
+                    lx.DefaultCameraResolution = resolution;
                     changed = true;
                 }
             }
 
             // Settings are written only when a remembered value actually changed.
             if (changed)
-                lx.Save();
+                lx.SaveConfigValues();
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -348,19 +348,19 @@ namespace MivaTo
 
             no(true);
 
-            // md and fo are set before the thread starts, because SaveImages reads both on the new
+            // md and stopLoading are set before the thread starts, because SaveImages reads both on the new
             // thread.
             md = saveAll;
 
-            fp = new Thread(new ThreadStart(SaveImages));
+            loadThread = new Thread(new ThreadStart(SaveImages));
 
-            fo = false;
+            stopLoading = false;
 
             // The timer starts after the thread, so its first tick can already see the save
             // running.
             ku.Enabled = true;
 
-            fp.Start();
+            loadThread.Start();
 
             ku.Start();
         }
@@ -377,7 +377,7 @@ namespace MivaTo
             List<BitmapInfo> bitmaps = lz;
 
             // With no thumbnails in gm nothing is saved, but the finishing step below still runs
-            // unless fo is set.
+            // unless stopLoading is set.
             if (gm.Controls.Count > 0)
             {
                 try
@@ -386,13 +386,13 @@ namespace MivaTo
                     {
                         bitmaps = new List<BitmapInfo>();
 
-                        foreach (CustomPictureBox thumbnail in qd())
+                        foreach (CustomPictureBox thumbnail in GetPictures())
                         {
                             // Each thumbnail keeps the picture box it stands for in its Tag; the
                             // selector and bitmap are read from that box.
                             var pictureBox = (CustomPictureBox)thumbnail.Tag;
 
-                            if (pictureBox.Selector.Visible)
+                            if (pictureBox.SelectionShape.Visible)
                                 bitmaps.Add(pictureBox.BitmapInfo);
                         }
                     }
@@ -407,9 +407,9 @@ namespace MivaTo
                 }
             }
 
-            // fo starts false for every save; qx is skipped only when fo has been set during the
+            // stopLoading starts false for every save; qx is skipped only when stopLoading has been set during the
             // save.
-            if (!fo)
+            if (!stopLoading)
                 qx();
         }
 
@@ -427,7 +427,7 @@ namespace MivaTo
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private void TryStartSaving(bool saveAll)
+        private void qq(bool saveAll)
         {
             vm(mo, j.bg.aje(14756));
 

@@ -14,15 +14,15 @@ namespace MivaTo
         private bool qr()
         {
             MivaToForm.mo.fh(bg.aje(14792));
-            DialogResult dialogResult = this.qp();
-            // Cancel aborts the caller. Yes runs sj first. No continues without it.
+            DialogResult dialogResult = this.PromptToSaveChanges();
+            // Cancel aborts the caller. Yes runs RestoreSelectedImage first. No continues without it.
             if (dialogResult == DialogResult.Cancel)
             {
                 return false;
             }
             if (dialogResult == DialogResult.Yes)
             {
-                this.sj();
+                this.RestoreSelectedImage();
             }
             return true;
         }
@@ -48,10 +48,10 @@ namespace MivaTo
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void qv(object a, EventArgs b)
         {
-            if (this.gj.SelectedIndex == 0)
+            if (this.tabControl1.SelectedIndex == 0)
             {
-                // Returning to tab 0 runs tf only after another tab was visited and gi is enabled.
-                if (this.gi.Enabled && this.me)
+                // Returning to tab 0 runs tf only after another tab was visited and button2 is enabled.
+                if (this.button2.Enabled && this.me)
                 {
                     this.tf();
                 }
@@ -65,9 +65,9 @@ namespace MivaTo
                 }
                 this.me = true;
             }
-            if (this.gj.SelectedIndex == 3 && this.gj.TabPages[3].Enabled)
+            if (this.tabControl1.SelectedIndex == 3 && this.tabControl1.TabPages[3].Enabled)
             {
-                this.ty();
+                this.InitializeTwain();
             }
         }
 
@@ -84,20 +84,20 @@ namespace MivaTo
             switch (a)
             {
                 case 1:
-                    this.kr.Visible = true;
+                    this.progressBar1.Visible = true;
                     this.kn.Visible = true;
-                    this.ks.Visible = true;
-                    this.kq.Visible = true;
-                    this.kp.Visible = true;
-                    this.kt.Text = bg.aje(14886);
+                    this.label26.Visible = true;
+                    this.label25.Visible = true;
+                    this.label24.Visible = true;
+                    this.label27.Text = bg.aje(14886);
                     break;
                 case 2:
-                    this.kr.Visible = false;
+                    this.progressBar1.Visible = false;
                     this.kn.Visible = true;
-                    this.ks.Visible = false;
-                    this.kq.Visible = false;
-                    this.kp.Visible = false;
-                    this.kt.Text = bg.aje(14922);
+                    this.label26.Visible = false;
+                    this.label25.Visible = false;
+                    this.label24.Visible = false;
+                    this.label27.Text = bg.aje(14922);
                     break;
             }
         }
@@ -127,8 +127,8 @@ namespace MivaTo
         private void qy(int a, int b)
         {
             MivaToForm.mo.fh(string.Format(bg.aje(14940), a, b));
-            // While fo is set, progress is left unchanged.
-            if (this.fo)
+            // While stopLoading is set, progress is left unchanged.
+            if (this.stopLoading)
             {
                 return;
             }
@@ -173,7 +173,7 @@ namespace MivaTo
             }
             try
             {
-                ImageCodecInfo codecForString = ImageUtil.GetCodecForString(a);
+                ImageCodecInfo codecForString = Colors.ImageHelpers.FindImageEncoder(a);
                 if (bitmaps.Count == 1)
                 {
                     EncoderParameters encoderParameters = new EncoderParameters(2);
@@ -229,9 +229,9 @@ namespace MivaTo
                         // Progress runs from 1 to Count-1 here. For example, 4 pages report 25, 50
                         // and 75.
                         this.qy(i, bitmaps.Count);
-                        // When fo is set, the loop stops early. It still flushes, so the pages
+                        // When stopLoading is set, the loop stops early. It still flushes, so the pages
                         // written so far close out the file.
-                        if (this.fo)
+                        if (this.stopLoading)
                         {
                             this.qz(bitmap2);
                             return;
@@ -293,7 +293,7 @@ namespace MivaTo
             // Edits are replayed on a clone, so ma stays unchanged and undo can rebuild from it.
             Bitmap image = (Bitmap)this.ma.Clone();
             image = ImageUtil.ExecuteActions(image, this.mi);
-            // lt and ls record the edited size. rj scales from these values.
+            // lt and ls record the edited size. ApplyActionsToBitmap scales from these values.
             this.lt = image.Height;
             this.ls = image.Width;
             return image;
@@ -308,34 +308,34 @@ namespace MivaTo
             }
             MivaToForm.mo.fh(bg.aje(15252));
             int brightness = (int)Action.GetLastValue(a, this.mi, ActionType.Brightness);
-            this.hg.Value = brightness;
+            this.trackBar3.Value = brightness;
             int contrast = (int)Action.GetLastValue(a, this.mi, ActionType.Contrast);
-            this.hh.Value = contrast;
+            this.trackBar4.Value = contrast;
             int saturation = (int)Action.GetLastValue(a, this.mi, ActionType.Saturation);
-            this.hi.Value = saturation;
+            this.trackBar2.Value = saturation;
             ColorInfo colorInfo = (ColorInfo)Action.GetLastValue(a, this.mi, ActionType.ColorType);
             RotationValue rotationValue = (RotationValue)Action.GetLastValue(a, this.mi, ActionType.Rotation);
             if (rotationValue != null)
             {
-                this.mh = rotationValue.Value;
+                this.mh = rotationValue.Absolute;
             }
             int deskew = int.Parse(Action.GetLastValue(a, this.mi, ActionType.Deskew).ToString());
             // The handler is detached so that restoring the deskew value does not fire os and
             // record a new action.
-            this.kv.ValueChanged -= new EventHandler(this.os);
-            this.kv.Value = deskew;
-            this.kv.ValueChanged += new EventHandler(this.os);
+            this.numericUpDown1.ValueChanged -= new EventHandler(this.os);
+            this.numericUpDown1.Value = deskew;
+            this.numericUpDown1.ValueChanged += new EventHandler(this.os);
             this.rn(this.mb.PictureBox.BackgroundImage, colorInfo.ColorType, colorInfo.Threshold);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void rf(bool a)
         {
-            this.ju.Enabled = !a;
-            // Passing true disables both ju and iq. Passing false re-enables only ju.
+            this.comboBox3.Enabled = !a;
+            // Passing true disables both comboBox3 and trackBar1. Passing false re-enables only comboBox3.
             if (a)
             {
-                this.iq.Enabled = false;
+                this.trackBar1.Enabled = false;
             }
         }
 
@@ -353,7 +353,7 @@ namespace MivaTo
             }
             // Undo drops the last action and rebuilds the image by replaying the rest from ma.
             this.mi.RemoveAt(this.mi.Count - 1);
-            this.rx();
+            this.ClearPictureBoxImage();
             this.hw.BackgroundImage = this.rd();
             this.hj.Text = this.hw.BackgroundImage.Width.ToString();
             this.hk.Text = this.hw.BackgroundImage.Height.ToString();
@@ -365,15 +365,15 @@ namespace MivaTo
             }
             if (this.il.Checked)
             {
-                this.ss();
+                this.FitPreview();
             }
             else
             {
-                this.rj();
+                this.ApplyActionsToBitmap();
                 this.hw.Size = new Size(this.hw.BackgroundImage.Width, this.hw.BackgroundImage.Height);
             }
             // The undo control is enabled only while actions remain.
-            this.lf.Enabled = !(this.mi.Count == 0);
+            this.button11.Enabled = !(this.mi.Count == 0);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -384,26 +384,26 @@ namespace MivaTo
                 return;
             }
             MivaToForm.mo.fh(bg.aje(15350) + a.ToString());
-            this.ju.Enabled = a;
-            this.hg.Enabled = a;
-            this.hh.Enabled = a;
-            this.hi.Enabled = a;
-            this.ic.Enabled = a;
-            this.id.Enabled = a;
-            this.iq.Enabled = a;
+            this.comboBox3.Enabled = a;
+            this.trackBar3.Enabled = a;
+            this.trackBar4.Enabled = a;
+            this.trackBar2.Enabled = a;
+            this.button15.Enabled = a;
+            this.button16.Enabled = a;
+            this.trackBar1.Enabled = a;
             this.il.Enabled = a;
-            this.hy.Enabled = a;
-            this.kv.Enabled = a;
-            this.ka.Enabled = a;
-            this.lp.Enabled = a;
-            this.kb.Enabled = a;
-            this.hs.Enabled = a;
-            this.hr.Enabled = a;
+            this.button14.Enabled = a;
+            this.numericUpDown1.Enabled = a;
+            this.button17.Enabled = a;
+            this.button20.Enabled = a;
+            this.button18.Enabled = a;
+            this.button13.Enabled = a;
+            this.button12.Enabled = a;
             this.hk.Enabled = a;
             this.hj.Enabled = a;
-            this.hp.Enabled = a;
-            this.kj.Enabled = a;
-            this.lf.Enabled = a;
+            this.checkBox2.Enabled = a;
+            this.button19.Enabled = a;
+            this.button11.Enabled = a;
             this.qj();
         }
 
@@ -429,7 +429,7 @@ namespace MivaTo
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private void rj()
+        private void ApplyActionsToBitmap()
         {
             if (bg.ajd(140))
             {

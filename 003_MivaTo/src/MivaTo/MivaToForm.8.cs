@@ -18,20 +18,20 @@ namespace MivaTo
             // The colour settings are changed on the object held by the selected page's
             // BitmapInfo, and that same object goes into both actions.
             ColorInfo value = (ColorInfo)mb.BitmapInfo.ColorInfo;
-            value.ColorType = ju.Text;
-            value.Threshold = iq.Value;
+            value.ColorType = comboBox3.Text;
+            value.Threshold = trackBar1.Value;
             // The existing colour action is updated first, then AddAction records it again after
             // the preview is rebuilt.
             Action.UpdateAction(mi, new Action(ActionType.ColorType, value));
-            ip = CreateThumbnailImage();
-            mb.BitmapInfo.Color = ju.Text;
-            hw.BackgroundImage = ImageUtil.GetWorkingImage(ip, value);
+            ip = rd();
+            mb.BitmapInfo.ColorType = comboBox3.Text;
+            hw.BackgroundImage = Colors.ImageHelpers.ApplyNamedEffect(ip, value.ColorType, value.Threshold);
             // Threshold controls appear only in the "B&W Threshold" mode, and only that mode
             // copies the slider value into BitmapInfo.
-            ShowThresholdControls(ju.Text == "B&W Threshold");
-            if (ju.Text == "B&W Threshold")
+            ShowThresholdControls(comboBox3.Text == "B&W Threshold");
+            if (comboBox3.Text == "B&W Threshold")
             {
-                mb.BitmapInfo.Threshold = iq.Value;
+                mb.BitmapInfo.Threshold = trackBar1.Value;
             }
             AddAction(mi, new Action(ActionType.ColorType, value));
             // When il is checked, changes stay on the preview; otherwise the action list is
@@ -47,10 +47,10 @@ namespace MivaTo
         private void ThresholdTrackBar_ValueChanged(object sender, EventArgs e)
         {
             mo.fh("Change threshold");
-            hx.SetToolTip(iq, iq.Value.ToString());
+            hx.SetToolTip(trackBar1, trackBar1.Value.ToString());
             // A threshold move redraws only when the page is already in threshold mode; otherwise
             // it just refreshes the tooltip.
-            if (mb.BitmapInfo.Color == "B&W Threshold")
+            if (mb.BitmapInfo.ColorType == "B&W Threshold")
             {
                 ColorModeChanged();
             }
@@ -80,14 +80,14 @@ namespace MivaTo
             {
                 ip.Dispose();
             }
-            ip = CreateThumbnailImage();
+            ip = rd();
             ClearPictureBoxImage();
-            hw.BackgroundImage = ImageUtil.AdjustContrast(ip, hh.Value);
+            hw.BackgroundImage = Colors.ImageHelpers.AdjustContrast(ip, trackBar4.Value);
             // ip is disposed once the adjusted copy exists; later handlers still check it for null
             // before disposing again.
             ip.Dispose();
-            hx.SetToolTip(hh, hh.Value.ToString());
-            AddAction(mi, new Action(ActionType.Contrast, hh.Value));
+            hx.SetToolTip(trackBar4, trackBar4.Value.ToString());
+            AddAction(mi, new Action(ActionType.Contrast, trackBar4.Value));
             if (!il.Checked)
             {
                 ApplyActionsToBitmap();
@@ -108,11 +108,11 @@ namespace MivaTo
             {
                 ip.Dispose();
             }
-            ip = CreateThumbnailImage();
-            hw.BackgroundImage = ImageUtil.AdjustHSLSaturation(ip, (float)hi.Value);
+            ip = rd();
+            hw.BackgroundImage = Colors.ImageHelpers.ApplySaturation(ip, (float)trackBar2.Value);
             ip.Dispose();
-            hx.SetToolTip(hi, hi.Value.ToString());
-            AddAction(mi, new Action(ActionType.Saturation, hi.Value));
+            hx.SetToolTip(trackBar2, trackBar2.Value.ToString());
+            AddAction(mi, new Action(ActionType.Saturation, trackBar2.Value));
             if (!il.Checked)
             {
                 ApplyActionsToBitmap();
@@ -126,13 +126,13 @@ namespace MivaTo
         {
             mo.fh(string.Format("{0} {1}", action.ActionType, action.Value));
             Action.AddAction(actionList, action);
-            // Some action lists disable controls; the undo control lf is enabled after any added
+            // Some action lists disable controls; the undo control button11 is enabled after any added
             // action.
             if (Action.ToDisableControlType(actionList))
             {
-                DisableControls(true);
+                rf(true);
             }
-            lf.Enabled = true;
+            button11.Enabled = true;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -147,9 +147,9 @@ namespace MivaTo
             int height = Convert.ToInt32(hk.Text);
             // With aspect locking on, the height comes from the width and the current preview,
             // replacing any typed height.
-            if (hp.Checked)
+            if (checkBox2.Checked)
             {
-                height = ImageUtil.GetProportionalHeight(width, (Bitmap)hw.BackgroundImage);
+                height = Colors.ImageHelpers.CalculateScaledWidth(width, (Bitmap)hw.BackgroundImage);
                 hk.Text = height.ToString();
             }
             // mc marks a resize, so later page painting copies the size-box values into
@@ -159,10 +159,10 @@ namespace MivaTo
             {
                 ip.Dispose();
             }
-            ip = CreateThumbnailImage();
+            ip = rd();
             try
             {
-                hw.BackgroundImage = ImageUtil.ResizeBitmap(ip, width, height);
+                hw.BackgroundImage = BelreTo.Utils.TwUtil.ResizeBitmap(ip, width, height);
             }
             catch (Exception)
             {
@@ -171,7 +171,7 @@ namespace MivaTo
             }
             if (il.Checked)
             {
-                UpdatePictureBoxUI();
+                FitPreview();
             }
             else
             {
@@ -192,7 +192,7 @@ namespace MivaTo
             {
                 return;
             }
-            if (!hp.Checked)
+            if (!checkBox2.Checked)
             {
                 return;
             }
@@ -235,7 +235,7 @@ namespace MivaTo
             {
                 return;
             }
-            if (!hp.Checked)
+            if (!checkBox2.Checked)
             {
                 return;
             }
@@ -266,7 +266,7 @@ namespace MivaTo
         {
             mo.fh("Rotating " + isRotateRight.ToString());
             Bitmap workImg = (Bitmap)hw.BackgroundImage;
-            hw.BackgroundImage = ImageUtil.RotateImage(workImg, isRotateRight);
+            hw.BackgroundImage = Colors.ImageHelpers.RotateBitmapQuarter(workImg, isRotateRight);
             hw.Size = new Size(hw.BackgroundImage.Width, hw.BackgroundImage.Height);
             // These boxes are written from the stored size before rotation, then rewritten from
             // the rotated image below, so ls and lt end up as the rotated width and height.
@@ -306,7 +306,7 @@ namespace MivaTo
             lt = Convert.ToInt32(hk.Text);
             if (il.Checked)
             {
-                UpdatePictureBoxUI();
+                FitPreview();
             }
             hw.Refresh();
         }
@@ -334,7 +334,7 @@ namespace MivaTo
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private void PaintPictureBoxBitmap(CustomPictureBox pictureBox, Bitmap bmp)
+        private void si(CustomPictureBox pictureBox, Bitmap bmp)
         {
             mo.fh("Painting the picture box...");
             BitmapInfo bitmapInfo = (BitmapInfo)pictureBox.BitmapInfo;
@@ -349,17 +349,17 @@ namespace MivaTo
             // original is cleared to an empty string.
             if (bitmapInfo.IsFirstLoad)
             {
-                bitmapInfo.OriginalColorType = bitmapInfo.Color;
+                bitmapInfo.OriginalColorType = bitmapInfo.ColorType;
             }
-            else if (bitmapInfo.OriginalColorType == bitmapInfo.Color)
+            else if (bitmapInfo.OriginalColorType == bitmapInfo.ColorType)
             {
-                bitmapInfo.Color = "";
+                bitmapInfo.ColorType = "";
             }
-            bitmapInfo.Brightness = hg.Value;
-            bitmapInfo.Contrast = hh.Value;
-            bitmapInfo.Saturation = hi.Value;
-            decimal value = kv.Value;
-            bitmapInfo.MaximumPageSize = Convert.ToInt32(value.ToString());
+            bitmapInfo.Brightness = trackBar3.Value;
+            bitmapInfo.Contrast = trackBar4.Value;
+            bitmapInfo.Saturation = trackBar2.Value;
+            decimal value = numericUpDown1.Value;
+            bitmapInfo.Deskew = Convert.ToInt32(value.ToString());
             // Without a supplied bitmap the page is reloaded from the temp folder and every
             // recorded action is replayed on it.
             if (bmp == null)
@@ -369,13 +369,13 @@ namespace MivaTo
             }
             if (bitmapInfo.IsFirstLoad)
             {
-                bitmapInfo.Image = bmp;
-                bitmapInfo.Image = ImageUtil.ApplyColorType(bitmapInfo.Color, bitmapInfo.Image);
+                bitmapInfo.BitmapImage = bmp;
+                bitmapInfo.BitmapImage = Colors.ImageHelpers.ApplyBitDepthFilter(bitmapInfo.ColorType, bitmapInfo.BitmapImage);
                 // Rotation is reset to 0 on first load after the rotation count was written above.
                 bitmapInfo.Rotation = 0;
             }
             bitmapInfo.Thumbnail = ImageUtil.CreateThumbnail(bmp);
-            bitmapInfo.Thumbnail = ImageUtil.ApplyColorType(bitmapInfo.Color, bitmapInfo.Thumbnail);
+            bitmapInfo.Thumbnail = Colors.ImageHelpers.ApplyBitDepthFilter(bitmapInfo.ColorType, bitmapInfo.Thumbnail);
             pictureBox.PictureBox.BackgroundImage = bitmapInfo.Thumbnail;
             SetCurrentPictureBox(pictureBox);
             // Every action in mi is appended to the page's own list, so repeated paints add the

@@ -27,7 +27,7 @@ namespace MivaTo
             si(mb, ma);
             mc = false;
             mb.Invalidate();
-            pn(mb);
+            ArrangeFrom(mb);
             mb.Refresh();
             mi.Clear();
             rm();
@@ -64,7 +64,7 @@ namespace MivaTo
                 // Every control in this panel must be a CustomPictureBox that carries a BitmapInfo
                 // tag, or the cast throws.
                 var box = (CustomPictureBox)control;
-                if (!box.SelectionMark.Visible) continue;
+                if (!box.SelectionShape.Visible) continue;
 
                 var boxInfo = (BitmapInfo)box.Tag;
                 boxInfo.Brightness = info.Brightness;
@@ -148,8 +148,8 @@ namespace MivaTo
         private void DeskewImage()
         {
             mo.fh("Deskewing image");
-            rx();
-            float angle = (float)kv.Value;
+            ClearPictureBoxImage();
+            float angle = (float)numericUpDown1.Value;
             var action = new Action(ActionType.Deskew, angle);
             // The deskew action is reset to 0 before the new angle is recorded, so the angles do
             // not add up over repeated rotations.
@@ -164,13 +164,13 @@ namespace MivaTo
             ip = rd();
             hw.BackgroundImage = ImageTools.RotateImage(ip, angle);
             ip.Dispose();
-            sa(mi, action);
+            AddAction(mi, action);
 
             // With zoom to fit off the preview takes the rotated size directly; with it on, the
             // size is left as it is.
             if (!il.Checked)
             {
-                rj();
+                ApplyActionsToBitmap();
             }
         }
 
@@ -197,11 +197,11 @@ namespace MivaTo
                 {
                     width = hw.BackgroundImage.Width;
                 }
-                int height = ImageTools.ScaledHeight(width, (Bitmap)hw.BackgroundImage);
+                int height = Colors.ImageHelpers.CalculateScaledWidth(width, (Bitmap)hw.BackgroundImage);
                 if (height > 480)
                 {
                     height = 480;
-                    width = ImageTools.ScaledWidth(height, (Bitmap)hw.BackgroundImage);
+                    width = Colors.ImageHelpers.ScaleRelativeDimension(height, (Bitmap)hw.BackgroundImage);
                 }
                 hw.Size = new Size(width, height);
                 hw.BackgroundImageLayout = ImageLayout.Stretch;
@@ -286,8 +286,8 @@ namespace MivaTo
             // The stored crop action gets its own copy, so clearing the selection afterwards does
             // not change it.
             Rectangle cropArea = CopyRectangle(mk);
-            sa(mi, new Action(ActionType.Crop, cropArea));
-            hw.BackgroundImage = ImageTools.Crop((Bitmap)hw.BackgroundImage, mk);
+            AddAction(mi, new Action(ActionType.Crop, cropArea));
+            hw.BackgroundImage = Colors.ImageHelpers.CropBitmap((Bitmap)hw.BackgroundImage, mk);
             hw.Size = new Size(hw.BackgroundImage.Width, hw.BackgroundImage.Height);
             hj.Text = hw.BackgroundImage.Width.ToString();
             hk.Text = hw.BackgroundImage.Height.ToString();
@@ -314,7 +314,7 @@ namespace MivaTo
             lw.X = 0;
             lw.Y = 0;
             mk = new Rectangle(new Point(0, 0), new Size(0, 0));
-            mj = new SelectionFrame(this);
+            mj = new m.bc(this);
             Cursor = Cursors.Default;
         }
 
@@ -331,7 +331,7 @@ namespace MivaTo
         /// <summary>
         /// Asks before discarding pending changes.
         /// </summary>
-        private void ConfirmDiscardChanges()
+        private void td()
         {
             mo.fh("Confirming discard of changes");
             DialogResult result = DialogResult.OK;
@@ -354,17 +354,17 @@ namespace MivaTo
         /// <summary>
         /// Starts the camera chosen by the user, unless it is already running.
         /// </summary>
-        private void StartCamera()
+        private void tf()
         {
             mo.fh("Starting camera");
-            ts(false);
-            ib.Text = "";
+            UpdateCameraButtons(false);
+            toolStripStatusLabel1.Text = "";
             // The user picking the camera that is already running is treated as a no-op.
             if (ml != null && ml.Camera == li.SelectedItem) return;
 
             if (!HasCamera())
             {
-                ib.Text = "No camera found";
+                toolStripStatusLabel1.Text = "No camera found";
                 tg(false);
                 return;
             }
@@ -373,7 +373,7 @@ namespace MivaTo
             Size size = default(Size);
             try
             {
-                size = ti(lm.SelectedItem.ToString());
+                size = ParseResolution(lm.SelectedItem.ToString());
             }
             catch (Exception)
             {

@@ -13,28 +13,28 @@ using O2S.Components.PDFRender4NET;
 
 namespace MivaTo
 {
-	[LicenseProvider(typeof(UPL))]
+	[LicenseProvider(typeof(Licensing2.DataClient))]
 	public partial class MivaToForm : System.Windows.Forms.Form
 	{
 		private string[] filesToLoad;
 		private bool stopLoading;
 		private Thread loadThread;
-		private bool optionFlag1;
-		private bool optionFlag2;
-		private bool optionFlag3;
-		private bool optionFlag4;
-		private bool optionFlag5;
-		private bool optionFlag6;
-		private bool optionFlag7;
-		private bool optionFlag8;
-		private bool optionFlag9;
-		private bool optionFlag10;
-		private bool optionFlag11;
-		private bool optionFlag12;
-		private bool optionFlag13;
-		private bool optionFlag14;
-		private bool optionFlag15;
-		private bool optionFlag16;
+		private bool fq;
+		private bool fr;
+		private bool fs;
+		private bool ft;
+		private bool fu;
+		private bool fv;
+		private bool fw;
+		private bool fx;
+		private bool fy;
+		private bool fz;
+		private bool ga;
+		private bool gb;
+		private bool gc;
+		private bool gd;
+		private bool ge;
+		private bool gf;
 		private PictureBox pictureBox1;
 		private Button button1;
 		private Button button2;
@@ -59,42 +59,42 @@ namespace MivaTo
 		private ToolStripMenuItem toolStripMenuItem7;
 		private TabPage tabPage3;
 		private ToolStripContainer toolStripContainer1;
-		private Panel picDisplayHolder;
-		private Button btnAcquire;
+		private Panel he;
+		private Button button20;
 		private TrackBar trackBar1;
 		private TrackBar trackBar2;
 		private TrackBar trackBar3;
-		private TextBox textBox1;
-		private TextBox textBox2;
+		private TextBox hj;
+		private TextBox hk;
 		private Label label1;
 		private Label label2;
 		private Label label3;
 		private Label label4;
-		private CheckBox checkBox1;
+		private CheckBox il;
 		private GroupBox groupBox1;
 		private Button button5;
 		private Button button6;
 		private Label label5;
 		private Button button7;
-		private Panel panel2;
-		private PictureBox pictureBox2;
-		private ToolTip toolTip1;
+		private Panel gm;
+		private PictureBox hw;
+		private ToolTip hx;
 		private Button button8;
 		private Panel panel3;
 		private StatusStrip statusStrip1;
 		private ToolStripStatusLabel toolStripStatusLabel1;
 		private Button button9;
 		private Button button10;
-		private Button btnSave;
-		private Button btnUpload;
-		private Button btnDeleteAll;
+		private Button button21;
+		private Button button22;
+		private Button button23;
 		private ToolStripButton toolStripButton4;
 		private ToolStripButton toolStripButton5;
 		private ToolStripButton toolStripButton6;
 		private CheckBox checkBox2;
 		private ContextMenuStrip contextMenuStrip1;
 		private ToolStripMenuItem toolStripMenuItem8;
-		private Bitmap currentBitmap;
+		private Bitmap ip;
 		private TrackBar trackBar4;
 		private Label label6;
 		private TabPage tabPage4;
@@ -105,12 +105,12 @@ namespace MivaTo
 		private CheckBox checkBox5;
 		private TrackBar trackBar5;
 		private TrackBar trackBar6;
-		private ComboBox comboBox1;
+		private ComboBox lm;
 		private Label label8;
 		private Label label9;
 		private Label label10;
 		private Label label11;
-		private ComboBox comboBox2;
+		private ComboBox li;
 		private Label label12;
 		private TrackBar trackBar7;
 		private Label label13;
@@ -124,11 +124,11 @@ namespace MivaTo
 		private Label label16;
 		private ComboBox comboBox5;
 		private Button button11;
-		private ComboBox comboBox6;
+		private ComboBox jk;
 		private GroupBox groupBox3;
 		private Label label17;
-		private Button btnDelete;
-		private Button btnSelectAll;
+		private Button button24;
+		private Button button25;
 		private ToolStripMenuItem toolStripMenuItem9;
 		private Button button12;
 		private Button button13;
@@ -141,16 +141,16 @@ namespace MivaTo
 		private ToolStripMenuItem toolStripMenuItem15;
 		private Button button14;
 		private Label label18;
-		private Panel panel4;
+		private Panel panel5;
 		private Button button15;
 		private ProgressBar progressBar1;
 		private Label label19;
 		private Label label20;
 		private Label label21;
-		private ProgressBar progressBar2;
+		private ProgressBar kn;
 		private Label label22;
 		private Label label23;
-		private System.Windows.Forms.Timer progressTimer;
+		private System.Windows.Forms.Timer ku;
 		private NumericUpDown numericUpDown2;
 		private Label label24;
 		private CheckBox checkBox6;
@@ -164,49 +164,50 @@ namespace MivaTo
 		private Button button16;
 		private Button button17;
 		private PictureBox pictureBox3;
-		private ComboBox comboBox7;
+		private ComboBox js;
 		private Label label29;
 		private Button button18;
 		private ToolStripMenuItem toolStripMenuItem17;
-		private ComboBox comboBox8;
+		private ComboBox jg;
 		private Label label30;
 		private ToolStripMenuItem toolStripMenuItem18;
 		private Button button19;
 		private ToolStripMenuItem toolStripMenuItem19;
 		private TrackBar trackBar8;
-		private int number1;
-		private int number2;
-		private int number3;
-		private Point point1;
-		private Point point2;
-		private ConfigUtil configUtil;
+		private int ls;
+		private int lt;
+		private int lu;
+		private Point lv;
+		private Point lw;
+		private ConfigUtil lx;
 		private Control control1;
-		private readonly List<BitmapInfo> bitmapInfos;
-		private Bitmap workBitmap;
-		private CustomPictureBox customPictureBox1;
-		private bool optionFlag17;
-		private bool optionFlag18;
-		private bool optionFlag19;
-		private bool optionFlag20;
-		private bool optionFlag21;
-		private int number4;
-		private readonly List<Action> actions;
-		private ProcessingState processingState1;
-		private Rectangle rectangle1;
-		private Touchless.Vision.Camera.CameraFrameSource cameraFrameSource;
-		private static Bitmap sharedBitmap;
-		private DeviceManager deviceManager;
-		private static Logger logger;
-		private List<object> items;
-		private Thread thread1;
-		private Thread thread2;
-		private ProcessingState processingState2;
+		private readonly List<BitmapInfo> lz;
+		private Bitmap ma;
+		private CustomPictureBox mb;
+		private bool mc;
+		private bool md;
+		private bool me;
+		private bool mf;
+		private bool mg;
+		private int mh;
+		private readonly List<Action> mi;
+		private m.bc mj;
+		private Rectangle mk;
+		private Touchless.Vision.Camera.CameraFrameSource ml;
+		private static Bitmap mm;
+		private Colors.DeviceOptions mn;
+		private static m.p mo;
+		private List<object> mp;
+		private Thread mq;
+		private Thread mr;
+		private m.bc ms;
+		private static Comparison<CustomPictureBox> mt;
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		private void LoadBitmaps()
 		{
-			logger.Trace("The device used for storage is a commodore 64 with SD² device, connected to PET 8032 computer 60 minutes away.\r\nYou will eventually have to give it all the files, then take a break until it sends back pdf's with all the images.");
-			SetLoadingState(true);
+			mo.fh("The device used for storage is a commodore 64 with SD² device, connected to PET 8032 computer 60 minutes away.\r\nYou will eventually have to give it all the files, then take a break until it sends back pdf's with all the images.");
+			nj(true);
 			int i = 0;
 			string[] loadFilenames = filesToLoad;
 			for (int j = 0; j < loadFilenames.Length; j++)
@@ -227,27 +228,27 @@ namespace MivaTo
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		private void UpdateAndUploadCheckBox()
+		private void mw()
 		{
 			// Every button is recomputed from scratch on each call, so after any add, delete or
 			// selection change the state depends only on the current thumbnails.
-			bool hasPictures = picDisplayHolder.Controls.Count > 0;
+			bool hasPictures = he.Controls.Count > 0;
 			// Upload, delete and save need at least one selected thumbnail. Select all and delete
 			// all need only one thumbnail to be present.
-			bool hasDocumentWithSelectedPages = CountSelectedPictureBoxes(picDisplayHolder, true) > 0;
+			bool hasDocumentWithSelectedPages = GetImagesFromPanel(he, true) > 0;
 
-			btnAcquire.Enabled = true;
-			btnSelectAll.Enabled = hasPictures;
-			btnDelete.Enabled = hasDocumentWithSelectedPages;
-			btnDeleteAll.Enabled = hasPictures;
-			btnUpload.Enabled = hasDocumentWithSelectedPages;
-			btnSave.Enabled = hasDocumentWithSelectedPages;
+			button10.Enabled = true;
+			button6.Enabled = hasPictures;
+			button5.Enabled = hasDocumentWithSelectedPages;
+			button8.Enabled = hasPictures;
+			button9.Enabled = hasDocumentWithSelectedPages;
+			button7.Enabled = hasDocumentWithSelectedPages;
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		private void btnOpenFiles_Click(object sender, EventArgs e)
 		{
-			logger.Trace("Opening files");
+			mo.fh("Opening files");
 			OpenFileDialog openFileDialog = new OpenFileDialog();
 			openFileDialog.Filter = "Images and PDF files|*.bmp;*.jpg;*.jpeg;*.png;*.gif;*.tif;*.tiff;*.pdf";
 			openFileDialog.Multiselect = true;
@@ -258,31 +259,31 @@ namespace MivaTo
 			// filesToLoad and stopLoading are assigned before loadThread starts, so LoadBitmaps
 			// reads this batch. The dialog is left without Dispose, so it holds its selection
 			// until collected.
-			SetBusy(!optionFlag16);
+			no(!gf);
 			SelectTab(1);
 			filesToLoad = openFileDialog.FileNames;
 			// A fresh thread is created for each open. Nothing here waits for or stops an earlier
 			// loadThread, so two loads can overlap and share stopLoading.
 			loadThread = new Thread(LoadBitmaps);
 			stopLoading = false;
-			progressTimer.Enabled = true;
-			progressTimer.Start();
+			ku.Enabled = true;
+			ku.Start();
 			loadThread.Start();
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		private void btnScan_Click(object sender, EventArgs e)
 		{
-			logger.Trace("Scanning");
+			mo.fh("Scanning");
 			// Reset before the thread starts. Otherwise a flag left true by the last load would
 			// make ScanImages stop at once.
 			stopLoading = false;
 			loadThread = new Thread(ScanImages);
-			SetLoadingState(false);
-			SetBusy(true);
+			nj(false);
+			no(true);
 			Cursor = Cursors.WaitCursor;
-			progressTimer.Enabled = true;
-			progressTimer.Start();
+			ku.Enabled = true;
+			ku.Start();
 			loadThread.Start();
 		}
 
@@ -300,11 +301,11 @@ namespace MivaTo
 
 			// Looks at the four controls just before startPosition, which form the previous row,
 			// and returns the lowest Bottom among them. For example, for startPosition 6 it checks
-			// controls 2 to 5. This assumes picDisplayHolder.Controls holds at least startPosition
+			// controls 2 to 5. This assumes he.Controls holds at least startPosition
 			// entries.
 			for (int pictureBoxSelectedPosition = startPosition - 4; pictureBoxSelectedPosition < startPosition; pictureBoxSelectedPosition++)
 			{
-				int bottom = picDisplayHolder.Controls[pictureBoxSelectedPosition].Bottom;
+				int bottom = he.Controls[pictureBoxSelectedPosition].Bottom;
 				if (bottom > pictureBoxSelectedLastPosition)
 				{
 					pictureBoxSelectedLastPosition = bottom;
@@ -317,14 +318,14 @@ namespace MivaTo
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		private void AddBitmap(Bitmap bitmap, string fileName, int page, int pageCount, int index, int count)
 		{
-			logger.Trace("Adding bitmap");
-			ProcessBitmap(bitmap, fileName, page, pageCount, index, count);
+			mo.fh("Adding bitmap");
+			nq(bitmap, fileName, page, pageCount, index, count);
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		private void Pic_MouseDoubleClick(object sender, EventArgs e)
 		{
-			logger.Trace("OK, 1, 2, 3 Go!");
+			mo.fh("OK, 1, 2, 3 Go!");
 
 			PictureBox pictureBox = sender as PictureBox;
 
@@ -346,11 +347,11 @@ namespace MivaTo
 					if (!isControlButtonPressed)
 					{
 						// The foreach casts every child to CustomPictureBox. Any other control
-						// type in picDisplayHolder would throw InvalidCastException here.
-						foreach (CustomPictureBox control in picDisplayHolder.Controls)
+						// type in he would throw InvalidCastException here.
+						foreach (CustomPictureBox control in he.Controls)
 						{
 							if (control == customPictureBox) continue;
-							control.Rectangle.Visible = false;
+							control.SelectionShape.Visible = false;
 						}
 					}
 				}
@@ -358,8 +359,8 @@ namespace MivaTo
 
 			// Layout and buttons are refreshed even when the sender was not a PictureBox inside a
 			// CustomPictureBox.
-			ArrangePictureBoxes(picDisplayHolder);
-			UpdateAndUploadCheckBox();
+			qe(he);
+			mw();
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
@@ -370,7 +371,7 @@ namespace MivaTo
 				return;
 			}
 
-			logger.Trace(string.Format("loaidding & process : {0}", fileName, index, count));
+			mo.fh(string.Format("loaidding & process : {0}", fileName, index, count));
 			string extension = Path.GetExtension(fileName);
 
 			// The extension check is case-sensitive, so ".PDF" skips this branch and falls through
@@ -389,9 +390,9 @@ namespace MivaTo
 						{
 							return;
 						}
-						// Each page is rendered at configUtil.Dpi and then cloned, so the Bitmap
+						// Each page is rendered at lx.DocumentResolution and then cloned, so the Bitmap
 						// handed on is a separate object from the one GetPageImage returned.
-						Bitmap pageBitmap = (Bitmap)pdfFile.GetPageImage(page, (float)configUtil.Dpi).Clone();
+						Bitmap pageBitmap = (Bitmap)pdfFile.GetPageImage(page, (float)lx.DocumentResolution).Clone();
 						AddBitmap(pageBitmap, fileName, page, pdfFile.PageCount, index, count);
 					}
 				}
@@ -413,7 +414,7 @@ namespace MivaTo
 					{
 						return;
 					}
-					AddBitmap((Bitmap)pages[page].Image, fileName, page, pages.Count, index, count);
+					AddBitmap(pages[page].Thumbnail, fileName, page, pages.Count, index, count);
 				}
 				return;
 			}
@@ -452,7 +453,7 @@ namespace MivaTo
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		private static CustomPictureBox ClonePictureBox(CustomPictureBox source)
 		{
-			logger.Trace("Passing!");
+			mo.fh("Passing!");
 			CustomPictureBox customPictureBox = new CustomPictureBox();
 			// Image and Thumbnail are copied by reference in this initializer and then replaced
 			// below by clones, so the clone never keeps the source's bitmaps.
@@ -461,21 +462,23 @@ namespace MivaTo
 				Height = ((BitmapInfo)source.BitmapInfo).Height,
 				Width = ((BitmapInfo)source.BitmapInfo).Width,
 				Threshold = ((BitmapInfo)source.BitmapInfo).Threshold,
-				Image = ((BitmapInfo)source.BitmapInfo).Image,
+				FileName = ((BitmapInfo)source.BitmapInfo).FileName,
+				Page = ((BitmapInfo)source.BitmapInfo).Page,
+				BitmapImage = ((BitmapInfo)source.BitmapInfo).BitmapImage,
 				Thumbnail = ((BitmapInfo)source.BitmapInfo).Thumbnail,
 				Clean = ((BitmapInfo)source.BitmapInfo).Clean,
-				Skew = ((BitmapInfo)source.BitmapInfo).Skew,
+				Deskew = ((BitmapInfo)source.BitmapInfo).Deskew,
 				Split = ((BitmapInfo)source.BitmapInfo).Split,
 				OriginalColorType = ((BitmapInfo)source.BitmapInfo).OriginalColorType,
-				ModifiedColorType = ((BitmapInfo)source.BitmapInfo).ModifiedColorType
+				ColorType = ((BitmapInfo)source.BitmapInfo).ColorType
 			};
 			foreach (Action action in ((BitmapInfo)source.BitmapInfo).Actions)
 			{
 				buildBitmapInfo.Actions.Add(action);
 			}
-			if (((BitmapInfo)source.BitmapInfo).Image != null)
+			if (((BitmapInfo)source.BitmapInfo).BitmapImage != null)
 			{
-				buildBitmapInfo.Image = (Bitmap)((Bitmap)((BitmapInfo)source.BitmapInfo).Image).Clone();
+				buildBitmapInfo.BitmapImage = (Bitmap)((Bitmap)((BitmapInfo)source.BitmapInfo).BitmapImage).Clone();
 			}
 			if (((BitmapInfo)source.BitmapInfo).Thumbnail != null)
 			{
@@ -484,7 +487,7 @@ namespace MivaTo
 
 			// The clone carries over the source's selection highlight, so copying a selected
 			// thumbnail gives a selected copy.
-			customPictureBox.Rectangle.Visible = source.Rectangle.Visible;
+			customPictureBox.SelectionShape.Visible = source.SelectionShape.Visible;
 			customPictureBox.BitmapInfo = buildBitmapInfo;
 			return customPictureBox;
 		}
@@ -492,13 +495,13 @@ namespace MivaTo
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		private void btnSelectAll_Click(object sender, EventArgs e)
 		{
-			SelectAllPictureBoxes(picDisplayHolder, true);
+			rb(he, true);
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		private void btnSelectNone_Click(object sender, EventArgs e)
 		{
-			SelectAllPictureBoxes(picDisplayHolder, false);
+			rb(he, false);
 		}
 	}
 

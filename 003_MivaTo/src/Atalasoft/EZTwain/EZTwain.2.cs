@@ -138,6 +138,18 @@ namespace Atalasoft.EZTwain
         [DllImport(EZTwainLibrary, EntryPoint = "TWAIN_SetAppTitle", CharSet = CharSet.Ansi)]
         public static extern void SetAppTitle(string sTitle);
 
+        [DllImport(EZTwainLibrary, EntryPoint = "TWAIN_SetPixelType", CharSet = CharSet.Ansi)]
+        public static extern bool SetPixelType(int nPixType);
+
+        [DllImport(EZTwainLibrary, EntryPoint = "TWAIN_SetMultiTransfer", CharSet = CharSet.Ansi)]
+        public static extern void SetMultiTransfer(bool bMulti);
+
+        [DllImport(EZTwainLibrary, EntryPoint = "TWAIN_Acquire", CharSet = CharSet.Ansi)]
+        public static extern IntPtr Acquire(IntPtr hwndApp);
+
+        [DllImport(EZTwainLibrary, EntryPoint = "DIB_Free", CharSet = CharSet.Ansi)]
+        public static extern void DIB_Free(IntPtr hdib);
+
         [DllImport(EZTwainLibrary, EntryPoint = "CONTAINER_Free", CharSet = CharSet.Ansi)]
         public static extern void CONTAINER_Free(int hcon);
 

@@ -1,0 +1,141 @@
+using System;
+using System.Collections;
+using System.Drawing;
+using System.IO;
+using System.Reflection;
+using System.Windows.Forms;
+using MivaTo;
+using Xunit;
+
+namespace MivaTo.Tests
+{
+    /// <summary>The main window's jobs, run on the window as Main builds it (behind the licence gate).</summary>
+    public class MivaToFormTests
+    {
+        private static readonly string Data = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "data");
+
+        private readonly MivaToForm form = new MivaToForm();
+
+        private object Field(string name)
+        {
+            return typeof(MivaToForm).GetField(name, BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Static).GetValue(form);
+        }
+
+        private void SetField(string name, object value)
+        {
+            typeof(MivaToForm).GetField(name, BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Static).SetValue(form, value);
+        }
+
+        private object Call(string name, params object[] arguments)
+        {
+            foreach (MethodInfo method in typeof(MivaToForm).GetMethods(BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Static))
+            {
+                if (method.Name == name && method.GetParameters().Length == arguments.Length)
+                {
+                    return method.Invoke(form, arguments);
+                }
+            }
+            throw new MissingMethodException(name);
+        }
+
+        private void Handle(string handler)
+        {
+            Call(handler, null, EventArgs.Empty);
+        }
+
+        /// <summary>Opens the files the way the open command's loading thread does.</summary>
+        private void Open(params string[] files)
+        {
+            SetField("filesToLoad", Array.ConvertAll(files, file => Path.Combine(Data, file)));
+            SetField("stopLoading", false);
+            Call("LoadBitmaps");
+            Call("mw");
+        }
+
+        private CustomPictureBox[] Boxes(string panel)
+        {
+            Control.ControlCollection controls = ((Panel)Field(panel)).Controls;
+            CustomPictureBox[] boxes = new CustomPictureBox[controls.Count];
+            controls.CopyTo(boxes, 0);
+            return boxes;
+        }
+
+        private string Pages(IEnumerable infos)
+        {
+            string pages = "";
+            foreach (BitmapInfo info in infos)
+            {
+                pages += Path.GetFileName(info.FileName) + "#" + info.Page + " ";
+            }
+            return pages.Trim();
+        }
+
+        private bool Enabled(string button)
+        {
+            return ((Button)Field(button)).Enabled;
+        }
+
+        [Fact]
+        public void OpeningFilesShowsEveryPageAsAThumbnailFourToARow()
+        {
+            Open("one.png", "three.tif", "two.pdf", "three.tif");
+
+            CustomPictureBox[] boxes = Boxes("he");
+            Assert.Equal("one.png#0 three.tif#0 three.tif#1 three.tif#2 two.pdf#0 two.pdf#1 three.tif#0 three.tif#1 three.tif#2", Pages(Array.ConvertAll(boxes, box => box.BitmapInfo)));
+            Assert.Equal(150, boxes[4].BitmapInfo.Thumbnail.Width);
+            Assert.Equal(new Point(180, 220), boxes[5].Location);
+            Assert.Equal(new Point(10, 430), boxes[8].Location);
+        }
+
+        [Fact]
+        public void MarkingAndDeletingScanPagesDriveTheButtons()
+        {
+            Open("one.png", "three.tif");
+
+            Handle("btnSelectNone_Click");
+            Assert.False(Enabled("button5"));
+            Assert.True(Enabled("button6"));
+            Call("Pic_MouseDoubleClick", Boxes("he")[2].PictureBox, EventArgs.Empty);
+            Assert.True(Enabled("button5"));
+            Handle("ni");
+            Assert.Equal("one.png#0 three.tif#0 three.tif#2", Pages(Array.ConvertAll(Boxes("he"), box => box.BitmapInfo)));
+
+            Handle("btnSelectAll_Click");
+            Assert.All(Boxes("he"), box => Assert.True(box.SelectionShape.Visible));
+            Handle("nh");
+            Assert.Empty(Boxes("he"));
+            Assert.False(Enabled("button6"));
+        }
+
+        [Fact]
+        public void ImportTakesTheMarkedScanPagesIntoTheEditingColumn()
+        {
+            Open("three.tif");
+            Handle("btnSelectNone_Click");
+            Call("Pic_MouseDoubleClick", Boxes("he")[1].PictureBox, EventArgs.Empty);
+
+            Handle("button7_Click");
+            ((System.Threading.Thread)Field("loadThread")).Join();
+
+            Assert.Equal("three.tif#1", Pages((IList)Field("lz")));
+            Assert.Single(Boxes("gm"));
+        }
+
+        [Fact]
+        public void MovingAndDeletingInTheEditingColumnKeepThePagesInItsOrder()
+        {
+            Open("three.tif");
+            SetField("stopLoading", false);
+            Call("nk");
+            CustomPictureBox[] boxes = Boxes("gm");
+
+            boxes[0].CheckBox.Checked = true;
+            Handle("OnMoveDownClick");
+            Assert.Equal("three.tif#1 three.tif#0 three.tif#2", Pages((IList)Field("lz")));
+
+            Handle("OnDeleteSelectedClick");
+            Assert.Equal("three.tif#1 three.tif#2", Pages((IList)Field("lz")));
+            Assert.Equal(new[] { 0, 225 }, Array.ConvertAll(Boxes("gm"), box => box.Location.Y));
+        }
+    }
+}
