@@ -27,6 +27,24 @@ namespace MivaTo.Tests
         }
 
         [Fact]
+        public void ValidateRefusesAStoredLicenceWhoseKeyWasChanged()
+        {
+            string storeName = DataClient.CreateLicenseKey(false);
+            DataClient.LicenseFile stored = new DataClient.LicenseFile();
+            stored.dwo = "ABCD-1234-EFGH-5678-IJKL-9012-MNOP";
+            DataClient.SaveSettings(ref stored, typeof(DataClient), true, storeName);
+            try
+            {
+                Assert.Throws<LicenseException>(() => LicenseManager.Validate(typeof(MivaTo.MivaToForm)));
+            }
+            finally
+            {
+                DataClient.LicenseFile empty = new DataClient.LicenseFile();
+                DataClient.SaveSettings(ref empty, typeof(DataClient), true, storeName);
+            }
+        }
+
+        [Fact]
         public void TheTrialEndsWhenItsUseLimitIsReached()
         {
             DataClient.ActivationOptions options = new DataClient.ActivationOptions();

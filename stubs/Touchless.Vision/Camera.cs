@@ -32,7 +32,8 @@ namespace Touchless.Vision.Camera
 
         public string Name { get; private set; }
 
-        public IList<string> SupportedResolutions { get { return new List<string>(Resolutions); } }
+        /// <summary>Like a camera whose driver lists no modes: it captures at the size it is given.</summary>
+        public IList<string> SupportedResolutions { get { return new List<string>(); } }
 
         public List<string> SupportedCapturePinResolutions { get { return new List<string>(Resolutions); } }
 
