@@ -388,9 +388,8 @@ namespace MivaTo
 
                         foreach (CustomPictureBox thumbnail in GetPictures())
                         {
-                            // Each thumbnail keeps the picture box it stands for in its Tag; the
-                            // selector and bitmap are read from that box.
-                            var pictureBox = (CustomPictureBox)thumbnail.Tag;
+                            // The selector and bitmap are read from the thumbnail itself.
+                            var pictureBox = thumbnail;
 
                             if (pictureBox.SelectionShape.Visible)
                                 bitmaps.Add(pictureBox.BitmapInfo);

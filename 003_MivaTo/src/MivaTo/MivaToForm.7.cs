@@ -182,7 +182,7 @@ namespace MivaTo
                     encoderParameters.Param[1] = new EncoderParameter(Encoder.ColorDepth, ImageUtil.GetBits(bitmaps[0]));
                     // Camera pages already hold a bitmap. Scanned pages are built at the document
                     // resolution.
-                    Bitmap bitmap = bitmaps[0].FromCamera ? bitmaps[0].BitmapImage : ImageUtil.GetBitmap(bitmaps[0], this.lx.DocumentResolution);
+                    Bitmap bitmap = bitmaps[0].FromCamera ? (Bitmap)bitmaps[0].BitmapImage.Clone() : ImageUtil.GetBitmap(bitmaps[0], this.lx.DocumentResolution);
                     bitmap.Save(b, codecForString, encoderParameters);
                     bitmap.Dispose();
                 }
@@ -199,7 +199,7 @@ namespace MivaTo
                     encoderParameters2.Param[1] = encoderParameter2;
                     encoderParameters2.Param[2] = new EncoderParameter(Encoder.ColorDepth, ImageUtil.GetBits(bitmaps[0]));
                     File.Delete(b);
-                    Bitmap bitmap2 = bitmaps[0].FromCamera ? bitmaps[0].BitmapImage : ImageUtil.GetBitmap(bitmaps[0], this.lx.DocumentResolution);
+                    Bitmap bitmap2 = bitmaps[0].FromCamera ? (Bitmap)bitmaps[0].BitmapImage.Clone() : ImageUtil.GetBitmap(bitmaps[0], this.lx.DocumentResolution);
                     bitmap2.Save(b, codecForString, encoderParameters2);
                     Bitmap bitmap3 = null;
                     for (int i = 1; i < bitmaps.Count; i++)
@@ -223,7 +223,7 @@ namespace MivaTo
                         {
                             bitmap3.Dispose();
                         }
-                        bitmap3 = (bitmaps[i].FromCamera ? bitmaps[i].BitmapImage : ImageUtil.GetBitmap(bitmaps[i], this.lx.DocumentResolution));
+                        bitmap3 = (bitmaps[i].FromCamera ? (Bitmap)bitmaps[i].BitmapImage.Clone() : ImageUtil.GetBitmap(bitmaps[i], this.lx.DocumentResolution));
                         encoderParameters2.Param[2] = new EncoderParameter(Encoder.ColorDepth, ImageUtil.GetBits(bitmaps[i]));
                         bitmap2.SaveAdd(bitmap3, encoderParameters2);
                         // Progress runs from 1 to Count-1 here. For example, 4 pages report 25, 50

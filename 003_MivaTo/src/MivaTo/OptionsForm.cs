@@ -42,7 +42,7 @@ namespace MivaTo
             this.cameras = cameras;
         }
 
-        private void saveRestartButton_Click(object sender, EventArgs e)
+        private void cancelButton_Click(object sender, EventArgs e)
         {
             this.Close();
         }
@@ -101,7 +101,7 @@ namespace MivaTo
             Helper.SetResolution(camerasComboBox, resolutionComboBox, config.DefaultCameraResolution);
         }
 
-        private void cancelButton_Click(object sender, EventArgs e)
+        private void saveRestartButton_Click(object sender, EventArgs e)
         {
             if (this.camerasComboBox.SelectedItem != null)
             {

@@ -1,0 +1,64 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using App.Core;
+using MivaTo;
+using Touchless.Vision.Camera;
+using Xunit;
+
+namespace MivaTo.Tests
+{
+    public class MivaToFormSettingsTests
+    {
+        private static object Call(object target, string name, params object[] arguments)
+        {
+            return target.GetType().GetMethod(name, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(target, arguments);
+        }
+
+        private static T Field<T>(object target, string name)
+        {
+            return (T)target.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(target);
+        }
+
+        [Fact]
+        public void TheOptionsFormWritesOnSaveAndNotOnCancel()
+        {
+            ConfigUtil config = new ConfigUtil();
+            OptionsForm options = new OptionsForm(config, new List<Camera>());
+            Call(options, "OptionsForm_Load", null, EventArgs.Empty);
+            Field<NumericUpDown>(options, "qualityUpDown").Value = 300;
+            // The restart notice that Save shows is closed as soon as it opens.
+            Timer closer = new Timer { Interval = 100 };
+            closer.Tick += delegate
+            {
+                foreach (Form form in new List<Form>(Application.OpenForms.Cast<Form>()))
+                {
+                    form.Close();
+                }
+            };
+            closer.Start();
+
+            Call(options, "cancelButton_Click", null, EventArgs.Empty);
+            Assert.Equal(150, config.DocumentResolution);
+            Call(options, "saveRestartButton_Click", null, EventArgs.Empty);
+            closer.Stop();
+
+            Assert.Equal(300, config.DocumentResolution);
+        }
+
+        [Fact]
+        public void AnUnlicensedStateTurnsTheScanTabsOffAndShowsTheNotice()
+        {
+            MivaToForm window = new MivaToForm();
+            LicenseGuard.GetCurrentLicense().SetActiveRecord(LicenseStatus.Failed);
+
+            Call(window, "qj");
+
+            Assert.False(Field<TabPage>(window, "tabPage2").Enabled);
+            Assert.False(Field<TabPage>(window, "tabPage4").Enabled);
+            Assert.IsType<Label>(Assert.Single(Field<Panel>(window, "he").Controls.Cast<Control>()));
+        }
+    }
+}
