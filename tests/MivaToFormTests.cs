@@ -137,5 +137,44 @@ namespace MivaTo.Tests
             Assert.Equal("three.tif#1 three.tif#2", Pages((IList)Field("lz")));
             Assert.Equal(new[] { 0, 225 }, Array.ConvertAll(Boxes("gm"), box => box.Location.Y));
         }
+        [Fact]
+        public void ScanningTakesTheChosenNumberOfPagesInTheChosenPixelType()
+        {
+            IntPtr window = form.Handle;
+            SetField("mn", new Colors.DeviceOptions());
+            ((ComboBox)Field("jk")).Text = "Virtual Scanner";
+            ((ComboBox)Field("jg")).DataSource = new[] { "BW", "Gray", "RGB" };
+            ((ComboBox)Field("jg")).SelectedIndex = 1;
+            ((ComboBox)Field("comboBox4")).DataSource = new[] { 100.0 };
+            ((NumericUpDown)Field("numericUpDown2")).Value = 2;
+            SetField("stopLoading", false);
+
+            Call("ScanImages");
+
+            CustomPictureBox[] boxes = Boxes("he");
+            Assert.Equal(2, boxes.Length);
+            using (Bitmap page = new Bitmap(boxes[1].BitmapInfo.FileName))
+            {
+                Assert.Equal(827, page.Width);
+                Assert.Equal(System.Drawing.Imaging.PixelFormat.Format8bppIndexed, page.PixelFormat);
+                Assert.Equal(Color.FromArgb(64, 64, 64), page.GetPixel(page.Width / 2, 105));
+            }
+        }
+
+        [Fact]
+        public void TakingAPictureWithTheCameraAddsItToTheEditingColumn()
+        {
+            Call("FindAvailableCams");
+            for (int wait = 0; wait < 100 && Field("mm") == null; wait++)
+            {
+                System.Threading.Thread.Sleep(50);
+            }
+
+            Handle("OnCaptureClick");
+            Call("StopCamera");
+
+            Assert.Single(Boxes("gm"));
+            Assert.Equal(((Bitmap)Field("mm")).Size, ((BitmapInfo)((IList)Field("lz"))[0]).BitmapImage.Size);
+        }
     }
 }

@@ -69,8 +69,7 @@ namespace MivaTo
             }
 
             object contrastRange = bhc(mn);
-            int contrastCapability = EZTwain.CONTAINER_CurrentValueInt(EZTwain.GetCurrent(4355));
-            int currentContrast = EZTwain.GetCurrent(contrastCapability);
+            int currentContrast = EZTwain.CONTAINER_CurrentValueInt(EZTwain.GetCurrent(4355));
             int contrast;
             int.TryParse(currentContrast.ToString(), out contrast);
             if (ayr(bhd(contrastRange.GetType()), j.bg.aje(19130)))
