@@ -75,6 +75,42 @@ namespace MivaTo.Tests
             return ((Button)Field(button)).Enabled;
         }
 
+        /// <summary>A 40 by 30 picture: its left half (200, 100, 50), its right half blue.</summary>
+        private static string Picture()
+        {
+            string file = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".png");
+            using (Bitmap picture = new Bitmap(40, 30))
+            {
+                using (Graphics graphics = Graphics.FromImage(picture))
+                {
+                    graphics.Clear(Color.FromArgb(200, 100, 50));
+                    graphics.FillRectangle(Brushes.Blue, 20, 0, 20, 30);
+                }
+                picture.Save(file);
+            }
+            return file;
+        }
+
+        /// <summary>Takes the pictures into the editing column and opens the first in the editor, as its double click does.</summary>
+        private void Edit(params string[] files)
+        {
+            Open(files);
+            SetField("stopLoading", false);
+            Call("nk");
+            Call("OnPictureDoubleClick", Boxes("gm")[0].PictureBox, EventArgs.Empty);
+        }
+
+        private Bitmap Preview
+        {
+            get { return (Bitmap)((PictureBox)Field("hw")).BackgroundImage; }
+        }
+
+        private void Slide(string trackBar, int value, string handler)
+        {
+            ((TrackBar)Field(trackBar)).Value = value;
+            Handle(handler);
+        }
+
         [Fact]
         public void OpeningFilesShowsEveryPageAsAThumbnailFourToARow()
         {
@@ -175,6 +211,73 @@ namespace MivaTo.Tests
 
             Assert.Single(Boxes("gm"));
             Assert.Equal(((Bitmap)Field("mm")).Size, ((BitmapInfo)((IList)Field("lz"))[0]).BitmapImage.Size);
+        }
+        [Fact]
+        public void BrightnessContrastAndSaturationEachReplayTheEditsOnTheOriginal()
+        {
+            Edit(Picture());
+
+            Slide("trackBar3", -50, "OpenMenuItem_Click");
+            Assert.Equal(Color.FromArgb(100, 50, 25), Preview.GetPixel(5, 5));
+            Slide("trackBar4", 50, "SaveMenuItem_Click");
+            Color contrasted = Preview.GetPixel(5, 5);
+            Assert.True(contrasted.R < 100 && contrasted.B < 25, contrasted.ToString());
+            Slide("trackBar2", 50, "SaveAsMenuItem_Click");
+            Slide("trackBar2", 0, "SaveAsMenuItem_Click");
+
+            Color grey = Preview.GetPixel(5, 5);
+            Assert.True(grey.R == grey.G && grey.G == grey.B, grey.ToString());
+            Assert.Equal(new[] { ActionType.Brightness, ActionType.Contrast, ActionType.Saturation }, ((System.Collections.Generic.List<Action>)Field("mi")).ConvertAll(action => action.ActionType).ToArray());
+        }
+
+        [Fact]
+        public void RotateResizeAndDeskewChangeTheSizeOfThePageInTheirOrder()
+        {
+            Edit(Picture());
+
+            Handle("cmd_Right_Clicked");
+            Assert.Equal(new Size(30, 40), Preview.Size);
+            Assert.Equal(Color.FromArgb(0, 0, 255), Preview.GetPixel(15, 35));
+            ((TextBox)Field("hj")).Text = "15";
+            Handle("scanMenuItem_Click");
+            Assert.Equal(new Size(15, 20), Preview.Size);
+            ((NumericUpDown)Field("numericUpDown1")).Value = 90;
+
+            Assert.Equal(new Size(20, 15), ((Bitmap)Call("rd")).Size);
+        }
+
+        [Fact]
+        public void UndoDropsTheLastEditAndRebuildsThePreview()
+        {
+            Edit(Picture());
+            Slide("trackBar3", -50, "OpenMenuItem_Click");
+            Handle("cmd_Left_Clicked");
+
+            Handle("selectSourceMenuItem_Click");
+            Assert.Equal(new Size(40, 30), Preview.Size);
+            Assert.Equal(Color.FromArgb(100, 50, 25), Preview.GetPixel(5, 5));
+            Handle("selectSourceMenuItem_Click");
+
+            Assert.Equal(Color.FromArgb(200, 100, 50), Preview.GetPixel(5, 5));
+            Assert.False(Enabled("button11"));
+        }
+
+        [Fact]
+        public void CommittingPaintsTheThumbnailAndApplyingCopiesTheEditsToTheMarkedPictures()
+        {
+            Edit(Picture(), Picture(), Picture());
+            Slide("trackBar3", -50, "OpenMenuItem_Click");
+            Handle("scaleInButton_Click");
+            Assert.Equal(Color.FromArgb(100, 50, 25), ((Bitmap)Boxes("gm")[0].PictureBox.BackgroundImage).GetPixel(5, 5));
+
+            Call("OnPictureDoubleClick", Boxes("gm")[1].PictureBox, EventArgs.Empty);
+            Slide("trackBar3", -100, "OpenMenuItem_Click");
+            Boxes("gm")[2].CheckBox.Checked = true;
+            Handle("ApplyToMarked_Click");
+
+            Assert.Equal(Color.FromArgb(200, 100, 50), ((Bitmap)Boxes("gm")[1].PictureBox.BackgroundImage).GetPixel(5, 5));
+            Assert.Equal(Color.FromArgb(0, 0, 0), ((Bitmap)Boxes("gm")[2].PictureBox.BackgroundImage).GetPixel(5, 5));
+            Assert.Null(Field("mb"));
         }
     }
 }

@@ -25,7 +25,6 @@ namespace MivaTo
             // handlers that use them.
             lx = new ConfigUtil();
             lz = new List<BitmapInfo>();
-            me = true;
             mi = new List<Action>();
 
             InitializeComponent();
@@ -189,11 +188,10 @@ namespace MivaTo
         {
             mo.fh("GetSelectedPictureBox");
             // The cast in the foreach throws if gm holds any control that is not a
-            // CustomPictureBox; the first box whose Tag converts to true counts as selected.
+            // CustomPictureBox; the first marked box counts as selected.
             foreach (CustomPictureBox pictureBox in gm.Controls)
             {
-                // A null Tag converts to false, so boxes without a Tag are never selected.
-                if (Convert.ToBoolean(pictureBox.Tag))
+                if (pictureBox.SelectionShape.Visible)
                 {
                     return pictureBox;
                 }

@@ -24,7 +24,7 @@ namespace MivaTo
             // handlers remove from lz by the same index as the sorted picture list.
             this.lz.Add(bitmapInfo);
             picture.BitmapInfo = bitmapInfo;
-            picture.PictureBox.Image = thumb;
+            picture.PictureBox.BackgroundImage = thumb;
             picture.PictureBox.BackgroundImageLayout = ImageLayout.Stretch;
             // Width is fixed at 150 and height keeps the source aspect ratio; a 600x800 image
             // gives 150x200. A zero-width image would divide by zero and the cast would not give a

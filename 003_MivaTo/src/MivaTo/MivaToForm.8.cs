@@ -169,6 +169,8 @@ namespace MivaTo
                 MessageBox.Show("Unable to resize the image.");
                 return;
             }
+            lt = height;
+            ls = width;
             if (il.Checked)
             {
                 FitPreview();
@@ -178,8 +180,6 @@ namespace MivaTo
                 ApplyActionsToBitmap();
             }
             hw.Size = new Size(hw.BackgroundImage.Width, hw.BackgroundImage.Height);
-            lt = height;
-            ls = width;
             AddAction(mi, new Action(ActionType.Resize, new Size(width, height)));
             hw.Refresh();
         }

@@ -57,16 +57,15 @@ namespace MivaTo
         private void ApplyToMarked_Click(object sender, EventArgs e)
         {
             mo.fh("Applying settings to marked images");
-            BitmapInfo info = (BitmapInfo)mb.Tag;
+            BitmapInfo info = mb.BitmapInfo;
 
             foreach (Control control in gm.Controls)
             {
-                // Every control in this panel must be a CustomPictureBox that carries a BitmapInfo
-                // tag, or the cast throws.
+                // Every control in this panel must be a CustomPictureBox, or the cast throws.
                 var box = (CustomPictureBox)control;
                 if (!box.SelectionShape.Visible) continue;
 
-                var boxInfo = (BitmapInfo)box.Tag;
+                var boxInfo = box.BitmapInfo;
                 boxInfo.Brightness = info.Brightness;
                 boxInfo.Contrast = info.Contrast;
                 // Passing null makes the box rebuild its image from the new settings instead of
@@ -276,11 +275,10 @@ namespace MivaTo
             if (il.Checked)
             {
                 // When the preview is stretched to fit, the selection is rescaled against the
-                // original image size instead of the zoom factor. Height and width are passed in
-                // swapped positions to ScaleSelection.
+                // original image size instead of the zoom factor.
                 scale1 = (double)hw.Height / (double)original.Height;
                 scale2 = (double)hw.Width / (double)original.Width;
-                ScaleSelection(scale1, scale2);
+                ScaleSelection(scale2, scale1);
             }
 
             // The stored crop action gets its own copy, so clearing the selection afterwards does
