@@ -11,5 +11,17 @@ namespace Colors
         }
 
         internal static string GetOsLabel() => Entry();
+
+        internal enum OsEdition
+        {
+            Legacy,
+            Windows10
+        }
+
+        /// <summary>Windows 10 and later, or an older Windows, by the version the system reports.</summary>
+        internal static OsEdition GetOsKind()
+        {
+            return System.Environment.OSVersion.Version.Major >= 10 ? OsEdition.Windows10 : OsEdition.Legacy;
+        }
     }
 }

@@ -6,6 +6,7 @@ using Licensing;
 using Localization;
 using Messages;
 using LicenseTier = Licensing.LicenseReader.LicenseFlags.LicenseTier;
+using StringTable = Localization.StringTable;
 
 namespace Colors
 {
@@ -87,9 +88,9 @@ namespace Colors
         public static bool HasMatchingKey()
         {
             // Every key must contain the looked-up text; an empty collection returns true.
-            for (int i = 0; i < LicenseGuard.GetCurrentLicense().IAFKNCCNCOOMJGCGKIDABCADOFNCJMCBOOFO().Count; i++)
+            for (int i = 0; i < LicenseGuard.GetCurrentLicense().GetCustomProperties().Count; i++)
             {
-                if (!LicenseGuard.GetCurrentLicense().IAFKNCCNCOOMJGCGKIDABCADOFNCJMCBOOFO().GetKey(i).ToString().Contains(StringTable.dnq(9118)))
+                if (!LicenseGuard.GetCurrentLicense().GetCustomProperties().GetKey(i).ToString().Contains(StringTable.dnq(9118)))
                 {
                     return false;
                 }
@@ -103,7 +104,7 @@ namespace Colors
             try
             {
                 // A missing entry or null value ends in the catch and returns "error.".
-                return LicenseGuard.GetCurrentLicense().IAFKNCCNCOOMJGCGKIDABCADOFNCJMCBOOFO()[(object)StringTable.dnq(9124)].ToString();
+                return LicenseGuard.GetCurrentLicense().GetCustomProperties()[(object)StringTable.dnq(9124)].ToString();
             }
             catch
             {
@@ -117,7 +118,7 @@ namespace Colors
             try
             {
                 // The match ignores case; any failure is treated as the feature being off.
-                if (LicenseGuard.GetCurrentLicense().IAFKNCCNCOOMJGCGKIDABCADOFNCJMCBOOFO()[(object)StringTable.dnq(9162)].ToString().ToLower().Contains("twain"))
+                if (LicenseGuard.GetCurrentLicense().GetCustomProperties()[(object)StringTable.dnq(9162)].ToString().ToLower().Contains("twain"))
                 {
                     return true;
                 }

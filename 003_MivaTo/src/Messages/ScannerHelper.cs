@@ -8,6 +8,7 @@ namespace Messages
   using MivaToMain.Dialogs;
   using System.Windows.Forms;
   using System.Runtime.CompilerServices;
+  using StringTable = Localization.StringTable;
 
   internal class ScannerHelper
   {

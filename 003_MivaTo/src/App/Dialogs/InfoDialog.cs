@@ -22,6 +22,14 @@ namespace App.Dialogs
     private System.Windows.Forms.Label keyLabel;
 
       [MethodImpl(MethodImplOptions.NoInlining)]
+      public InfoDialog(int productId, string productName)
+      {
+          this.InitializeComponent();
+          this.productId = productId;
+          this.productName = productName;
+      }
+
+      [MethodImpl(MethodImplOptions.NoInlining)]
       private void RegisterButton_Click(object sender, EventArgs e)
       {
           // Whitespace-only input counts as empty, but the key is then passed on exactly as typed.

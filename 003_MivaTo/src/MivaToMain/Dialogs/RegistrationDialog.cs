@@ -507,13 +507,13 @@ namespace MivaToMain.Dialogs
 
         private void aboutButtonClick(object sender, EventArgs e)
         {
-            LanguageForm languageForm = new LanguageForm(code, activationKey, 5);
+            MainForm languageForm = new MainForm(code, activationKey, 5);
             languageForm.ShowDialog();
         }
 
         private void registerButtonClick(object sender, EventArgs e)
         {
-            if (!FeatureGate.dex())
+            if (!FeatureGate.IsAvailable())
             {
                 TwMessageBox.Show(LicenseStrings.TextValue69, Constants.GetProductName(5), MessageBoxButtons.OK, MessageBoxIcon.Exclamation, MessageBoxDefaultButton.Button1);
                 return;
