@@ -146,7 +146,24 @@ namespace App.Configuration
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		internal static ConfigStore Create()
 		{
-			return new ConfigStore();
+			// The six sections keep their defaults where the file is missing or lacks a value.
+			ConfigStore store = new ConfigStore();
+			store.Filters = new FilterOptions();
+			store.Profile = new MarginSettings();
+			store.Colors = new ToggleSettings();
+			store.Layout = new OutputSettings();
+			store.Display = new DisplayOptions();
+			store.Paths = new ScanSettings();
+			if (store.UsesRoamingData())
+			{
+				store.EnsureUserConfig();
+			}
+			string path = store.GetConfigPath();
+			if (File.Exists(path))
+			{
+				store.Load(path);
+			}
+			return store;
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]

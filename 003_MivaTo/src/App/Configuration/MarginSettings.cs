@@ -14,7 +14,7 @@ namespace App.Configuration
 
         public string GetLanguageName()
         {
-            return "Scanner Settings";
+            return "ScannerSettings";
         }
         public Dictionary<string, string> GetTranslations()
         {

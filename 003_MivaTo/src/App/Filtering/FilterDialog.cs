@@ -31,23 +31,23 @@ namespace App.Filtering
                 // A checkbox is ticked when its Tag string appears in the stored settings list;
                 // the Tag is the stored key, so renaming a Tag drops that option from saved
                 // configurations.
-                if (imageProcessItem.Paths.CurrentSettingsId.Contains((string)((Control)item).Tag))
+                if (imageProcessItem.Paths.pageList.Contains((string)((Control)item).Tag))
                     ((TwCheckBox)item).Value = true;
             }
 
             // The stored flag and the checkbox are inverted: a ticked merge option means
             // ShouldMergeImage is false. The save in okBtnClicked negates it back, so both sides
             // must change together.
-            mergeOptionCheckbox.Value = !imageProcessItem.Paths.ShouldMergeImage;
+            mergeOptionCheckbox.Value = !imageProcessItem.Paths.batchMode;
 
         }
 
         private void okBtnClicked(object sender, EventArgs e)
         {
             ConfigStore imageProcessItem = ConfigStore.Create();
-            imageProcessItem.Paths.ShouldMergeImage = !mergeOptionCheckbox.Value;
+            imageProcessItem.Paths.batchMode = !mergeOptionCheckbox.Value;
             // The stored list is rebuilt from ticked boxes only, so unticked options are removed.
-            imageProcessItem.Paths.CurrentSettingsId = MakeSelectedSettingsId(imageProcessItem);
+            imageProcessItem.Paths.pageList = MakeSelectedSettingsId(imageProcessItem);
             imageProcessItem.Save();
             DialogResult = DialogResult.OK;
             Close();

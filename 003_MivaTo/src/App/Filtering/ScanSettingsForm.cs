@@ -66,6 +66,14 @@ namespace App.Filtering
 
 		private TwLanguageComponent languageComponent;
 
+		/// <summary>The scan options of the session, with the controls of the colour mode chosen for the scan.</summary>
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		internal ScanSettingsForm(string colorMode)
+		{
+			this.InitializeComponent();
+			this.ApplyColorMode(colorMode);
+		}
+
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		private void ApplyColorMode(string colorMode)
 		{
@@ -127,13 +135,13 @@ namespace App.Filtering
 			ScanSettingsForm.options = new ScanOptions();
 			// The options are replaced with fresh defaults before this check, so a failed check
 			// still discards any earlier session settings.
-			if (!store.Paths.auv)
+			if (!store.Paths.batchMode)
 			{
 				return;
 			}
 			// Each value is read only when its key is present, so a setting missing from the
 			// stored configuration keeps the ScanOptions default instead of a zero from the store.
-			List<string> keys = new List<string>(store.Paths.auw);
+			List<string> keys = new List<string>(store.Paths.pageList);
 			if (keys.Contains(StringTable.dnq(34836)))
 			{
 				ScanSettingsForm.options.JpegQuality = store.Paths.JpegQuality;
@@ -180,7 +188,7 @@ namespace App.Filtering
 			{
 				// Only a stored Feeder value selects the feeder; any other transfer value means
 				// flatbed.
-				ScanSettingsForm.options.SetUseFeeder(store.Paths.Transfer == di.Feeder);
+				ScanSettingsForm.options.SetUseFeeder(store.Paths.Transfer == TransferMode.Feeder);
 			}
 		}
 
@@ -213,7 +221,7 @@ namespace App.Filtering
 			ConfigStore store = ConfigStore.Create();
 			// This method reads the static options without a null check, so LoadFromProfile or the
 			// dialog must have created them first.
-			if (!store.Paths.auv)
+			if (!store.Paths.batchMode)
 			{
 				return;
 			}
@@ -233,11 +241,11 @@ namespace App.Filtering
 			// where exactly one is checked.
 			if (ScanSettingsForm.options.GetUseFeeder())
 			{
-				store.Paths.Transfer = di.Feeder;
+				store.Paths.Transfer = TransferMode.Feeder;
 			}
 			else
 			{
-				store.Paths.Transfer = di.Flatbed;
+				store.Paths.Transfer = TransferMode.Flatbed;
 			}
 			store.Save();
 		}
