@@ -173,6 +173,13 @@ double TWAIN_GetXResolution(void) { return resolution; }
 double TWAIN_GetCurrentThreshold(void) { return 128; }
 int TWAIN_SetPixelType(int type) { if (type < 0 || type > 2) return 0; pixel_type = type; return 1; }
 void TWAIN_SetMultiTransfer(int multi) { }
+int TWAIN_SetPaperSize(int code)
+{
+    int i;
+    for (i = 0; i < 3; i++)
+        if (paper_codes[i] == code) { paper = code; return 1; }
+    return 0;
+}
 int TWAIN_HasFeeder(void) { return 0; }
 int TWAIN_ProbablyHasFlatbed(void) { return 1; }
 int TWAIN_IsFeederSelected(void) { return 0; }

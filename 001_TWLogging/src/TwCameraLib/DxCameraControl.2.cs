@@ -10,6 +10,8 @@ namespace TwCameraLib
     /// </summary>
     public partial class DxCameraControl : Control
     {
+        private static NativeAPI.LogMessage logCallback;
+
         /// <summary>
         /// The control constructor.
         /// </summary>
@@ -25,9 +27,12 @@ namespace TwCameraLib
                     TWLogging.TWLog.Instance.Settings.IsDebug = true;
                     TWLogging.TWLog.Instance.Settings.IsLoggingEnabled = true;
                     // Native log messages go to the .dbg.log file through the logger.
-                    NativeAPI.SetLogCallback((string message) => {
+                    // The callback is kept in a field, so the collector does not free it while the
+                    // engine still calls it.
+                    logCallback = (string message) => {
                         TWLogging.TWLog.Instance.Debug(message, TWLogging.LogLevel.INFO, true);
-                    });
+                    };
+                    NativeAPI.SetLogCallback(logCallback);
                     // Reading Handle creates the window, so the engine has a target for its WM_APP
                     // messages.
                     NativeAPI.CreateInstance(this.Handle);

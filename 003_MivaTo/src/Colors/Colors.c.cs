@@ -334,9 +334,9 @@ namespace Colors {
             ImageCodecInfo[] encoders = ImageCodecInfo.GetImageEncoders();
 
             for (int index = 0; index < encoders.Length; index++) {
-                // The match is on FormatDescription, exact and case sensitive; null means no
-                // encoder has that description.
-                if (encoders[index].FormatDescription.Equals(formatDescription)) {
+                // The match is on the MIME type, exact and case sensitive; null means no encoder
+                // has it.
+                if (encoders[index].MimeType.Equals(formatDescription)) {
                     return encoders[index];
                 }
             }
@@ -516,9 +516,8 @@ namespace Colors {
 
             height = argbBitmap.Height;
             width = argbBitmap.Width;
-            // The sum compared below ranges 0..765, so with threshold 0 the cut-off is 500; for an
-            // opaque pixel that means green plus red above 245 turns it white. Example: threshold
-            // 20 gives 520.
+            // The sum compared below ranges 0..765, so with threshold 0 the cut-off is 500. Example:
+            // threshold 20 gives 520.
             threshold = 500 + threshold;
 
             for (int row = 0; row < height; row++) {
@@ -529,9 +528,8 @@ namespace Colors {
 
                 for (int column = 0; column < width; column++) {
                     // Pixels are read as 32bppArgb bytes, so in memory each pixel is B,G,R,A;
-                    // offsets +1,+2,+3 add green, red and alpha, not the three colour channels. A
-                    // fully opaque pixel always carries 255 from alpha in this sum.
-                    if (sourceBytes[sourceIndex + 1] + sourceBytes[sourceIndex + 2] + sourceBytes[sourceIndex + 3] > threshold)
+                    // offsets +0,+1,+2 add blue, green and red.
+                    if (sourceBytes[sourceIndex] + sourceBytes[sourceIndex + 1] + sourceBytes[sourceIndex + 2] > threshold)
                         currentByte += (byte)mask;
 
                     // Bits are packed most significant first, eight pixels per byte; when the mask

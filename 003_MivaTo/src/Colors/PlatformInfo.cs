@@ -12,16 +12,32 @@ namespace Colors
 
         internal static string GetOsLabel() => Entry();
 
-        internal enum OsEdition
-        {
-            Legacy,
-            Windows10
-        }
-
         /// <summary>Windows 10 and later, or an older Windows, by the version the system reports.</summary>
         internal static OsEdition GetOsKind()
         {
             return System.Environment.OSVersion.Version.Major >= 10 ? OsEdition.Windows10 : OsEdition.Legacy;
         }
+
+        /// <summary>Removes the program's temporary files (its folder in the temporary folder).</summary>
+        internal static void ClearTempFiles()
+        {
+            string folder = System.IO.Path.Combine(System.IO.Path.GetTempPath(), System.Windows.Forms.Application.ProductName);
+            if (System.IO.Directory.Exists(folder))
+            {
+                System.IO.Directory.Delete(folder, true);
+            }
+        }
+
+        /// <summary>Windows 10 and later take the camera through the DirectX engine when the settings ask for it.</summary>
+        internal static bool NeedsCompatibilityMode()
+        {
+            return GetOsKind() == OsEdition.Windows10;
+        }
+    }
+
+    internal enum OsEdition
+    {
+        Legacy,
+        Windows10
     }
 }

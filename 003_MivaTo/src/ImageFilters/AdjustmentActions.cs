@@ -5,7 +5,6 @@ using System.Drawing;
 using MivaToMain.Editor;
 using MivaToMain.Editor.Controls;
 using Colors;
-using App.Imaging;
 
 namespace ImageFilters {
     /// <summary>
@@ -15,8 +14,15 @@ namespace ImageFilters {
         private int Thold;
         private int Brightness;
         private int Contrast;
+
+        public AdjustmentFilter(int thold, int brightness, int contrast) {
+            Thold = thold;
+            Brightness = brightness;
+            Contrast = contrast;
+        }
+
         internal override Image Apply(Bitmap b) {       
-            return ImageHelpers.AdjustImage(b, Thold, Brightness, Contrast);
+            return ImageHelpers.AdjustImage(b, Brightness, Contrast, Thold);
         }
     }
 
@@ -69,14 +75,20 @@ namespace ImageFilters {
     class TextOverlayFilter : ImageFilter {
         private int First;
         private int Sec;
-        internal override Image Apply(System.Drawing.Bitmap b) {
-            string action = "Expose";
 
-            // Any value of First other than 0, 1 or 2 keeps the initial "Expose" effect.
+        public TextOverlayFilter(int first, int sec) {
+            First = first;
+            Sec = sec;
+        }
+
+        internal override Image Apply(System.Drawing.Bitmap b) {
+            string action = "";
+
+            // The indexes follow the colour tool's items: colour (no effect), grey, black and
+            // white; the effect names are those ImageHelpers knows.
             switch (First) {
-                case 0: action = "Enhance"; break;
-                case 1: action = "Expose"; break;
-                case 2: action = "Combine"; break;
+                case 1: action = Localization.StringTable.GetString(10936); break;
+                case 2: action = Localization.StringTable.GetString(10026); break;
             }
 
             return ImageHelpers.ApplyNamedEffect(b, action, Sec);
@@ -89,6 +101,11 @@ namespace ImageFilters {
 
     class CropFilter : ImageFilter {
         RectangleF Corners;
+
+        public CropFilter(RectangleF corners) {
+            Corners = corners;
+        }
+
         internal override Image Apply(Bitmap b) {
             return ImageHelpers.ResampleRegion(b,Corners);
         }
@@ -96,15 +113,25 @@ namespace ImageFilters {
 
     class ScaleFilter : ImageFilter {
         private decimal Angle;
+
+        public ScaleFilter(decimal angle) {
+            Angle = angle;
+        }
+
         internal override Image Apply(Bitmap b) {
             // Angle is a decimal and is cast to float here, so very fine angle values may lose
             // precision.
-            return ScaleProportionality.RotateBitmap(b, (float)Angle);
+            return MivaTo.ImageTools.RotateImage(b, (float)Angle);
         }
     }
 
     class ResizeFilter : ImageFilter {
         private Size Size;
+
+        public ResizeFilter(Size size) {
+            Size = size;
+        }
+
         internal override Image Apply(Bitmap b) {        
             return ImageHelpers.ResizeBitmap(b,Size.Width,Size.Height,false);
         }
@@ -112,6 +139,11 @@ namespace ImageFilters {
 
     class RotateFilter : ImageFilter {
         private bool Vertical;
+
+        public RotateFilter(bool vertical) {
+            Vertical = vertical;
+        }
+
         internal override Image Apply(Bitmap b) {
             // Vertical selects a 90 degree turn, otherwise the bitmap is turned by -90 degrees.
             if (Vertical)

@@ -18,7 +18,7 @@ namespace Input
         public event MivaToMain.Util.JoystickNotify DeviceChanged;
         private SlimDX.DirectInput.Joystick[] joysticks = null;
         private SlimDX.DirectInput.JoystickState[] joystickstates = null;
-        private Timer timer = null;
+        private Timer timer = new Timer();
         private SlimDX.DirectInput.DirectInput directInput = null;
 
         /// <summary>
@@ -157,7 +157,7 @@ namespace Input
             {
                 timer.Stop();
                 timer.Dispose();
-                ap.Logger.GetInstance().WriteMessage(Messages.ResourceStrings.LocalizedText31002 + ex.Message, ap.LogLevel.Error, true);
+                Diagnostics2.Logger.GetInstance().WriteMessage(Messages.ResourceStrings.LocalizedText31002 + ex.Message, Diagnostics2.LogLevel.Error, true);
             }
 
             // Runs whether or not the release above failed, so the timer is always stopped at
@@ -169,7 +169,7 @@ namespace Input
             }
             catch (Exception ex)
             {
-                ap.Logger.GetInstance().WriteMessage(Messages.ResourceStrings.LocalizedText31002 + ex.Message, ap.LogLevel.Error, true);
+                Diagnostics2.Logger.GetInstance().WriteMessage(Messages.ResourceStrings.LocalizedText31002 + ex.Message, Diagnostics2.LogLevel.Error, true);
             }
         }
     }

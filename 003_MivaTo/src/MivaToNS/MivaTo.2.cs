@@ -5,7 +5,6 @@ using System.Drawing;
 using System.Windows.Forms;
 using App.Camera;
 using App.Configuration;
-using App.Imaging;
 using Colors;
 using Diagnostics2;
 using ImageExport;
@@ -14,6 +13,7 @@ using Localization;
 using m;
 using Messages;
 using ScanEditor;
+using Scanning;
 using ScanSnapAutomation;
 using BelreTo.Controls;
 using BelreTo.Data;
@@ -88,12 +88,12 @@ namespace MivaToNS
         {
             // Combos are filled and page events wired only when the matching filter entry is
             // enabled in the configuration.
-            if (appConfig.Filters.axt(StringTable.dnq(17654)))
+            if (appConfig.Filters.CanAdd(StringTable.dnq(17654)))
             {
                 PopulateCombos();
             }
 
-            if (appConfig.Filters.axt(StringTable.dnq(17626)))
+            if (appConfig.Filters.CanAdd(StringTable.dnq(17626)))
             {
                 WireUpPageEvents();
             }
@@ -168,7 +168,7 @@ namespace MivaToNS
 
         private void OnSelectedActionA(object sender, EventArgs e)
         {
-            amq(ImageList.SelectedItems, ColorType.Grayscale);
+            amq(ImageList.SelectedItems, ColorType.Gray);
         }
 
         private void OnSelectedActionB(object sender, EventArgs e)
@@ -183,7 +183,7 @@ namespace MivaToNS
 
         private void OnAllActionA(object sender, EventArgs e)
         {
-            amq(ImageList.Items, ColorType.Grayscale);
+            amq(ImageList.Items, ColorType.Gray);
         }
 
         private void OnAllActionB(object sender, EventArgs e)
@@ -207,7 +207,7 @@ namespace MivaToNS
 
         private void RunPostScanProcessing()
         {
-            if (appConfig.Display.axj)
+            if (appConfig.Display.IsVisible)
             {
                 ProcessImages();
             }
@@ -333,7 +333,7 @@ namespace MivaToNS
             MobilePage1.OnCustomButtonClick += OnCustomButtonClicked;
             ImageView.OnImageCountChanged += OnImageCountChanged;
             ImageView.OnAddSelected += AddSelectedImages;
-            if (appConfig.Colors.awu)
+            if (appConfig.Colors.interactive)
             {
                 ConnectToSession();
             }
@@ -426,7 +426,7 @@ namespace MivaToNS
             }
             else
             {
-                StoreScannedImage((Bitmap)applier.Image.Image());
+                StoreScannedImage((Bitmap)applier.Image.Image);
             }
         }
 
@@ -435,7 +435,7 @@ namespace MivaToNS
             TabStrip.SelectTab(1);
             // When flag awv is off, the bitmap goes straight to the image view; otherwise it is
             // stored as bytes under a new GUID key and passed to amq.
-            if (!ConfigStore.Create().Colors.awv)
+            if (!ConfigStore.Create().Colors.silent)
             {
                 ImageView.AddImage(bitmap);
                 return;

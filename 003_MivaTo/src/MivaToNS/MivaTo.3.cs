@@ -9,6 +9,7 @@ namespace MivaToNS
 	using Messages;
 	using Panels;
 	using ScanEditor;
+	using MivaToMain.Scanning;
 	using ScanSnapAutomation;
 	using System;
 	using System.ComponentModel;
@@ -116,9 +117,9 @@ namespace MivaToNS
 
 			// The stored scanner is reselected only while it is still present; otherwise the first
 			// entry is used, and an empty list gets no selection.
-			if (appConfig.Layout.awq() != null && cropCombo.Items.Contains(appConfig.Layout.awq()))
+			if (appConfig.Layout.GetPrefix() != null && cropCombo.Items.Contains(appConfig.Layout.GetPrefix()))
 			{
-				cropCombo.SelectedItem = appConfig.Layout.awq();
+				cropCombo.SelectedItem = appConfig.Layout.GetPrefix();
 			}
 			else
 			{
@@ -132,7 +133,7 @@ namespace MivaToNS
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		private void HandleImageReady(object sender, ImageEventArgs args)
 		{
-			this.ShowPreview(args.Image());
+			this.ShowPreview(args.Image);
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
@@ -189,11 +190,11 @@ namespace MivaToNS
 			Logger.GetInstance().WriteMessage(StringTable.dnq(18442), LogLevel.Info, true);
 			try
 			{
-				ShowPreview(Args.Image());
-				ImageList.AddImage(Args.Image());
+				ShowPreview(Args.Image);
+				ImageList.AddImage(Args.Image);
 				// The preview and the thumbnail are created before the event image is disposed, so
 				// each must keep its own copy of the image.
-				Args.Image().Dispose();
+				Args.Image.Dispose();
 				ImageList.Invoke((MethodInvoker)ScrollTailIntoView);
 			}
 			catch (Exception ex)
@@ -210,7 +211,7 @@ namespace MivaToNS
 			var context = new ScanStartContext();
 			context.Owner = this;
 			context.source = (string)cropCombo.SelectedItem;
-			appConfig.Layout.awr(context.source);
+			appConfig.Layout.SetPrefix(context.source);
 			appConfig.Save();
 
 			// A source whose upper-cased name matches a tab name is applied directly on the UI
@@ -282,12 +283,12 @@ namespace MivaToNS
 			var settings = ConfigStore.Create();
 
 			// When this flag is false, the combos keep the defaults set by ApplyScannerSelection.
-			if (!settings.Paths.auv)
+			if (!settings.Paths.batchMode)
 				return;
 
 			// Only the keys listed here are restored; a saved value whose key is missing is
 			// skipped.
-			var settingsList = new System.Collections.Generic.List<string>(settings.Paths.auw);
+			var settingsList = new System.Collections.Generic.List<string>(settings.Paths.pageList);
 			if (settingsList.Contains(StringTable.dnq(18552)))
 			{
 				dpiCombo.SelectedItem = settings.Paths.Source;
@@ -316,7 +317,7 @@ namespace MivaToNS
 			try
 			{
 				LoadLocalizedLabels();
-				string[] tabList = appConfig.Filters.axq;
+				string[] tabList = appConfig.Filters.Items;
 				for (int pageIndex = 0; pageIndex < tabList.Length; pageIndex++)
 				{
 					string tabName = tabList[pageIndex];
@@ -325,16 +326,16 @@ namespace MivaToNS
 					FlatTabControl.RemoveTabePage(tabName);
 				}
 
-				if (FlatTabControl.TabPages.ContainsKey(appConfig.Filters.axp))
+				if (FlatTabControl.TabPages.ContainsKey(appConfig.Filters.Label))
 				{
-					FlatTabControl.SelectTab(appConfig.Filters.axp);
+					FlatTabControl.SelectTab(appConfig.Filters.Label);
 				}
 				else if (FlatTabControl.TabCount > 0)
 				{
 					FlatTabControl.SelectTab(0);
 				}
 
-				documentView.PDFResolution = appConfig.Filters.axr;
+				documentView.PDFResolution = appConfig.Filters.Limit;
 
 				// With every tab removed there is nothing selected, and the user is shown an error
 				// instead.
@@ -347,7 +348,7 @@ namespace MivaToNS
 					TwMessageBox.Show(ResourceStrings.LocalizedText29944, Application.ProductName, MessageBoxButtons.OK, MessageBoxIcon.Hand);
 				}
 
-				CollapseSideBar(appConfig.Filters.axs);
+				CollapseSideBar(appConfig.Filters.IsEnabled);
 			}
 			catch (Exception exception)
 			{

@@ -16,6 +16,7 @@ using BelreTo.Forms;
 using BelreTo.Utils;
 using MivaToMain.Dialogs;
 using MivaToMain.Scanning;
+using Filters;
 
 namespace MivaToNS
 {
@@ -25,15 +26,15 @@ namespace MivaToNS
         {
             // The path must be non-null, non-empty and point to an existing file before any icon
             // is loaded.
-            if (appConfig.Layout.IconPath != null)
+            if (appConfig.Layout.outputPath != null)
             {
-                if (appConfig.Layout.IconPath.Length > 0)
+                if (appConfig.Layout.outputPath.Length > 0)
                 {
-                    if (File.Exists(appConfig.Layout.IconPath))
+                    if (File.Exists(appConfig.Layout.outputPath))
                     {
                         try
                         {
-                            Icon icon = Icon.ExtractAssociatedIcon(appConfig.Layout.IconPath);
+                            Icon icon = Icon.ExtractAssociatedIcon(appConfig.Layout.outputPath);
                             Size iconSize = Icon.Size;
                             if (iconSize.Width > 32)
                             {
@@ -253,7 +254,7 @@ namespace MivaToNS
         {
             // Exactly one of the camera view and the picture box is visible at a time, and the
             // visible one fills its parent.
-            bool flag = appConfig.Display.ShowCameraPreview;
+            bool flag = appConfig.Display.IsVisible;
             if (flag)
             {
                 cameraControl.Dock = DockStyle.Fill;
@@ -292,7 +293,7 @@ namespace MivaToNS
             ResizeLeftPanel(sender, e);
             // The collapsed state is saved immediately, so it is kept even if the application
             // exits without another save.
-            appConfig.Filters.SideBarCollapsed = IsSideBarCollapsed;
+            appConfig.Filters.IsEnabled = IsSideBarCollapsed;
             appConfig.Save();
         }
 

@@ -9,6 +9,7 @@ using a;
 using Colors;
 using Messages;
 using ScanEditor;
+using MivaToMain.Scanning;
 using BelreTo.Controls;
 using BelreTo.Forms;
 using MivaToMain.Dialogs;
@@ -193,7 +194,7 @@ namespace MivaToNS
             [MethodImpl(MethodImplOptions.NoInlining)]
             internal void AddScannedImage()
             {
-                Owner.ImageList.AddImage(Image.Image());
+                Owner.ImageList.AddImage(Image.Image);
             }
         }
 
@@ -207,9 +208,9 @@ namespace MivaToNS
             {
                 // Reads the layout from the settings first, so a user change takes effect on the
                 // next image.
-                if (Owner.previewSettings.GetImageLayout() != Owner.previewBox.BackgroundImageLayout)
+                if (Owner.age.GetImageLayout() != Owner.previewBox.BackgroundImageLayout)
                 {
-                    Owner.previewBox.BackgroundImageLayout = Owner.previewSettings.GetImageLayout();
+                    Owner.previewBox.BackgroundImageLayout = Owner.age.GetImageLayout();
                 }
 
                 // In a layout other than Stretch, an image larger than the box in either dimension
@@ -217,13 +218,13 @@ namespace MivaToNS
                 // left alone.
                 if (Owner.previewBox.BackgroundImageLayout != ImageLayout.Stretch)
                 {
-                    if (Image.Image().Height > Owner.previewBox.Height || Image.Image().Width > Owner.previewBox.Width)
+                    if (Image.Image.Height > Owner.previewBox.Height || Image.Image.Width > Owner.previewBox.Width)
                     {
                         Owner.previewBox.BackgroundImageLayout = ImageLayout.Zoom;
                     }
                 }
 
-                Owner.previewBox.BackgroundImage = Image.Image();
+                Owner.previewBox.BackgroundImage = Image.Image;
             }
         }
 
@@ -310,7 +311,7 @@ namespace MivaToNS
             [MethodImpl(MethodImplOptions.NoInlining)]
             internal void ShowBitmap()
             {
-                Owner.StoreScannedImage((Bitmap)Image.Image());
+                Owner.StoreScannedImage((Bitmap)Image.Image);
             }
         }
 

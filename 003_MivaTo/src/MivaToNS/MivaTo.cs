@@ -24,7 +24,7 @@ namespace MivaToNS
 {
 	public partial class MivaTo : TwTabForm
 	{
-		private ScanOptions scanOptions;
+		private ScanOptions age;
 		private ConfigStore appConfig;
 		private HotkeyMonitor hotkeyMonitor;
 		private object pendingResult;
@@ -313,13 +313,13 @@ private void OnContextMenuPopup(object sender, EventArgs e)
 private void InitializeSource()
 {
 	Logger.GetInstance().WriteMessage(StringTable.dnq(17298), LogLevel.Info, true);
-	if (this.appConfig.Display.axj)
+	if (this.appConfig.Display.IsVisible)
 	{
-		SetActiveBackend(CameraServiceProvider.GetCameraService(BackendKind.Camera, (Control)this.cameraControl));
+		SetActiveBackend(CameraServiceProvider.GetCameraService(BackendKind.DirectX, (Control)this.cameraControl));
 	}
 	else
 	{
-		SetActiveBackend(CameraServiceProvider.GetCameraService(BackendKind.Scanner, (Control)null));
+		SetActiveBackend(CameraServiceProvider.GetCameraService(BackendKind.Touchless, (Control)null));
 	}
 	if (GetActiveBackend() == null)
 	{

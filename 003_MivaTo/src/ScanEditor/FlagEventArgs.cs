@@ -4,6 +4,11 @@ namespace ScanEditor
     {
         private bool mvarFlag;
 
+        public FlagEventArgs(bool flag)
+        {
+            mvarFlag = flag;
+        }
+
         /// <summary>
         /// Read-only, so handlers cannot change the flag.
         /// </summary>

@@ -15,6 +15,7 @@ using BelreTo.Controls;
 using BelreTo.Forms;
 using BelreTo.Utils;
 using MivaToMain.Dialogs;
+using ColorMode = Colors.ColorMode;
 
 namespace ScanEditor
 {
@@ -22,7 +23,7 @@ namespace ScanEditor
     {
         private ConfigStore config;
         private BelreTo.Styles.ITwStyle style;
-        private aa.ImageFilter history;
+        private Filters.ImageFilter history;
         private List<ImageFilter> pendingFilters;
         private TwTrackBar adjustmentTrackBar1;
         private TwTrackBar adjustmentTrackBar2;
@@ -51,6 +52,37 @@ namespace ScanEditor
         private PictureBox picZoomOut;
         private TwLanguageComponent languageComponent;
         private MivaToMain.Editor.Controls.ActionContainer actionContainer;
+
+        /// <summary>
+        /// Edits a copy of the picture: it is kept in a stream (rewound after writing, so it reads
+        /// back from its start), shown, and the tools are joined to their steps.
+        /// </summary>
+        internal ImageEditorForm(Image image)
+        {
+            InitializeComponent();
+            history = new Filters.ImageFilter();
+            pendingFilters = new List<ImageFilter>();
+            imageStream = new MemoryStream();
+            StoreImage(image);
+            imageStream.Position = 0;
+            BindToolControls();
+            imageView.PreviewImage = GetWorkingImage();
+            resizeControl.DisplaySize(imageView.PreviewImage.Size);
+            cropControl.CropEnabled = UpdateCropSelection;
+            cropControl.Controls[StringTable.dnq(15806)].Click += CropSelection;
+            cropControl.Controls[StringTable.dnq(34006)].Click += StoreSelection;
+            cropControl.Controls[StringTable.dnq(15830)].Click += RestoreSelection;
+            rotateControl.RotationChanged = ApplyRotation;
+            resizeControl.ImageSizeChanged = ApplyResize;
+            deskewControl.ValueChangedAction = ScaleValueChanged;
+            colorsControl.ColorChanged = FilterSettingsChanged;
+            censorControl.CensorEnabled = SetCensorMode;
+            imageView.OnCropPerformed += CropPerformed;
+            imageView.OnBrushApplied += CensorBrushApplied;
+            chkFitToPage.CheckedChanged += FitToPageChanged;
+            imageView.FitToPanel = chkFitToPage.Value;
+            btnUndo.Enabled = false;
+        }
 
         private Image GetStoredImage()
         {
@@ -92,19 +124,19 @@ namespace ScanEditor
         {
             var selection = imageView.GetSelection();
 
-            config.Profile.awy = selection.X;
-            config.Profile.awz = selection.Y;
-            config.Profile.axa = selection.X + selection.Width;
-            config.Profile.axb = selection.Y + selection.Height;
+            config.Profile.marginTop = (int)selection.X;
+            config.Profile.marginLeft = (int)selection.Y;
+            config.Profile.marginRight = (int)(selection.X + selection.Width);
+            config.Profile.marginBottom = (int)(selection.Y + selection.Height);
             config.Save();
         }
 
         private void RestoreSelection(object sender, EventArgs e)
         {
-            var rf = new RectangleF((float)config.Profile.awy,
-                                    (float)config.Profile.awz,
-                                    (float)(config.Profile.axa - config.Profile.awy),
-                                    (float)(config.Profile.axb - config.Profile.awz));
+            var rf = new RectangleF((float)config.Profile.marginTop,
+                                    (float)config.Profile.marginLeft,
+                                    (float)(config.Profile.marginRight - config.Profile.marginTop),
+                                    (float)(config.Profile.marginBottom - config.Profile.marginLeft));
 
             imageView.SetSelection(rf);
         }
@@ -130,7 +162,7 @@ namespace ScanEditor
             if (imageView.GetSelection() != Rectangle.Empty)
                 return;
 
-            var crop = new RectangleF((float)config.Profile.awy, (float)config.Profile.awz, (float)(config.Profile.axa - config.Profile.awy), (float)(config.Profile.axb - config.Profile.awz));
+            var crop = new RectangleF((float)config.Profile.marginTop, (float)config.Profile.marginLeft, (float)(config.Profile.marginRight - config.Profile.marginTop), (float)(config.Profile.marginBottom - config.Profile.marginLeft));
 
             // When nothing was saved, all four values give an empty rectangle, so a 100x120 box at
             // (100,100) is offered instead.
@@ -345,10 +377,10 @@ namespace ScanEditor
             switch (ImageHelpers.ClassifyPixelFormat(format))
             {
                 case ColorMode.Color:
-                    filterComboBox.SelectedIndex = 1;
+                    filterComboBox.SelectedIndex = 0;
                     break;
                 case ColorMode.Grayscale:
-                    filterComboBox.SelectedIndex = 0;
+                    filterComboBox.SelectedIndex = 1;
                     break;
                 case ColorMode.BlackWhite:
                     filterComboBox.SelectedIndex = 2;
@@ -371,7 +403,7 @@ namespace ScanEditor
             return this.GetWorkingImage();
         }
 
-        internal aa.ImageFilter GetHistory()
+        internal Filters.ImageFilter GetHistory()
         {
             return this.history;
         }

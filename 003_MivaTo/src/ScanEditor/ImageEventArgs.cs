@@ -6,6 +6,11 @@ namespace ScanEditor
     {
         private Image mvarImage;
 
+        public ImageEventArgs(Image image)
+        {
+            mvarImage = image;
+        }
+
         /// <summary>
         /// Read-only, so handlers cannot replace the image.
         /// </summary>

@@ -20,6 +20,17 @@ namespace ScanSnapAutomation
 		internal int FileCount { get { return this.fileCount; } private set { this.fileCount = value; } }
 		internal MivaTo.ScanSnap.ScanSnapConstants.SS_FileFormat FileFormat { get { return this.fileFormat; } private set { this.fileFormat = value; } }
 
+		/// <summary>The pages the driver listed, read when its output description is there.</summary>
+		internal ScanOutput(string outputPathFile)
+		{
+			this.outputPathFile = outputPathFile;
+			pageFiles = new System.Collections.Generic.List<string>();
+			if (OutputFileExists())
+			{
+				ReadOutputFile();
+			}
+		}
+
 		/// <summary>
 		/// Both the pointer file and the file its text names must exist; outputPathFile only holds
 		/// a path.

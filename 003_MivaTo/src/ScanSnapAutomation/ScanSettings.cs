@@ -26,6 +26,22 @@ namespace ScanSnapAutomation
 		bool automaticRotation;
 		ScanSettings2 sourceSettings;
 
+		/// <summary>The driver's settings for the choices of the ScanSnapBridge tab.</summary>
+		internal ScanSettings(ScanSettings2 source)
+		{
+			sourceSettings = source;
+			ColorMode = ReadColorMode();
+			ScanMode = ReadScanMode();
+			BlankPageSkip = ReadBlankPageSkip();
+			Compression = ReadCompression();
+			BWBrightness = ReadBrightness();
+			ScanningSide = ReadScanningSide();
+			PaperSize = ReadPaperSize();
+			FileFormat = ReadFileFormat();
+			ContinueScan = ReadContinueScan();
+			AutomaticRotation = ReadAutomaticRotation();
+		}
+
 		public MivaTo.ScanSnap.ScanSnapConstants.SS_ColorMode ColorMode { get { return this.colorMode; } private set { this.colorMode = value; } }
 		public MivaTo.ScanSnap.ScanSnapConstants.SS_ScanMode ScanMode { get { return this.scanMode; } private set { this.scanMode = value; } }
 		public bool BlankPageSkip { get { return this.blankPageSkip; } private set { this.blankPageSkip = value; } }

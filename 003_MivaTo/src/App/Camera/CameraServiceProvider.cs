@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
+using Colors;
 using Diagnostics2;
 using Localization;
 using ScanEditor;
@@ -311,6 +312,13 @@ namespace App.Camera
         }
 
         public void Unload() { Stop(); }
+
+        public CameraManager()
+        {
+            cameras = new Dictionary<string, TouchlessCamera>();
+            imageReceivedHandlers = new EventHandlerList();
+            stillImageCapturedHandlers = new EventHandlerList();
+        }
 
         static CameraManager()
         {

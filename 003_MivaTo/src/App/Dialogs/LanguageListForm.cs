@@ -52,7 +52,7 @@ namespace App.Dialogs
       private void InitializeComponent()
       {
           this.components = new System.ComponentModel.Container();
-          new System.ComponentModel.ComponentResourceManager(Type.GetTypeFromHandle(Handles.ModuleHandleResolver.GetTypeHandle(33554597)));
+          new System.ComponentModel.ComponentResourceManager(typeof(LanguageListForm));
           this.languageListBox = new BelreTo.Controls.TwListBox();
           this.pageView = new BelreTo.Controls.TwPageView();
           this.closeButton = new BelreTo.Controls.TwButton();

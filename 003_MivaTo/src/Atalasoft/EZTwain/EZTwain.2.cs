@@ -123,6 +123,9 @@ namespace Atalasoft.EZTwain
         [DllImport(EZTwainLibrary, EntryPoint = "TWAIN_GetCurrentThreshold", CharSet = CharSet.Ansi)]
         public static extern double GetCurrentThreshold();
 
+        [DllImport(EZTwainLibrary, EntryPoint = "TWAIN_SetPaperSize", CharSet = CharSet.Ansi)]
+        public static extern bool SetPaperSize(int nPaper);
+
         [DllImport(EZTwainLibrary, EntryPoint = "TWAIN_HasFeeder", CharSet = CharSet.Ansi)]
         public static extern bool HasFeeder();
 

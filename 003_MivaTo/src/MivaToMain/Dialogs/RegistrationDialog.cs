@@ -116,7 +116,7 @@ namespace MivaToMain.Dialogs
         {
             try
             {
-                if (PlatformInfo.GetOsKind() == PlatformInfo.OsEdition.Windows10)
+                if (PlatformInfo.GetOsKind() == OsEdition.Windows10)
                 {
                     System.Diagnostics.Process.Start(PlatformInfo.GetOsLabel());
                 }

@@ -24,5 +24,8 @@ namespace MivaToMain.Properties
         internal static Bitmap ZoomInHover => Get("ZoomInHover");
         internal static Bitmap ZoomOut => Get("ZoomOut");
         internal static Bitmap ZoomOutHover => Get("ZoomOutHover");
+        internal static Bitmap EditorTabClosed => Get("EditorTabClosed");
+        internal static Bitmap EditorTabOpen => Get("EditorTabOpen");
+        internal static Bitmap feature_disabled => Get("feature_disabled");
     }
 }

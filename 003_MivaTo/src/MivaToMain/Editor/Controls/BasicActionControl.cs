@@ -3,15 +3,19 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Windows.Forms;
 using MivaToMain.Properties;
-using MivaToMain.Editor.Actions;
 using BelreTo.Controls;
-using MivaTo.Security;
 using System.ComponentModel;
 
 namespace MivaToMain.Editor.Controls
 {
     public class BasicActionControl : UserControl
     {
+        public BasicActionControl()
+        {
+            controlDefaultState = new Dictionary<string, Object>();
+            InitializeComponent();
+        }
+
         /// <summary>
         /// Filled by derived InitializeDefaultState and read back by SetDefaultState.
         /// </summary>
@@ -40,10 +44,8 @@ namespace MivaToMain.Editor.Controls
         public bool ShowButtons
         {
             get { bottomPanel.Visible = showButtons; return showButtons; }
-            // Setter hides or shows the panel by the old flag before storing the new one, so the
-            // visible state lags one assignment behind; the getter also resyncs visibility on
-            // every read.
-            set { bottomPanel.Visible = showButtons; showButtons = value; }
+            // The getter also resyncs visibility on every read.
+            set { bottomPanel.Visible = value; showButtons = value; }
         }
 
         [Browsable(false)]

@@ -14,6 +14,12 @@ namespace MivaToMain.Editor.Controls {
     /// equal to their default state values (stored in InitializeDefaultState)
     /// </remarks>
     public class BasicAdjustControl : BasicActionControl {
+        public BasicAdjustControl()
+        {
+            InitializeComponent();
+            CollapsedOpenHeight = Height;
+        }
+
 
         /// <summary>
         /// Sets a mapping of controls to their default states

@@ -5,6 +5,12 @@ namespace MivaToMain.Editor.Controls
 {
     public class CensorControl : BasicActionControl
     {
+        public CensorControl()
+        {
+            InitializeComponent();
+            CollapsedOpenHeight = Height;
+        }
+
         public Action<bool> CensorEnabled { get; internal set; }
         private System.ComponentModel.IContainer components = null;
 

@@ -8,6 +8,12 @@ namespace MivaToMain.Editor.Controls
 {
 	public class ColorsControl : BasicActionControl
 	{
+		public ColorsControl()
+		{
+			InitializeComponent();
+			CollapsedOpenHeight = Height;
+		}
+
 		public Action<object, EventArgs> ColorChanged { get; internal set; }
 
 		private void Controls_ValueChanged(object sender, EventArgs e) {

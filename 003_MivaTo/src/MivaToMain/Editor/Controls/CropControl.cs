@@ -10,6 +10,12 @@ namespace MivaToMain.Editor.Controls
     /// </summary>
     public class CropControl : BasicActionControl
     {
+        public CropControl()
+        {
+            InitializeComponent();
+            CollapsedOpenHeight = Height;
+        }
+
         private Action<bool> cropEnabled;
 
         public Action<bool> CropEnabled

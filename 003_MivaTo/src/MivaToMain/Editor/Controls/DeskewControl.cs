@@ -7,6 +7,12 @@ namespace MivaToMain.Editor.Controls
 {
     public class DeskewControl : BasicActionControl
     {
+        public DeskewControl()
+        {
+            InitializeComponent();
+            CollapsedOpenHeight = Height;
+        }
+
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         protected override void InitializeDefaultState()
         {

@@ -12,6 +12,12 @@ namespace MivaToMain.Editor.Controls
     /// </summary>
     public class ResizeControl : BasicActionControl
     {
+        public ResizeControl()
+        {
+            InitializeComponent();
+            CollapsedOpenHeight = Height;
+        }
+
         private Size OriginalSize;
         public Action<Size> ImageSizeChanged { get; internal set; }
         private System.ComponentModel.IContainer components = null;

@@ -12,6 +12,12 @@ namespace MivaToMain.Editor.Controls
 	/// </summary>
 	public class RotateControl : BasicActionControl
 	{
+		public RotateControl()
+		{
+			InitializeComponent();
+			CollapsedOpenHeight = Height;
+		}
+
 		public Action<bool> RotationChanged { get; internal set; }
 
 		/// <summary>

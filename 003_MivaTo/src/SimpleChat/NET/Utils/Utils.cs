@@ -19,8 +19,8 @@ namespace SimpleChat.NET.Utils
                 Directory.CreateDirectory(path);
             }
 
-            // The trailing backslash lets callers append a file name directly.
-            return path + "\\";
+            // The trailing separator lets callers append a file name directly.
+            return path + Path.DirectorySeparatorChar;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]

@@ -1,0 +1,5 @@
+namespace MivaToMain.Util
+{
+    /// <summary>A joystick button was pressed.</summary>
+    internal delegate void JoystickNotify();
+}
