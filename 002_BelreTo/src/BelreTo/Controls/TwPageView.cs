@@ -424,16 +424,22 @@ namespace BelreTo.Controls
 
         /// <summary>
         /// While docked to fill, any move is reset so the page stays pinned to the parent's origin.
+        /// Mono lays the parent out again inside the reset, which moves the page back: the reset
+        /// is not repeated within itself, so that does not go round without end.
         /// </summary>
         protected override void OnLocationChanged(EventArgs e)
         {
             base.OnLocationChanged(e);
 
-            if (this.Dock == DockStyle.Fill)
+            if (this.Dock == DockStyle.Fill && !pinning)
             {
+                pinning = true;
                 this.Location = new Point(0, 0);
+                pinning = false;
             }
         }
+
+        private bool pinning;
 
         #endregion
 
