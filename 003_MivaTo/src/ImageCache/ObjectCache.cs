@@ -25,6 +25,13 @@ namespace ImageCache
         object syncRoot;
 
         [MethodImpl(MethodImplOptions.NoInlining)]
+        public ObjectCache()
+        {
+            entries = new Dictionary<string, CacheEntry>();
+            syncRoot = new object();
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
         public bool ContainsKey(string key)
         {
             object lock_object;

@@ -77,8 +77,8 @@ namespace ImageExport
 
                 if (m_notification_func != null)
                 {
-                    // The callback gets the zero-based index of the page just written.
-                    m_notification_func.Invoke(n);
+                    // The callback gets the number of pages written so far.
+                    m_notification_func.Invoke(n + 1);
                 }
 
                 // Each page's bitmap is converted and disposed inside the loop; a collection per

@@ -51,15 +51,17 @@ namespace MivaToNS
             cropCombo.SelectedIndexChanged += StartScan;
             ScannerRegistry.GetInstance().ImageReady += HandleImageReady;
             ScannerRegistry.GetInstance().PageScanned += AddThumbnail;
+            JoystickManager.GetInstance().DeviceChanged += RunPostScanProcessing;
         }
 
-        /// <summary>Shown: the start-up steps.</summary>
+        /// <summary>Shown: the start-up steps; a joystick button then takes a picture.</summary>
         private void ana(object sender, EventArgs e)
         {
             ApplyStartupTabs();
             UpdateWindowIcon();
             InitializeSource();
             SubscribeHotkeys();
+            JoystickManager.GetInstance().InitializeDevices();
         }
 
         /// <summary>A click on the DirectX camera view takes a picture.</summary>

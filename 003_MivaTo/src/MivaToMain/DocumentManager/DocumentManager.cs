@@ -32,6 +32,13 @@ namespace MivaToMain.DocumentManager
         private bool isInitialized = false;
         private object lockObject;
 
+        /// <summary>The page images go into an object cache of their own.</summary>
+        private DocumentManager()
+        {
+            documentManager = new ImageCache.ObjectCache();
+            lockObject = new object();
+        }
+
         /// <summary>
         /// Double-checked lock, as in the COM manager, so only one instance is ever created.
         /// </summary>
