@@ -8,8 +8,8 @@ namespace BelreTo.Controls
     /// <summary>
     /// Shows a picture, fitted to the panel or at a zoom factor, and lets the mouse draw a
     /// selection on it. The selection is kept in picture coordinates. PerformCrop hands the
-    /// selection on through OnCropPerformed; with UseCensorTool, each rectangle drawn is handed on
-    /// through OnBrushApplied as its two corners.
+    /// selection on through OnCropPerformed; with UseCensorTool, each rectangle drawn is blacked
+    /// out on the preview and handed on through OnBrushApplied as its two corners.
     /// </summary>
     public class TwImageView : TwPanel
     {
@@ -172,6 +172,14 @@ namespace BelreTo.Controls
             selection = Span(dragStart, end);
             if (UseCensorTool)
             {
+                // The box is blacked out on the preview, which the editor keeps when it applies.
+                if (previewImage != null && (previewImage.PixelFormat & System.Drawing.Imaging.PixelFormat.Indexed) == 0)
+                {
+                    using (Graphics graphics = Graphics.FromImage(previewImage))
+                    {
+                        graphics.FillRectangle(Brushes.Black, selection);
+                    }
+                }
                 selection = RectangleF.Empty;
                 OnBrushApplied?.Invoke(this, new TALBEVANBrushEventArgs(new KeyValuePair<Point, Point>(dragStart, end)));
             }

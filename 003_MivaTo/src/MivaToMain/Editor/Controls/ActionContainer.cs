@@ -28,10 +28,6 @@ namespace MivaToMain.Editor.Controls
                 Tool(new BasicAdjustControl(), 15900),
                 Tool(new CensorControl(), 16194)
             };
-            foreach (BasicActionControl tool in tools)
-            {
-                tool.Collapsed = true;
-            }
             ArrangeTools();
         }
 
@@ -39,6 +35,12 @@ namespace MivaToMain.Editor.Controls
         {
             tool.Name = Localization.StringTable.dnq(nameId);
             Controls.Add(tool);
+            // Closed once it has taken its defaults on loading.
+            tool.Load += delegate
+            {
+                tool.Collapsed = true;
+                ArrangeTools();
+            };
             Control header = tool.Controls[Localization.StringTable.dnq(33930)];
             header.Click += delegate { Open(tool); };
             foreach (Control part in header.Controls)
