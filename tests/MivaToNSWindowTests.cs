@@ -181,5 +181,23 @@ namespace MivaTo.Tests
 
             Assert.Equal(2, Strip.Items.Count);
         }
+        [Fact]
+        public void DocumentPagesSelectedOnTheDocumentsTabReachTheStripInOrder()
+        {
+            string data = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "data");
+            string notAnImage = Path.GetTempFileName();
+            File.WriteAllText(notAnImage, "text");
+            TwImagePageView documents = (TwImagePageView)Field("documentView");
+
+            documents.AddDocuments(new[] { Path.Combine(data, "three.tif"), notAnImage, Path.Combine(data, "two.pdf") });
+            WaitFor(() => documents.ImageCount == 5);
+            Button add = (Button)typeof(TwPageView).GetField("customFooterButton", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(documents);
+            typeof(Control).GetMethod("OnClick", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(add, new object[] { EventArgs.Empty });
+
+            Assert.Equal(5, Strip.Items.Count);
+            Assert.Equal(new[] { 40, 40, 40 }, Array.ConvertAll(Strip.Items.GetRange(0, 3).ToArray(), item => item.GetOrginalBitmap().Width));
+            Assert.EndsWith("two.pdf___2", Strip.Items[4].StorageKey);
+            Assert.NotNull(Strip.Items[4].GetThumbnailImage());
+        }
     }
 }
