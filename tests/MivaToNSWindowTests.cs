@@ -199,5 +199,25 @@ namespace MivaTo.Tests
             Assert.EndsWith("two.pdf___2", Strip.Items[4].StorageKey);
             Assert.NotNull(Strip.Items[4].GetThumbnailImage());
         }
+        [Fact]
+        public void TheScanSnapChoicesReachTheDriversSettingsFile()
+        {
+            Call("PopulateCombos");
+            ((ComboBox)Field("paperSizeCombo")).SelectedItem = "A5";
+            Type builderType = typeof(MivaToNS.MivaTo).GetNestedType("ScanOptionsBuilder", BindingFlags.NonPublic);
+            object worker = Activator.CreateInstance(typeof(MivaToNS.MivaTo).GetNestedType("ScanWorker", BindingFlags.NonPublic));
+            worker.GetType().GetField("Owner").SetValue(worker, window);
+            object builder = Activator.CreateInstance(builderType);
+            builderType.GetField("Parent").SetValue(builder, worker);
+            builderType.GetField("scanSnapUIOptions").SetValue(builder, new ScanSnapAutomation.ScanSettings2());
+
+            builderType.GetMethod("ApplyUiOptions", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(builder, null);
+            string file = Path.GetTempFileName();
+            new ScanSnapAutomation.ScanSettings((ScanSnapAutomation.ScanSettings2)builderType.GetField("scanSnapUIOptions").GetValue(builder)).WriteSettingsFile(file);
+
+            Diagnostics2.IniFile settings = new Diagnostics2.IniFile(file);
+            string section = Localization.StringTable.dnq(13314);
+            Assert.Equal("2", settings.cfz(section, Localization.StringTable.dnq(13668), ""));
+        }
     }
 }
