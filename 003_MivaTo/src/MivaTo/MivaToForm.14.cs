@@ -295,20 +295,16 @@ namespace MivaTo
                 EZTwain.SetResolution(resolution);
             }
             EZTwain.SetMultiTransfer(true);
-            int page = 0;
-            while (!stopLoading && (pages < 1 || page < pages))
+            // A cancel stops the scan before the next page.
+            if (!stopLoading)
             {
-                IntPtr dib = EZTwain.Acquire(IntPtr.Zero);
-                if (dib == IntPtr.Zero)
+                MivaToMain.Scanning.ScannerRegistry.AcquirePages(pages, IntPtr.Zero, delegate (Image image, int page)
                 {
-                    break;
-                }
-                Bitmap bitmap = (Bitmap)EZTwain.DIB_ToImage(dib);
-                EZTwain.DIB_Free(dib);
-                string fileName = Path.Combine(lx.TempFolder, Guid.NewGuid().ToString() + ".png");
-                bitmap.Save(fileName, System.Drawing.Imaging.ImageFormat.Png);
-                nq(bitmap, fileName, page, Math.Max(pages, page + 1), 1, 1);
-                page++;
+                    string fileName = Path.Combine(lx.TempFolder, Guid.NewGuid().ToString() + ".png");
+                    image.Save(fileName, System.Drawing.Imaging.ImageFormat.Png);
+                    nq((Bitmap)image, fileName, page, Math.Max(pages, page + 1), 1, 1);
+                    return !stopLoading;
+                });
             }
             EZTwain.CloseSource();
             stopLoading = true;

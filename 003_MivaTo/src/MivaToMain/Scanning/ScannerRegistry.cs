@@ -101,22 +101,38 @@ namespace MivaToMain.Scanning
             }
             int pages = preview ? 1 : (options.NumImagesToScan is int ? (int)options.NumImagesToScan : 0);
             EZTwain.SetMultiTransfer(!preview);
+            AcquirePages(pages, options.GetWindowHandle(), delegate (Image image, int page)
+            {
+                EventHandler<ImageEventArgs> handler = preview ? ImageReady : PageScanned;
+                if (handler != null)
+                {
+                    handler(this, new ImageEventArgs(image));
+                }
+                return true;
+            });
+            EZTwain.CloseSource();
+        }
+
+        /// <summary>
+        /// Acquires from the open source up to the number of pages (all it has for none), handing
+        /// each page on with its index until the taker returns false.
+        /// </summary>
+        internal static void AcquirePages(int pages, IntPtr window, Func<Image, int, bool> take)
+        {
             for (int page = 0; pages < 1 || page < pages; page++)
             {
-                IntPtr dib = EZTwain.Acquire(options.GetWindowHandle());
+                IntPtr dib = EZTwain.Acquire(window);
                 if (dib == IntPtr.Zero)
                 {
                     break;
                 }
                 Image image = EZTwain.DIB_ToImage(dib);
                 EZTwain.DIB_Free(dib);
-                EventHandler<ImageEventArgs> handler = preview ? ImageReady : PageScanned;
-                if (handler != null)
+                if (!take(image, page))
                 {
-                    handler(this, new ImageEventArgs(image));
+                    break;
                 }
             }
-            EZTwain.CloseSource();
         }
 
         private static void Open(string name)
