@@ -18,13 +18,12 @@ namespace Colors
             return System.Environment.OSVersion.Version.Major >= 10 ? OsEdition.Windows10 : OsEdition.Legacy;
         }
 
-        /// <summary>Removes the program's temporary files (its folder in the temporary folder).</summary>
+        /// <summary>Removes the program's temporary files (its working folder, AppInfo.sv).</summary>
         internal static void ClearTempFiles()
         {
-            string folder = System.IO.Path.Combine(System.IO.Path.GetTempPath(), System.Windows.Forms.Application.ProductName);
-            if (System.IO.Directory.Exists(folder))
+            if (System.IO.Directory.Exists(AppInfo.sv()))
             {
-                System.IO.Directory.Delete(folder, true);
+                System.IO.Directory.Delete(AppInfo.sv(), true);
             }
         }
 

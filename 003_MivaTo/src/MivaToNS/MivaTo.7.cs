@@ -146,7 +146,7 @@ namespace MivaToNS
         /// <summary>Imports the pictures in colour (the hot keys' import).</summary>
         private void ProcessImages(List<StorageItem> items)
         {
-            amq(items, ImageExport.ColorType.Color);
+            amq(items);
         }
 
         private void amq(List<StorageItem> items)

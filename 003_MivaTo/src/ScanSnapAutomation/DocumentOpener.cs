@@ -46,13 +46,10 @@ namespace ScanSnapAutomation
             }
         }
 
-        /// <summary>Removes the files of the last scan.</summary>
+        /// <summary>Removes the files of the last scan: they are in the program's working folder.</summary>
         internal static void to()
         {
-            if (Directory.Exists(AppInfo.sv()))
-            {
-                Directory.Delete(AppInfo.sv(), true);
-            }
+            Colors.PlatformInfo.ClearTempFiles();
         }
     }
 }

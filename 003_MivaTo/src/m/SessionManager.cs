@@ -96,7 +96,7 @@ namespace m
             File.WriteAllBytes(file, picture);
             if (ebt != null)
             {
-                ebt(this, new ImageEventArgs(new Bitmap(new MemoryStream(picture))));
+                ebt(this, new ImageEventArgs(new Bitmap(file)));
             }
         }
     }
