@@ -53,7 +53,6 @@ namespace MivaToMain.Editor.Controls
         /// <summary>Opens the tool and closes the others; a click on the open tool closes it.</summary>
         private void Open(BasicActionControl tool)
         {
-            bool open = tool.Collapsed;
             foreach (BasicActionControl other in tools)
             {
                 if (other != tool && !other.Collapsed)
@@ -61,7 +60,7 @@ namespace MivaToMain.Editor.Controls
                     other.Collapsed = true;
                 }
             }
-            tool.Collapsed = !open;
+            tool.Collapsed = !tool.Collapsed;
             ArrangeTools();
             if (bol != null)
             {
