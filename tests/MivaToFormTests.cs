@@ -200,9 +200,12 @@ namespace MivaTo.Tests
         [Fact]
         public void TakingAPictureWithTheCameraAddsItToTheEditingColumn()
         {
+            // The window's thread runs Windows Forms, as under Application.Run: the frames come to it.
+            System.Threading.SynchronizationContext.SetSynchronizationContext(new WindowsFormsSynchronizationContext());
             Call("FindAvailableCams");
             for (int wait = 0; wait < 100 && Field("mm") == null; wait++)
             {
+                Application.DoEvents();
                 System.Threading.Thread.Sleep(50);
             }
 

@@ -1,6 +1,7 @@
 // Stand-in for Touchless.Vision.Camera: a webcam is a device, so there is one virtual camera. Its
 // frames are generated pictures (a moving bar and the frame number) at the asked capture size and
-// frame rate, delivered from a timer thread as a real capture thread would.
+// frame rate, made on a timer thread and, like a capture driver that posts its frames to the
+// message loop, handed to the thread that started the capture when that thread runs Windows Forms.
 using System;
 using System.Collections.Generic;
 using System.Drawing;
@@ -72,6 +73,7 @@ namespace Touchless.Vision.Camera
     public class CameraFrameSource : IFrameSource
     {
         private System.Threading.Timer timer;
+        private SynchronizationContext context;
         private int frameNumber;
 
         public CameraFrameSource(Camera camera)
@@ -88,6 +90,7 @@ namespace Touchless.Vision.Camera
 
         public bool StartFrameCapture()
         {
+            context = SynchronizationContext.Current as WindowsFormsSynchronizationContext;
             int fps = Camera.Fps > 0 ? Camera.Fps : 30;
             timer = new System.Threading.Timer(OnTick, null, 0, 1000 / fps);
             return true;
@@ -104,8 +107,21 @@ namespace Touchless.Vision.Camera
 
         private void OnTick(object state)
         {
+            if (context != null)
+            {
+                context.Post(Deliver, null);
+            }
+            else
+            {
+                Deliver(null);
+            }
+        }
+
+        private void Deliver(object state)
+        {
+            // A frame that was still on its way when the capture stopped is dropped.
             Action<IFrameSource, Frame, double> handler = NewFrame;
-            if (handler != null)
+            if (handler != null && timer != null)
             {
                 handler(this, new Frame(Generate(Camera.CaptureWidth, Camera.CaptureHeight, Interlocked.Increment(ref frameNumber))), Camera.Fps);
             }
