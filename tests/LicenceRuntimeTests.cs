@@ -27,6 +27,15 @@ namespace MivaTo.Tests
         }
 
         [Fact]
+        public void TheMachineSidThatTheLicenceCodeIsBuiltFromIsTheSameOnEveryLookup()
+        {
+            string sid = Licensing.LicenseChecker.GetMachineSid();
+
+            Assert.StartsWith("S-1-5-21-", sid);
+            Assert.Equal(sid, Licensing.LicenseChecker.GetMachineSid());
+        }
+
+        [Fact]
         public void ValidateRefusesAStoredLicenceWhoseKeyWasChanged()
         {
             string storeName = DataClient.CreateLicenseKey(false);

@@ -1,11 +1,12 @@
 /*
- * Stand-in for the Windows system libraries (kernel32, ntdll, gdi32, user32, dwmapi) that the
+ * Stand-in for the Windows system libraries (kernel32, ntdll, gdi32, user32, dwmapi, advapi32) that the
  * program's own DllImport declarations call and that Mono on Linux lacks. Each assembly's .config
  * maps those library names here with a <dllmap>. Computations are done for real (INI files,
  * bitmap copies into a palette DIB); everything else answers as a plain Windows 10 desktop at
  * 96 DPI. Only the entries that a job reaches are here.
  */
 #include <ctype.h>
+#include <errno.h>
 #include <stdint.h>
 #include <stdio.h>
 #include <stdlib.h>
@@ -175,6 +176,76 @@ int DwmIsCompositionEnabled(int *enabled)
 {
     *enabled = 1;
     return 0;
+}
+
+/* ---- advapi32: the machine's own account ---- */
+
+/* The three numbers of the machine's SID S-1-5-21-a-b-c, read from the machine's identity (its
+ * machine-id, else its host name), so that every call gives the same SID. */
+static void machine_numbers(uint32_t n[3])
+{
+    char id[64] = "", part[9];
+    uint32_t h = 2166136261u;
+    const char *c;
+    int i;
+    FILE *f = fopen("/etc/machine-id", "r");
+    if (!f)
+        f = fopen("/var/lib/dbus/machine-id", "r");
+    if (f) {
+        if (!fgets(id, sizeof id, f))
+            id[0] = 0;
+        fclose(f);
+    }
+    for (i = 0; i < 3; i++) {
+        if (strlen(id) >= 24) {
+            memcpy(part, id + 8 * i, 8);
+            part[8] = 0;
+            n[i] = (uint32_t)strtoul(part, NULL, 16);
+        } else {
+            if (i == 0 && gethostname(id, sizeof id) != 0)
+                id[0] = 0;
+            for (c = id; *c; c++)
+                h = (h ^ (unsigned char)*c) * 16777619u;
+            n[i] = h;
+        }
+    }
+}
+
+/* Knows one account, the machine's own (named like the machine): its SID and its domain, the
+ * machine. Mono keeps errno as the last error of a SetLastError call. */
+int LookupAccountName(const char *system, const char *account, uint8_t *sid, uint32_t *sid_size,
+                      char *domain, uint32_t *domain_size, int *use)
+{
+    static const uint8_t head[12] = { 1, 4, 0, 0, 0, 0, 0, 5, 21, 0, 0, 0 };
+    char host[256] = "";
+    uint32_t n[3];
+    size_t length;
+    int i;
+    gethostname(host, sizeof host - 1);
+    if (!account || strcasecmp(account, host) != 0) {
+        errno = 1332; /* ERROR_NONE_MAPPED */
+        return 0;
+    }
+    length = strlen(host);
+    if (!sid || !domain || *sid_size < 24 || *domain_size < length + 1) {
+        *sid_size = 24;
+        *domain_size = (uint32_t)length + 1;
+        errno = 122; /* ERROR_INSUFFICIENT_BUFFER */
+        return 0;
+    }
+    machine_numbers(n);
+    memcpy(sid, head, sizeof head);
+    for (i = 0; i < 3; i++) {
+        sid[12 + 4 * i] = (uint8_t)n[i];
+        sid[13 + 4 * i] = (uint8_t)(n[i] >> 8);
+        sid[14 + 4 * i] = (uint8_t)(n[i] >> 16);
+        sid[15 + 4 * i] = (uint8_t)(n[i] >> 24);
+    }
+    memcpy(domain, host, length + 1);
+    *sid_size = 24;
+    *domain_size = (uint32_t)length;
+    *use = 3; /* SidTypeDomain */
+    return 1;
 }
 
 /* ---- user32: window messages ---- */
