@@ -196,18 +196,20 @@ static void machine_numbers(uint32_t n[3])
             id[0] = 0;
         fclose(f);
     }
-    for (i = 0; i < 3; i++) {
-        if (strlen(id) >= 24) {
+    if (strlen(id) >= 24) {
+        for (i = 0; i < 3; i++) {
             memcpy(part, id + 8 * i, 8);
             part[8] = 0;
             n[i] = (uint32_t)strtoul(part, NULL, 16);
-        } else {
-            if (i == 0 && gethostname(id, sizeof id) != 0)
-                id[0] = 0;
-            for (c = id; *c; c++)
-                h = (h ^ (unsigned char)*c) * 16777619u;
-            n[i] = h;
         }
+        return;
+    }
+    if (gethostname(id, sizeof id) != 0)
+        id[0] = 0;
+    for (i = 0; i < 3; i++) {
+        for (c = id; *c; c++)
+            h = (h ^ (unsigned char)*c) * 16777619u;
+        n[i] = h;
     }
 }
 
