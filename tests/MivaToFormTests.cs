@@ -203,11 +203,7 @@ namespace MivaTo.Tests
             // The window's thread runs Windows Forms, as under Application.Run: the frames come to it.
             System.Threading.SynchronizationContext.SetSynchronizationContext(new WindowsFormsSynchronizationContext());
             Call("FindAvailableCams");
-            for (int wait = 0; wait < 100 && Field("mm") == null; wait++)
-            {
-                Application.DoEvents();
-                System.Threading.Thread.Sleep(50);
-            }
+            MivaToNSWindowTests.WaitFor(() => Field("mm") != null);
 
             Handle("OnCaptureClick");
             Call("StopCamera");

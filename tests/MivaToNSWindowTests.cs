@@ -70,7 +70,7 @@ namespace MivaTo.Tests
         }
 
         /// <summary>Lets the window's message loop run until the condition holds (at most five seconds).</summary>
-        private static void WaitFor(Func<bool> condition)
+        internal static void WaitFor(Func<bool> condition)
         {
             for (int wait = 0; wait < 100 && !condition(); wait++)
             {
