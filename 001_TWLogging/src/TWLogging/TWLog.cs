@@ -794,7 +794,7 @@ namespace TWLogging
         /// </summary>
         private bool IsModuleIncluded(string module)
         {
-            if (_Settings != null && _Settings.IncludedModules != null)
+            if (_Settings != null && !string.IsNullOrEmpty(_Settings.IncludedModules))
             {
                 String[] arrayModules = _Settings.IncludedModules.ToLower().Split(',');
                 foreach (String __module in arrayModules)
