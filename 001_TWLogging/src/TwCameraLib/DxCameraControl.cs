@@ -10,14 +10,19 @@ namespace TwCameraLib
     public partial class DxCameraControl : Control
     {
         [DllImport("ntdll.dll", SetLastError = true)]
-        internal static extern uint RtlGetVersion(out OsVersionInfo versionInformation);
+        internal static extern uint RtlGetVersion(ref OsVersionInfo versionInformation);
 
         /// <summary>
         /// Layout must match the native OSVERSIONINFO structure field for field for RtlGetVersion
         /// to fill it.
         /// </summary>
+        [StructLayout(LayoutKind.Sequential, CharSet = CharSet.Unicode)]
         internal struct OsVersionInfo
         {
+            internal OsVersionInfo(UInt32 size) : this()
+            {
+                OsVersionInfoSize = size;
+            }
             private readonly UInt32 OsVersionInfoSize;
             internal readonly UInt32 MajorVersion;
             internal readonly UInt32 MinorVersion;
@@ -50,10 +55,10 @@ namespace TwCameraLib
                 {
                     return false;
                 }
-                OsVersionInfo osv;
+                OsVersionInfo osv = new OsVersionInfo((UInt32)Marshal.SizeOf(typeof(OsVersionInfo)));
                 // RtlGetVersion is used because it reports the real version; Environment.OSVersion
                 // can be capped by the application manifest.
-                RtlGetVersion(out osv);
+                RtlGetVersion(ref osv);
                 // for windows 10 and later
                 if (osv.MajorVersion >= 10)
                 {
