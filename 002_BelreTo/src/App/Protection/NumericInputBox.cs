@@ -36,6 +36,7 @@ namespace App.Protection
         protected System.ComponentModel.EventHandlerList eventHandlers;
 
         private bool m_blnUpdatingValue = false;
+        private int m_lastValidValue = 0;
         private Rectangle m_rcUpButton = new Rectangle(0, 0, 0, 0);
         private Rectangle m_rcDownButton = new Rectangle(0, 0, 0, 0);
         private bool m_blnIsMouseHovering = false;
@@ -156,13 +157,14 @@ namespace App.Protection
             int value = 0;
             if (int.TryParse(textBox.Text, out value))
             {
+                m_lastValidValue = value;
                 this.Value = value;
                 RaiseOnValueChanged(e);
             }
             else
             {
                 //invalid input
-                textBox.Text = Value.ToString();
+                textBox.Text = m_lastValidValue.ToString();
             }
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
