@@ -234,7 +234,7 @@ namespace App.Protection
                 {
                     imageSize = this.Columns[0].Width;
                 }
-                graphics.DrawImage(a.Item.ImageList.Images[a.Item.ImageIndex], new Rectangle(a.Bounds.X + padding, 2, imageSize, a.Bounds.Height - 2), new Rectangle(a.Bounds.X, 0, imageSize, a.Bounds.Height), GraphicsUnit.Pixel);
+                graphics.DrawImage(a.Item.ImageList.Images[a.Item.ImageIndex], new Rectangle(a.Bounds.X + padding, 2, imageSize, a.Bounds.Height - 2), new Rectangle(0, 0, imageSize, a.Bounds.Height), GraphicsUnit.Pixel);
                 // The text shift uses the image's own width, not the clamped drawing size.
                 imageOffset = a.Item.ImageList.Images[a.Item.ImageIndex].Width + padding;
             }
@@ -268,7 +268,7 @@ namespace App.Protection
             }
             // The buffer is placed at the item's top, because everything inside it was drawn
             // relative to y = 0.
-            a.Graphics.DrawImage((Image) buffer.Clone(), new Point(0, a.Item.Bounds.Location.Y));
+            a.Graphics.DrawImage(buffer, new Point(0, a.Item.Bounds.Location.Y));
             graphics.Dispose();
             buffer.Dispose();
         }
