@@ -21,6 +21,18 @@ namespace BelreTo.Controls
 
 		private int _barPos;
 
+		private Timer _timer;
+
+		protected override void OnHandleDestroyed(EventArgs e)
+		{
+			if (this._timer != null)
+			{
+				this._timer.Dispose();
+				this._timer = null;
+			}
+			base.OnHandleDestroyed(e);
+		}
+
 		public TwProgressBar()
 		{
 			this._currentTheme = new TwDefaultStyle();
@@ -33,11 +45,12 @@ namespace BelreTo.Controls
 			base.OnHandleCreated(e);
 			if (!this.DesignMode && this.Style == ProgressBarStyle.Marquee)
 			{
-				new Timer
+				this._timer = new Timer
 				{
 					Interval = 25,
 					Enabled = true
-				}.Tick += new EventHandler(this.timer_Tick);
+				};
+				this._timer.Tick += new EventHandler(this.timer_Tick);
 			}
 		}
 
