@@ -146,8 +146,8 @@ namespace BelreTo.Controls
             // Updated before PromptText so the next paint knows whether there is any prompt text
             // to draw.
             this.hasSelection = this.SelectedIndex != -1;
-            // Uses a direct cast, so items that are not strings throw InvalidCastException here.
-            this.PromptText = (string)base.SelectedItem;
+            // Uses the item's display text, so items that are not strings are shown as well.
+            this.PromptText = this.GetItemText(base.SelectedItem);
             base.OnSelectedIndexChanged(e);
             this.Invalidate();
         }
