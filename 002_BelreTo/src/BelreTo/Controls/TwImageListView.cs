@@ -631,6 +631,8 @@ namespace BelreTo.Controls
             else
             {
                 this.scrollBar.Visible = false;
+                this.scrollBar.Value = 0;
+                scrollBarValue = 0;
             }
             if (this.storageItems.Count == 0)
             {
@@ -789,6 +791,23 @@ namespace BelreTo.Controls
         {
             this.RemoveImageCustomData(imageId);
             this.customData.Add(imageId, history);
+        }
+
+        private void ShiftImageCustomData(int removedIndex)
+        {
+            Dictionary<int, object> shifted = new Dictionary<int, object>();
+            foreach (KeyValuePair<int, object> entry in this.customData)
+            {
+                if (entry.Key < removedIndex)
+                {
+                    shifted.Add(entry.Key, entry.Value);
+                }
+                else if (entry.Key > removedIndex)
+                {
+                    shifted.Add(entry.Key - 1, entry.Value);
+                }
+            }
+            this.customData = shifted;
         }
 
         private void RaiseItemCountChanged()
@@ -997,6 +1016,7 @@ namespace BelreTo.Controls
             // after the removal.
             storageItems.RemoveAt(imageControl.GetIndex());
             customData.Remove(imageControl.GetIndex());
+            ShiftImageCustomData(imageControl.GetIndex());
             this.selectedImageIndexes.Clear();
             this.UpdateImageControls();
             this.Invalidate(false);
@@ -1007,8 +1027,8 @@ namespace BelreTo.Controls
         public void DiscardSelected()
         {
             // Sorts the selection in descending order so that each RemoveAt leaves the lower
-            // indexes still to be removed pointing at the same items. The custom data keys are not
-            // shifted, so entries after a removed index keep their old keys.
+            // indexes still to be removed pointing at the same items. The custom data keys after a
+            // removed index are shifted down by one.
             this.selectedImageIndexes.Sort((x, y) => y.CompareTo(x));
             foreach (int current in this.selectedImageIndexes)
             {
@@ -1017,9 +1037,10 @@ namespace BelreTo.Controls
                     DocumentManager.DeleteObject(storageItems[current].StorageKey);
                 }
                 storageItems.RemoveAt(current);
-                // The custom data is keyed by list index, not by storage item, so removing an item
-                // does not renumber the entries that follow it.
+                // The custom data is keyed by list index, not by storage item, so the entries that
+                // follow a removed item are renumbered.
                 customData.Remove(current);
+                ShiftImageCustomData(current);
             }
             this.selectedImageIndexes.Clear();
             this.UpdateImageControls();
