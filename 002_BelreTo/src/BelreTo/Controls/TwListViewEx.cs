@@ -404,9 +404,12 @@ public partial class TwListViewEx : Control
     private void AdjustColumns()
     {
         // Each column here is re-added to the same collection it is read from.
-        foreach(string headerText in Columns)
+        ColumnHeader[] headers = new ColumnHeader[Columns.Count];
+        ((System.Collections.ICollection)Columns).CopyTo(headers, 0);
+
+        foreach(ColumnHeader header in headers)
         {
-            listView.Columns.Add(headerText);
+            listView.Columns.Add(header.Text);
         }
     }
 
