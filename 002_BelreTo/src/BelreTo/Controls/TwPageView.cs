@@ -530,9 +530,11 @@ namespace BelreTo.Controls
                 titleTextSize = 9.0f;
             }
 
-            var tFont = new Font(this.titleFont.FontFamily, titleTextSize, this.titleFont.Style);
+            using (var tFont = new Font(this.titleFont.FontFamily, titleTextSize, this.titleFont.Style))
+            {
             
-            TextRenderer.DrawText(e.Graphics, TitleText, tFont, titleArea, Color.White, titleFormatFlags);
+                TextRenderer.DrawText(e.Graphics, TitleText, tFont, titleArea, Color.White, titleFormatFlags);
+            }
         }
 
         /// <summary>
