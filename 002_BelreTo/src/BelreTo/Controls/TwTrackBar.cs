@@ -350,10 +350,11 @@ namespace BelreTo.Controls
 
 		private Point GetIndicatorValueLineStartPosition()
 		{
-			// Maps the value onto the width minus the DPI-scaled margin on both sides. MaxValue
-			// must differ from MinValue because this integer division would fail on zero. Example
+			// Maps the value onto the width minus the DPI-scaled margin on both sides. An empty
+			// range places the thumb at the left edge. Example
 			// at 100% scale: Value 50, range 0..100, Width 210 gives 50 * 200 / 100 = 100.
-			int x = (Value - minValue) * (base.Width - TwUtil.GetDPIScaledValue(IndicatorMargin) * 2) / (maxValue - minValue);
+			int range = maxValue - minValue;
+			int x = range == 0 ? 0 : (Value - minValue) * (base.Width - TwUtil.GetDPIScaledValue(IndicatorMargin) * 2) / range;
 			// Centres the DPI-scaled thumb image vertically in the control.
 			int y = base.Height / 2 - TwUtil.GetDPIScaledValue(GetTrackBarIndicatorImage().Height) / 2;
 			return new Point(x, y);
