@@ -14,6 +14,7 @@ namespace BelreTo.Fonts
     {
         static List<string> fontsToEmbed;
         static PrivateFontCollection pfc;
+        static bool embeddedFontLoaded;
 
         /// <summary>
         /// Returns a FontFamily instance for the font name if the font is installed on the system.
@@ -98,7 +99,12 @@ namespace BelreTo.Fonts
         [MethodImpl(MethodImplOptions.NoInlining)]
         static void AddPrivateFont()
         {
+            if (embeddedFontLoaded)
+            {
+                return;
+            }
             AddPrivateFontFromBytes(GetSegoeUIFont());
+            embeddedFontLoaded = true;
         }
 
         /// <summary>
