@@ -179,6 +179,7 @@ namespace BelreTo.Forms
 			}
 			else
 			{
+				m_buttonYesResult = DialogResult.OK;
 				TwButton btnOk = new TwButton();
 				btnOk.ApplyStyle(Style);
 				btnOk.Text = StringTable.AssemblyVerifier.awb(3256);
