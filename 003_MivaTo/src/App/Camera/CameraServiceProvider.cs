@@ -57,8 +57,12 @@ namespace App.Camera
         internal static void Release()
         {
             Logger.GetInstance().WriteMessage(StringTable.dnq(42090), LogLevel.Info, true);
-            // The webcam manager is only dropped, not stopped; a running capture is not halted by
+            // The webcam manager is stopped before it is dropped, so a running capture is halted by
             // Release.
+            if (cameraManager != null)
+            {
+                cameraManager.Stop();
+            }
             cameraManager = null;
             if (dxCameraHost != null)
             {
@@ -226,6 +230,7 @@ namespace App.Camera
                 Stop();
             }
             IsStopInProgress = false;
+            GetCameraList();
             TouchlessCamera camera;
             // An unknown camera name leaves the capture stopped without an error.
             cameras.TryGetValue(b, out camera);
