@@ -144,6 +144,9 @@ namespace App.Imaging
                         new EncoderParameter(System.Drawing.Imaging.Encoder.SaveFlag,
                             (long)EncoderValue.FrameDimensionPage);
                     bitmap = ConvertToGrayscale(items[0].GetOrginalBitmap());
+                    EncoderParameters firstParameters = new EncoderParameters(1);
+                    firstParameters.Param[0] = encoderParameters.Param[0];
+                    MemoryStream memoryStream = SaveToStream(bitmap, ImageHelpers.FindImageEncoder("image/tiff"), firstParameters);
 
                     Bitmap b2 = null;
                     for (int i = 1; i < items.Count; i++)
@@ -162,6 +165,7 @@ namespace App.Imaging
                         ReportProgress(progress, tempProgress);
                         //当前保存页数
                     }
+                    FlushAndWrite(bitmap, memoryStream, path);
                 }
                 else if (colorType == ColorType.BlackAndWhite)
                 {
@@ -174,6 +178,9 @@ namespace App.Imaging
                             (long)EncoderValue.FrameDimensionPage);
 
                     bitmap = ConvertToBitonal(items[0].GetOrginalBitmap());
+                    EncoderParameters firstParameters = new EncoderParameters(1);
+                    firstParameters.Param[0] = encoderParameters.Param[0];
+                    MemoryStream memoryStream = SaveToStream(bitmap, ImageHelpers.FindImageEncoder("image/tiff"), firstParameters);
 
                     Bitmap b2 = null;
                     for (int i = 1; i < items.Count; i++)
@@ -187,6 +194,7 @@ namespace App.Imaging
                         ReportProgress(progress, tempProgress);
                         //当前保存页数
                     }
+                    FlushAndWrite(bitmap, memoryStream, path);
                 }
                 else
                 {
@@ -201,6 +209,7 @@ namespace App.Imaging
                     {
                         bitmap = FlattenToRgb(bitmap);
                     }
+                    MemoryStream memoryStream = SaveToStream(bitmap, ImageHelpers.FindImageEncoder("image/tiff"), encoderParameters);
 
                     Bitmap b2 = null;
                     // This replaces the ColorDepth parameter set above before any frame is added,
@@ -227,6 +236,7 @@ namespace App.Imaging
                     encoderParameters = new EncoderParameters(1);
                     encoderParameters.Param[0] = encoderParameter;
                     bitmap.SaveAdd(encoderParameters);
+                    WriteToFile(memoryStream, path, true);
                 }
             }
             catch (Exception exception)
