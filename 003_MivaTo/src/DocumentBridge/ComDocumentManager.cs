@@ -83,7 +83,7 @@ namespace DocumentBridge
         {
             // Called from the finalizer before the wrapper is released, so this call must still
             // reach a live wrapper.
-            wrapperType.InvokeMember("AddResourceInternal", BindingFlags.InvokeMethod, null, wrapper, null);
+            wrapperType.InvokeMember("Close", BindingFlags.InvokeMethod, null, wrapper, null);
         }
 
         public void ExtractPage(string file, int page, int resolution)
