@@ -271,15 +271,15 @@ namespace MivaTo
         private void CaptureFrame()
         {
             mo.fh(j.bg.aje(18746));
-            if (this.ml == null)
+            if (this.ml == null || mm == null)
             {
                 return;
             }
 
             BitmapInfo info = new BitmapInfo();
             // The frame is cloned so later frames replacing the stored image do not change the
-            // captured copy. The check above covers only the frame source; the stored frame is
-            // still null if no frame has arrived yet.
+            // captured copy. The check above also returns while no frame has arrived yet and the
+            // stored frame is still null.
             info.BitmapImage = (Bitmap)mm.Clone();
             ayz(info, bge(info.BitmapImage));
             ayw(info, bdh(bcl(info)));
