@@ -46,7 +46,7 @@ namespace MivaTo
                 {
                     dib = FreeImage.LoadEx(fileName);
                     bitmap = FreeImage.GetBitmap(dib);
-                    dib.SetNull();
+                    FreeImage.UnloadEx(ref dib);
                 }
                 catch (Exception)
                 {
@@ -87,6 +87,7 @@ namespace MivaTo
                 // matches its frame number in the source file.
                 page++;
             }
+            bitmap.Dispose();
             return pages;
         }
 
