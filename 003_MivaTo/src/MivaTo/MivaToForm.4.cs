@@ -89,11 +89,11 @@ namespace MivaTo
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void MivaToForm_Closing(object sender, System.ComponentModel.CancelEventArgs e)
         {
-            // Closing is refused while the selection rectangle has zero width or zero height, so
-            // the form stays open until a non-empty selection exists.
+            // A selection rectangle with zero width or zero height does not hold the form open;
+            // closing proceeds without a selection.
             if (mj.ahd.Width == 0 || mj.ahd.Height == 0)
             {
-                e.Cancel = true;
+                e.Cancel = false;
             }
         }
 
