@@ -274,15 +274,14 @@ namespace MivaTo
                 return;
             }
             // Wrap to the bottom: the boxes after the first move up by its height, and the first
-            // box takes the last box's old top. This packs cleanly only when all heights are
-            // equal.
+            // box is placed right below the last box's new bottom, so the column stays packed.
             Point last = list[list.Count - 1].Location;
             for (int index = 1; index < list.Count; index++)
             {
                 Point location = list[index].Location;
                 list[index].Location = new Point(location.X, location.Y - control.Height);
             }
-            control.Location = last;
+            control.Location = new Point(last.X, last.Y + list[list.Count - 1].Height - control.Height);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
