@@ -374,9 +374,9 @@ namespace MivaTo
 			mo.fh(string.Format("loaidding & process : {0}", fileName, index, count));
 			string extension = Path.GetExtension(fileName);
 
-			// The extension check is case-sensitive, so ".PDF" skips this branch and falls through
-			// to the plain image path.
-			if (extension == ".pdf")
+			// The extension check ignores case, so ".PDF" also takes this branch rather than the
+			// plain image path.
+			if (string.Equals(extension, ".pdf", StringComparison.OrdinalIgnoreCase))
 			{
 				try
 				{
