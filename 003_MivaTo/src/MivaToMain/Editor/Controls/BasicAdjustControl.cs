@@ -170,7 +170,7 @@ namespace MivaToMain.Editor.Controls {
             // 
             // contrastTrackBar
             // 
-            this.contrastTrackBar.Location = new System.Drawing.Point(18, 148);
+            this.contrastTrackBar.Location = new System.Drawing.Point(18, 101);
             this.contrastTrackBar.MaxValue = 400;
             this.contrastTrackBar.MinValue = 0;
             this.contrastTrackBar.Name = "contrastTrackBar";
@@ -192,7 +192,7 @@ namespace MivaToMain.Editor.Controls {
             // 
             // gammaTrackBar
             // 
-            this.gammaTrackBar.Location = new System.Drawing.Point(18, 101);
+            this.gammaTrackBar.Location = new System.Drawing.Point(18, 148);
             this.gammaTrackBar.MaxValue = 100;
             this.gammaTrackBar.MinValue = -100;
             this.gammaTrackBar.Name = "gammaTrackBar";
