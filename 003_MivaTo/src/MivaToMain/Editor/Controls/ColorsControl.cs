@@ -35,7 +35,9 @@ namespace MivaToMain.Editor.Controls
 		}
 
 		private void EnableTrackBar(object sender, MouseEventArgs e) {
-			ColorChanged(sender, e);
+			if (!ApplyInProgress && ColorChanged != null) {
+				ColorChanged(sender, e);
+			}
 		}
 
 		protected override void InitializeDefaultState() {
