@@ -389,6 +389,7 @@ namespace MivaToNS
             {
                 // The handler is attached before the session starts so that no image sent right
                 // after connecting is missed.
+                SessionManager.beb().ebt -= OnSessionEvent;
                 SessionManager.beb().ebt += OnSessionEvent;
                 SessionManager.beb().bec();
                 ImageView.TitleText = ResourceStrings.LocalizedText20730 + StringTable.dnq(18292) + ResourceStrings.LocalizedText29878 + StringTable.dnq(50) + Environment.MachineName;
