@@ -35,7 +35,7 @@ namespace MivaToNS
                         try
                         {
                             Icon icon = Icon.ExtractAssociatedIcon(appConfig.Layout.outputPath);
-                            Size iconSize = Icon.Size;
+                            Size iconSize = icon.Size;
                             if (iconSize.Width > 32)
                             {
                                 Icon = icon;
