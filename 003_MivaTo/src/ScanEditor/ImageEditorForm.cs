@@ -54,8 +54,8 @@ namespace ScanEditor
         private MivaToMain.Editor.Controls.ActionContainer actionContainer;
 
         /// <summary>
-        /// Edits a copy of the picture: it is kept in a stream (rewound after writing, so it reads
-        /// back from its start), shown, and the tools are joined to their steps.
+        /// Edits a copy of the picture: it is kept in a stream, shown, and the tools are joined to
+        /// their steps.
         /// </summary>
         internal ImageEditorForm(Image image)
         {
@@ -64,7 +64,6 @@ namespace ScanEditor
             pendingFilters = new List<ImageFilter>();
             imageStream = new MemoryStream();
             StoreImage(image);
-            imageStream.Position = 0;
             BindToolControls();
             imageView.PreviewImage = GetWorkingImage();
             resizeControl.DisplaySize(imageView.PreviewImage.Size);
@@ -86,6 +85,7 @@ namespace ScanEditor
 
         private Image GetStoredImage()
         {
+            imageStream.Position = 0;
             return Image.FromStream(imageStream);
         }
 
@@ -428,6 +428,7 @@ namespace ScanEditor
             // step is reapplied.
             var backgroundWorker = new BackgroundWorker();
             backgroundWorker.DoWork += context.ProcessImages;
+            backgroundWorker.RunWorkerCompleted += (s, args) => { if (args.Error != null) context.waitDialog.Close(); };
             backgroundWorker.RunWorkerAsync();
 
             context.waitDialog.StartPosition = FormStartPosition.CenterParent;
@@ -774,6 +775,7 @@ namespace ScanEditor
             internal void CompleteProcessing()
             {
                 owner.imageView.PreviewImage = owner.GetWorkingImage();
+                owner.pendingFilters.Clear();
                 // An undone crop or rotation changes the image size, so the resize control is
                 // refreshed from the replayed image.
                 owner.resizeControl.DisplaySize(owner.GetWorkingImage().Size);
