@@ -40,9 +40,9 @@ namespace MivaTo.Tests
             };
             closer.Start();
 
-            Call(options, "cancelButton_Click", null, EventArgs.Empty);
+            Call(Field<Button>(options, "cancelButton"), "OnClick", EventArgs.Empty);
             Assert.Equal(150, config.DocumentResolution);
-            Call(options, "saveRestartButton_Click", null, EventArgs.Empty);
+            Call(Field<Button>(options, "saveRestartButton"), "OnClick", EventArgs.Empty);
             closer.Stop();
 
             Assert.Equal(300, config.DocumentResolution);
