@@ -437,10 +437,10 @@ namespace MivaTo
 				{
 					FIBITMAP dib = FreeImage.LoadEx(fileName);
 					bitmap = FreeImage.GetBitmap(dib);
-					// The native handle is cleared after GetBitmap has converted it to a managed
+					// The native handle is unloaded after GetBitmap has converted it to a managed
 					// Bitmap. Any exception from either loader ends in the generic "Cannot load
 					// file" message.
-					dib.SetNull();
+					FreeImage.UnloadEx(ref dib);
 				}
 				AddBitmap(bitmap, fileName, 0, 1, index, count);
 			}
