@@ -177,9 +177,14 @@ namespace MivaTo.Tests
 
             Strip.MoveRight(Strip.Controls[0].Name);
             Assert.Equal(first, Strip.Items[1].StorageKey);
+            // The last picture's edit history, as EditImage keeps it, follows the picture down.
+            object history = new Filters.ImageFilter();
+            Strip.AddImageCustomData(2, history);
             Strip.Discard(Strip.Controls[0].Name);
 
             Assert.Equal(2, Strip.Items.Count);
+            Assert.Same(history, Strip.GetImageCustomData(1));
+            Assert.Null(Strip.GetImageCustomData(2));
         }
         [Fact]
         public void DocumentPagesSelectedOnTheDocumentsTabReachTheStripInOrder()
