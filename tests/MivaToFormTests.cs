@@ -121,6 +121,22 @@ namespace MivaTo.Tests
             Assert.Equal(150, boxes[4].BitmapInfo.Thumbnail.Width);
             Assert.Equal(new Point(180, 220), boxes[5].Location);
             Assert.Equal(new Point(10, 430), boxes[8].Location);
+
+            // A PDF named in capitals opens page by page too. A file that cannot be loaded shows
+            // a message box, which the timer closes.
+            string upperCase = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".PDF");
+            File.Copy(Path.Combine(Data, "two.pdf"), upperCase);
+            Timer closer = new Timer { Interval = 500, Enabled = true };
+            closer.Tick += delegate
+            {
+                foreach (Form open in new ArrayList(Application.OpenForms))
+                {
+                    open.Close();
+                }
+            };
+            Open(upperCase);
+            closer.Stop();
+            Assert.EndsWith(" " + Path.GetFileName(upperCase) + "#0 " + Path.GetFileName(upperCase) + "#1", Pages(Array.ConvertAll(Boxes("he"), box => box.BitmapInfo)));
         }
 
         [Fact]
