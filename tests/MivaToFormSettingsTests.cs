@@ -58,7 +58,7 @@ namespace MivaTo.Tests
 
             Assert.False(Field<TabPage>(window, "tabPage2").Enabled);
             Assert.False(Field<TabPage>(window, "tabPage4").Enabled);
-            Assert.IsType<Label>(Assert.Single(Field<Panel>(window, "he").Controls.Cast<Control>()));
+            Assert.IsType<Label>(Assert.Single(Field<Panel>(window, "pagesPanel").Controls.Cast<Control>()));
         }
     }
 }

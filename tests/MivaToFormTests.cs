@@ -49,7 +49,7 @@ namespace MivaTo.Tests
             SetField("filesToLoad", Array.ConvertAll(files, file => Path.Combine(Data, file)));
             SetField("stopLoading", false);
             Call("LoadBitmaps");
-            Call("mw");
+            Call("UpdateButtons");
         }
 
         private CustomPictureBox[] Boxes(string panel)
@@ -97,7 +97,7 @@ namespace MivaTo.Tests
             Open(files);
             SetField("stopLoading", false);
             Call("nk");
-            Call("OnPictureDoubleClick", Boxes("gm")[0].PictureBox, EventArgs.Empty);
+            Call("OnPictureDoubleClick", Boxes("editingColumn")[0].PictureBox, EventArgs.Empty);
         }
 
         private Bitmap Preview
@@ -116,7 +116,7 @@ namespace MivaTo.Tests
         {
             Open("one.png", "three.tif", "two.pdf", "three.tif");
 
-            CustomPictureBox[] boxes = Boxes("he");
+            CustomPictureBox[] boxes = Boxes("pagesPanel");
             Assert.Equal("one.png#0 three.tif#0 three.tif#1 three.tif#2 two.pdf#0 two.pdf#1 three.tif#0 three.tif#1 three.tif#2", Pages(Array.ConvertAll(boxes, box => box.BitmapInfo)));
             Assert.Equal(150, boxes[4].BitmapInfo.Thumbnail.Width);
             Assert.Equal(new Point(180, 220), boxes[5].Location);
@@ -136,7 +136,7 @@ namespace MivaTo.Tests
             };
             Open(upperCase);
             closer.Stop();
-            Assert.EndsWith(" " + Path.GetFileName(upperCase) + "#0 " + Path.GetFileName(upperCase) + "#1", Pages(Array.ConvertAll(Boxes("he"), box => box.BitmapInfo)));
+            Assert.EndsWith(" " + Path.GetFileName(upperCase) + "#0 " + Path.GetFileName(upperCase) + "#1", Pages(Array.ConvertAll(Boxes("pagesPanel"), box => box.BitmapInfo)));
         }
 
         [Fact]
@@ -147,15 +147,15 @@ namespace MivaTo.Tests
             Handle("btnSelectNone_Click");
             Assert.False(Enabled("button5"));
             Assert.True(Enabled("button6"));
-            Call("Pic_MouseDoubleClick", Boxes("he")[2].PictureBox, EventArgs.Empty);
+            Call("Pic_MouseDoubleClick", Boxes("pagesPanel")[2].PictureBox, EventArgs.Empty);
             Assert.True(Enabled("button5"));
             Handle("ni");
-            Assert.Equal("one.png#0 three.tif#0 three.tif#2", Pages(Array.ConvertAll(Boxes("he"), box => box.BitmapInfo)));
+            Assert.Equal("one.png#0 three.tif#0 three.tif#2", Pages(Array.ConvertAll(Boxes("pagesPanel"), box => box.BitmapInfo)));
 
             Handle("btnSelectAll_Click");
-            Assert.All(Boxes("he"), box => Assert.True(box.SelectionShape.Visible));
+            Assert.All(Boxes("pagesPanel"), box => Assert.True(box.SelectionShape.Visible));
             Handle("nh");
-            Assert.Empty(Boxes("he"));
+            Assert.Empty(Boxes("pagesPanel"));
             Assert.False(Enabled("button6"));
         }
 
@@ -164,13 +164,13 @@ namespace MivaTo.Tests
         {
             Open("three.tif");
             Handle("btnSelectNone_Click");
-            Call("Pic_MouseDoubleClick", Boxes("he")[1].PictureBox, EventArgs.Empty);
+            Call("Pic_MouseDoubleClick", Boxes("pagesPanel")[1].PictureBox, EventArgs.Empty);
 
             Handle("button7_Click");
             ((System.Threading.Thread)Field("loadThread")).Join();
 
-            Assert.Equal("three.tif#1", Pages((IList)Field("lz")));
-            Assert.Single(Boxes("gm"));
+            Assert.Equal("three.tif#1", Pages((IList)Field("editingPages")));
+            Assert.Single(Boxes("editingColumn"));
         }
 
         [Fact]
@@ -179,15 +179,15 @@ namespace MivaTo.Tests
             Open("three.tif");
             SetField("stopLoading", false);
             Call("nk");
-            CustomPictureBox[] boxes = Boxes("gm");
+            CustomPictureBox[] boxes = Boxes("editingColumn");
 
             boxes[0].CheckBox.Checked = true;
             Handle("OnMoveDownClick");
-            Assert.Equal("three.tif#1 three.tif#0 three.tif#2", Pages((IList)Field("lz")));
+            Assert.Equal("three.tif#1 three.tif#0 three.tif#2", Pages((IList)Field("editingPages")));
 
             Handle("OnDeleteSelectedClick");
-            Assert.Equal("three.tif#1 three.tif#2", Pages((IList)Field("lz")));
-            Assert.Equal(new[] { 0, 225 }, Array.ConvertAll(Boxes("gm"), box => box.Location.Y));
+            Assert.Equal("three.tif#1 three.tif#2", Pages((IList)Field("editingPages")));
+            Assert.Equal(new[] { 0, 225 }, Array.ConvertAll(Boxes("editingColumn"), box => box.Location.Y));
         }
         [Fact]
         public void ScanningTakesTheChosenNumberOfPagesInTheChosenPixelType()
@@ -203,7 +203,7 @@ namespace MivaTo.Tests
 
             Call("ScanImages");
 
-            CustomPictureBox[] boxes = Boxes("he");
+            CustomPictureBox[] boxes = Boxes("pagesPanel");
             Assert.Equal(2, boxes.Length);
             using (Bitmap page = new Bitmap(boxes[1].BitmapInfo.FileName))
             {
@@ -219,13 +219,13 @@ namespace MivaTo.Tests
             // The window's thread runs Windows Forms, as under Application.Run: the frames come to it.
             System.Threading.SynchronizationContext.SetSynchronizationContext(new WindowsFormsSynchronizationContext());
             Call("FindAvailableCams");
-            MivaToNSWindowTests.WaitFor(() => Field("mm") != null);
+            MivaToNSWindowTests.WaitFor(() => Field("latestFrame") != null);
 
             Handle("OnCaptureClick");
             Call("StopCamera");
 
-            Assert.Single(Boxes("gm"));
-            Assert.Equal(((Bitmap)Field("mm")).Size, ((BitmapInfo)((IList)Field("lz"))[0]).BitmapImage.Size);
+            Assert.Single(Boxes("editingColumn"));
+            Assert.Equal(((Bitmap)Field("latestFrame")).Size, ((BitmapInfo)((IList)Field("editingPages"))[0]).BitmapImage.Size);
         }
         [Fact]
         public void BrightnessContrastAndSaturationEachReplayTheEditsOnTheOriginal()
@@ -242,7 +242,7 @@ namespace MivaTo.Tests
 
             Color grey = Preview.GetPixel(5, 5);
             Assert.True(grey.R == grey.G && grey.G == grey.B, grey.ToString());
-            Assert.Equal(new[] { ActionType.Brightness, ActionType.Contrast, ActionType.Saturation }, ((System.Collections.Generic.List<Action>)Field("mi")).ConvertAll(action => action.ActionType).ToArray());
+            Assert.Equal(new[] { ActionType.Brightness, ActionType.Contrast, ActionType.Saturation }, ((System.Collections.Generic.List<Action>)Field("pictureActions")).ConvertAll(action => action.ActionType).ToArray());
         }
 
         [Fact]
@@ -283,15 +283,15 @@ namespace MivaTo.Tests
             Edit(Picture(), Picture(), Picture());
             Slide("trackBar3", -50, "OpenMenuItem_Click");
             Handle("scaleInButton_Click");
-            Assert.Equal(Color.FromArgb(100, 50, 25), ((Bitmap)Boxes("gm")[0].PictureBox.BackgroundImage).GetPixel(5, 5));
+            Assert.Equal(Color.FromArgb(100, 50, 25), ((Bitmap)Boxes("editingColumn")[0].PictureBox.BackgroundImage).GetPixel(5, 5));
 
-            Call("OnPictureDoubleClick", Boxes("gm")[1].PictureBox, EventArgs.Empty);
+            Call("OnPictureDoubleClick", Boxes("editingColumn")[1].PictureBox, EventArgs.Empty);
             Slide("trackBar3", -100, "OpenMenuItem_Click");
-            Boxes("gm")[2].CheckBox.Checked = true;
+            Boxes("editingColumn")[2].CheckBox.Checked = true;
             Handle("ApplyToMarked_Click");
 
-            Assert.Equal(Color.FromArgb(200, 100, 50), ((Bitmap)Boxes("gm")[1].PictureBox.BackgroundImage).GetPixel(5, 5));
-            Assert.Equal(Color.FromArgb(0, 0, 0), ((Bitmap)Boxes("gm")[2].PictureBox.BackgroundImage).GetPixel(5, 5));
+            Assert.Equal(Color.FromArgb(200, 100, 50), ((Bitmap)Boxes("editingColumn")[1].PictureBox.BackgroundImage).GetPixel(5, 5));
+            Assert.Equal(Color.FromArgb(0, 0, 0), ((Bitmap)Boxes("editingColumn")[2].PictureBox.BackgroundImage).GetPixel(5, 5));
             Assert.Null(Field("mb"));
         }
     }

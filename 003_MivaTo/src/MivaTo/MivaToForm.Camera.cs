@@ -59,16 +59,16 @@ namespace MivaTo
                     if (width == 0)
                     {
                         Console.WriteLine(j.bg.aje(18134));
-                        if (this.ml.Camera.SupportedResolutions != null && this.ml.Camera.SupportedResolutions.Count() > 0)
+                        if (this.cameraSource.Camera.SupportedResolutions != null && this.cameraSource.Camera.SupportedResolutions.Count() > 0)
                         {
                             Console.WriteLine(j.bg.aje(18172));
                             // Expects "width<separator>height"; a missing part throws
                             // IndexOutOfRange and a non-numeric part throws FormatException, both
                             // caught below.
-                            Size size = this.ParseResolution(this.ml.Camera.SupportedResolutions[0]);
+                            Size size = this.ParseResolution(this.cameraSource.Camera.SupportedResolutions[0]);
                             Console.WriteLine(j.bg.aje(18210));
-                            this.ml.Camera.CaptureWidth = size.Width;
-                            this.ml.Camera.CaptureHeight = size.Height;
+                            this.cameraSource.Camera.CaptureWidth = size.Width;
+                            this.cameraSource.Camera.CaptureHeight = size.Height;
                             Console.WriteLine(j.bg.aje(18250));
                         }
                         Console.WriteLine(j.bg.aje(18290));
@@ -76,24 +76,24 @@ namespace MivaTo
                     else
                     {
                         Helper.WriteLine(j.bg.aje(18058));
-                        this.ml.Camera.CaptureWidth = width;
-                        this.ml.Camera.CaptureHeight = height;
+                        this.cameraSource.Camera.CaptureWidth = width;
+                        this.cameraSource.Camera.CaptureHeight = height;
                         Console.WriteLine(j.bg.aje(18096));
                     }
 
                     // The frame rate is fixed at 20 whichever resolution is chosen.
-                    this.ml.Camera.Fps = 20;
-                    this.ml.NewFrame += new Action<IFrameSource, Frame, double>(this.OnNewFrame);
+                    this.cameraSource.Camera.Fps = 20;
+                    this.cameraSource.NewFrame += new Action<IFrameSource, Frame, double>(this.OnNewFrame);
                     Console.WriteLine(j.bg.aje(18328));
                     this.pictureBox1.Paint += new PaintEventHandler(this.OnPreviewPaint);
-                    this.ml.StartFrameCapture();
+                    this.cameraSource.StartFrameCapture();
                     Console.WriteLine(j.bg.aje(18364));
 
                     // The handler is detached while the list is rebound and the current size
                     // selected, because OnResolutionChanged stops and restarts the camera; leaving
                     // it attached would restart the camera in response to its own setup.
                     this.lm.SelectedIndexChanged -= new EventHandler(this.OnResolutionChanged);
-                    this.lm.DataSource = this.ml.Camera.SupportedResolutions;
+                    this.lm.DataSource = this.cameraSource.Camera.SupportedResolutions;
                     Helper.WriteLine(j.bg.aje(18400));
                     this.SelectCurrentResolution(camera);
                     Console.WriteLine(j.bg.aje(18436));
@@ -149,14 +149,14 @@ namespace MivaTo
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         private void tl()
         {
-            mo.fh(j.bg.aje(18562));
-            if (this.ml != null)
+            appLog.fh(j.bg.aje(18562));
+            if (this.cameraSource != null)
             {
-                this.ml.NewFrame -= new Action<IFrameSource, Frame, double>(this.OnNewFrame);
+                this.cameraSource.NewFrame -= new Action<IFrameSource, Frame, double>(this.OnNewFrame);
                 // Handlers are removed before the source is cleared, because after
                 // SetFrameSource(null) the field no longer refers to the source they were attached
                 // to.
-                this.ml.Camera.Dispose();
+                this.cameraSource.Camera.Dispose();
                 this.SetFrameSource(null);
                 this.pictureBox1.Paint -= new PaintEventHandler(this.OnPreviewPaint);
             }
@@ -167,10 +167,10 @@ namespace MivaTo
         {
             // No frame has arrived yet right after start, so nothing is drawn until the first
             // NewFrame.
-            if (mm != null)
+            if (latestFrame != null)
             {
-                Size size = this.FitPreviewSize(mm.Width, mm.Height);
-                e.Graphics.DrawImage(mm, 0, 0, size.Width, size.Height);
+                Size size = this.FitPreviewSize(latestFrame.Width, latestFrame.Height);
+                e.Graphics.DrawImage(latestFrame, 0, 0, size.Width, size.Height);
             }
         }
 
@@ -179,7 +179,7 @@ namespace MivaTo
         {
             // Only the latest frame is kept; painting reads it later on the UI thread, and
             // Invalidate queues that repaint rather than drawing here.
-            mm = (Bitmap)frame.Image;
+            latestFrame = (Bitmap)frame.Image;
             this.pictureBox1.Invalidate();
         }
 
@@ -187,11 +187,11 @@ namespace MivaTo
         private void SetFrameSource(CameraFrameSource frameSource)
         {
             // Assigning the same source again is a no-op.
-            if (this.ml == frameSource)
+            if (this.cameraSource == frameSource)
             {
                 return;
             }
-            this.ml = frameSource;
+            this.cameraSource = frameSource;
         }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
@@ -199,9 +199,9 @@ namespace MivaTo
         {
             try
             {
-                mo.fh(j.bg.aje(18600));
-                int height = this.ml.Camera.CaptureHeight;
-                int width = this.ml.Camera.CaptureWidth;
+                appLog.fh(j.bg.aje(18600));
+                int height = this.cameraSource.Camera.CaptureHeight;
+                int width = this.cameraSource.Camera.CaptureWidth;
                 Size size = this.FitPreviewSize(width, height);
                 this.pictureBox1.Height = size.Height;
                 // Height and Width are set one at a time and then Size sets both together; any
@@ -246,7 +246,7 @@ namespace MivaTo
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         private void UpdateCameraButtons(Boolean stopped)
         {
-            mo.fh(string.Concat(j.bg.aje(18660), stopped.ToString()));
+            appLog.fh(string.Concat(j.bg.aje(18660), stopped.ToString()));
             // Start is enabled only while stopped; stop and settings only while running.
             this.button1.Enabled = stopped;
             this.button2.Enabled = !stopped;
@@ -256,7 +256,7 @@ namespace MivaTo
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         private void StopCamera()
         {
-            mo.fh(j.bg.aje(18722));
+            appLog.fh(j.bg.aje(18722));
             this.tl();
             this.UpdateCameraButtons(true);
         }
@@ -270,8 +270,8 @@ namespace MivaTo
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         private void CaptureFrame()
         {
-            mo.fh(j.bg.aje(18746));
-            if (this.ml == null || mm == null)
+            appLog.fh(j.bg.aje(18746));
+            if (this.cameraSource == null || latestFrame == null)
             {
                 return;
             }
@@ -280,7 +280,7 @@ namespace MivaTo
             // The frame is cloned so later frames replacing the stored image do not change the
             // captured copy. The check above also returns while no frame has arrived yet and the
             // stored frame is still null.
-            info.BitmapImage = (Bitmap)mm.Clone();
+            info.BitmapImage = (Bitmap)latestFrame.Clone();
             ayz(info, bge(info.BitmapImage));
             ayw(info, bdh(bcl(info)));
             this.pl(info);
@@ -297,12 +297,12 @@ namespace MivaTo
         {
             try
             {
-                mo.fh(j.bg.aje(18776));
+                appLog.fh(j.bg.aje(18776));
                 // Settings open only when a frame source exists; errors from the dialog are
                 // ignored.
-                if (this.ml != null)
+                if (this.cameraSource != null)
                 {
-                    this.ml.Camera.ShowPropertiesDialog();
+                    this.cameraSource.Camera.ShowPropertiesDialog();
                 }
             }
             catch (Exception)
@@ -313,7 +313,7 @@ namespace MivaTo
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         private void InitializeTwain()
         {
-            mo.fh(j.bg.aje(18804));
+            appLog.fh(j.bg.aje(18804));
             this.ms = new m.bc(this);
             // The combo box handler is detached before its data source is bound by the worker
             // thread.
@@ -339,7 +339,7 @@ namespace MivaTo
                 return;
             }
 
-            mo.fh(j.bg.aje(18884));
+            appLog.fh(j.bg.aje(18884));
             this.np(false);
             this.jk.Invoke(new MethodInvoker(this.uu));
             // The state is set to connected before enumeration and reverted below if nothing is
@@ -377,7 +377,7 @@ namespace MivaTo
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         private static void ConfigureTrackBar(Colors.ScanRange setting, TrackBar trackBar)
         {
-            mo.fh(j.bg.aje(18926));
+            appLog.fh(j.bg.aje(18926));
 
             // Each value is rounded and converted through its string form; the rounded double
             // prints as a whole number, so int.Parse accepts it unless it lies outside the int

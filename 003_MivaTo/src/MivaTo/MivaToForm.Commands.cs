@@ -13,7 +13,7 @@ namespace MivaTo
         [MethodImpl(MethodImplOptions.NoInlining)]
         private bool qr()
         {
-            MivaToForm.mo.fh(bg.aje(14792));
+            MivaToForm.appLog.fh(bg.aje(14792));
             DialogResult dialogResult = this.PromptToSaveChanges();
             // Cancel aborts the caller. Yes runs RestoreSelectedImage first. No continues without it.
             if (dialogResult == DialogResult.Cancel)
@@ -78,7 +78,7 @@ namespace MivaTo
             {
                 return;
             }
-            MivaToForm.mo.fh(bg.aje(14840));
+            MivaToForm.appLog.fh(bg.aje(14840));
             // Mode 1 shows all the progress controls. Mode 2 shows only kn. Other values change
             // nothing.
             switch (a)
@@ -126,7 +126,7 @@ namespace MivaTo
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void qy(int a, int b)
         {
-            MivaToForm.mo.fh(string.Format(bg.aje(14940), a, b));
+            MivaToForm.appLog.fh(string.Format(bg.aje(14940), a, b));
             // While stopLoading is set, progress is left unchanged.
             if (this.stopLoading)
             {
@@ -149,7 +149,7 @@ namespace MivaTo
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void qz(Bitmap a)
         {
-            MivaToForm.mo.fh(bg.aje(15044));
+            MivaToForm.appLog.fh(bg.aje(15044));
             Encoder saveFlag = Encoder.SaveFlag;
             // SaveFlag 20 is EncoderValue.Flush. It closes the open multi-frame file, so it must
             // follow the last SaveAdd.
@@ -166,7 +166,7 @@ namespace MivaTo
             {
                 return;
             }
-            MivaToForm.mo.fh(bg.aje(15068));
+            MivaToForm.appLog.fh(bg.aje(15068));
             if (bitmaps == null)
             {
                 return;
@@ -182,7 +182,7 @@ namespace MivaTo
                     encoderParameters.Param[1] = new EncoderParameter(Encoder.ColorDepth, ImageUtil.GetBits(bitmaps[0]));
                     // Camera pages already hold a bitmap. Scanned pages are built at the document
                     // resolution.
-                    Bitmap bitmap = bitmaps[0].FromCamera ? (Bitmap)bitmaps[0].BitmapImage.Clone() : ImageUtil.GetBitmap(bitmaps[0], this.lx.DocumentResolution);
+                    Bitmap bitmap = bitmaps[0].FromCamera ? (Bitmap)bitmaps[0].BitmapImage.Clone() : ImageUtil.GetBitmap(bitmaps[0], this.appConfig.DocumentResolution);
                     bitmap.Save(b, codecForString, encoderParameters);
                     bitmap.Dispose();
                 }
@@ -199,7 +199,7 @@ namespace MivaTo
                     encoderParameters2.Param[1] = encoderParameter2;
                     encoderParameters2.Param[2] = new EncoderParameter(Encoder.ColorDepth, ImageUtil.GetBits(bitmaps[0]));
                     File.Delete(b);
-                    Bitmap bitmap2 = bitmaps[0].FromCamera ? (Bitmap)bitmaps[0].BitmapImage.Clone() : ImageUtil.GetBitmap(bitmaps[0], this.lx.DocumentResolution);
+                    Bitmap bitmap2 = bitmaps[0].FromCamera ? (Bitmap)bitmaps[0].BitmapImage.Clone() : ImageUtil.GetBitmap(bitmaps[0], this.appConfig.DocumentResolution);
                     bitmap2.Save(b, codecForString, encoderParameters2);
                     Bitmap bitmap3 = null;
                     for (int i = 1; i < bitmaps.Count; i++)
@@ -223,7 +223,7 @@ namespace MivaTo
                         {
                             bitmap3.Dispose();
                         }
-                        bitmap3 = (bitmaps[i].FromCamera ? (Bitmap)bitmaps[i].BitmapImage.Clone() : ImageUtil.GetBitmap(bitmaps[i], this.lx.DocumentResolution));
+                        bitmap3 = (bitmaps[i].FromCamera ? (Bitmap)bitmaps[i].BitmapImage.Clone() : ImageUtil.GetBitmap(bitmaps[i], this.appConfig.DocumentResolution));
                         encoderParameters2.Param[2] = new EncoderParameter(Encoder.ColorDepth, ImageUtil.GetBits(bitmaps[i]));
                         bitmap2.SaveAdd(bitmap3, encoderParameters2);
                         // Progress runs from 1 to Count-1 here. For example, 4 pages report 25, 50
@@ -255,7 +255,7 @@ namespace MivaTo
             {
                 return;
             }
-            MivaToForm.mo.fh(string.Format(bg.aje(15166), b, a.Name));
+            MivaToForm.appLog.fh(string.Format(bg.aje(15166), b, a.Name));
             // Only CustomPictureBox children are toggled. Other controls in the panel are skipped.
             foreach (Control control in a.Controls)
             {
@@ -265,9 +265,9 @@ namespace MivaTo
                     customPictureBox.CheckBox.Checked = b;
                 }
             }
-            this.qe(this.gm);
-            this.qe(this.he);
-            this.mw();
+            this.qe(this.editingColumn);
+            this.qe(this.pagesPanel);
+            this.UpdateButtons();
             this.qf();
         }
 
@@ -275,13 +275,13 @@ namespace MivaTo
         private bool rc()
         {
             // This is true once at least one edit action is recorded.
-            return this.mi.Count > 0;
+            return this.pictureActions.Count > 0;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         private Bitmap rd()
         {
-            MivaToForm.mo.fh(bg.aje(15218));
+            MivaToForm.appLog.fh(bg.aje(15218));
             if (this.ma == null)
             {
                 return null;
@@ -292,7 +292,7 @@ namespace MivaTo
             }
             // Edits are replayed on a clone, so ma stays unchanged and undo can rebuild from it.
             Bitmap image = (Bitmap)this.ma.Clone();
-            image = ImageUtil.ExecuteActions(image, this.mi);
+            image = ImageUtil.ExecuteActions(image, this.pictureActions);
             // lt and ls record the edited size. ApplyActionsToBitmap scales from these values.
             this.lt = image.Height;
             this.ls = image.Width;
@@ -306,20 +306,20 @@ namespace MivaTo
             {
                 return;
             }
-            MivaToForm.mo.fh(bg.aje(15252));
-            int brightness = (int)Action.GetLastValue(a, this.mi, ActionType.Brightness);
+            MivaToForm.appLog.fh(bg.aje(15252));
+            int brightness = (int)Action.GetLastValue(a, this.pictureActions, ActionType.Brightness);
             this.trackBar3.Value = brightness;
-            int contrast = (int)Action.GetLastValue(a, this.mi, ActionType.Contrast);
+            int contrast = (int)Action.GetLastValue(a, this.pictureActions, ActionType.Contrast);
             this.trackBar4.Value = contrast;
-            int saturation = (int)Action.GetLastValue(a, this.mi, ActionType.Saturation);
+            int saturation = (int)Action.GetLastValue(a, this.pictureActions, ActionType.Saturation);
             this.trackBar2.Value = saturation;
-            ColorInfo colorInfo = (ColorInfo)Action.GetLastValue(a, this.mi, ActionType.ColorType);
-            RotationValue rotationValue = (RotationValue)Action.GetLastValue(a, this.mi, ActionType.Rotation);
+            ColorInfo colorInfo = (ColorInfo)Action.GetLastValue(a, this.pictureActions, ActionType.ColorType);
+            RotationValue rotationValue = (RotationValue)Action.GetLastValue(a, this.pictureActions, ActionType.Rotation);
             if (rotationValue != null)
             {
                 this.mh = rotationValue.Absolute;
             }
-            int deskew = int.Parse(Action.GetLastValue(a, this.mi, ActionType.Deskew).ToString());
+            int deskew = int.Parse(Action.GetLastValue(a, this.pictureActions, ActionType.Deskew).ToString());
             // The handler is detached so that restoring the deskew value does not fire os and
             // record a new action.
             this.numericUpDown1.ValueChanged -= new EventHandler(this.os);
@@ -346,20 +346,20 @@ namespace MivaTo
             {
                 return;
             }
-            MivaToForm.mo.fh(bg.aje(15324));
-            if (this.mi.Count == 0)
+            MivaToForm.appLog.fh(bg.aje(15324));
+            if (this.pictureActions.Count == 0)
             {
                 return;
             }
             // Undo drops the last action and rebuilds the image by replaying the rest from ma.
-            this.mi.RemoveAt(this.mi.Count - 1);
+            this.pictureActions.RemoveAt(this.pictureActions.Count - 1);
             this.ClearPictureBoxImage();
             this.hw.BackgroundImage = this.rd();
             this.hj.Text = this.hw.BackgroundImage.Width.ToString();
             this.hk.Text = this.hw.BackgroundImage.Height.ToString();
             // Sliders and rotation are re-synced to the values left after the undo.
             this.re(this.mb.BitmapInfo);
-            if (Action.ToDisableControlType(this.mi))
+            if (Action.ToDisableControlType(this.pictureActions))
             {
                 this.rf(true);
             }
@@ -373,7 +373,7 @@ namespace MivaTo
                 this.hw.Size = new Size(this.hw.BackgroundImage.Width, this.hw.BackgroundImage.Height);
             }
             // The undo control is enabled only while actions remain.
-            this.button11.Enabled = !(this.mi.Count == 0);
+            this.button11.Enabled = !(this.pictureActions.Count == 0);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -383,7 +383,7 @@ namespace MivaTo
             {
                 return;
             }
-            MivaToForm.mo.fh(bg.aje(15350) + a.ToString());
+            MivaToForm.appLog.fh(bg.aje(15350) + a.ToString());
             this.comboBox3.Enabled = a;
             this.trackBar3.Enabled = a;
             this.trackBar4.Enabled = a;
@@ -410,7 +410,7 @@ namespace MivaTo
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void ri(bool a)
         {
-            MivaToForm.mo.fh(bg.aje(15390) + a.ToString());
+            MivaToForm.appLog.fh(bg.aje(15390) + a.ToString());
             if (a)
             {
                 // lu stays within -8..10, which keeps the zoom factor between 0.2 and 2.0.
@@ -435,7 +435,7 @@ namespace MivaTo
             {
                 return;
             }
-            MivaToForm.mo.fh(bg.aje(15428));
+            MivaToForm.appLog.fh(bg.aje(15428));
             // Zoom factor is 1 + lu/10, applied to the size after edits (ls, lt). For example, lu
             // = 3 turns width 1000 into 1300.
             int width = int.Parse(Math.Round((double)(this.ls * (1f + this.lu / 10f)), 0).ToString());

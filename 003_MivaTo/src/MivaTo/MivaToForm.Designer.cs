@@ -39,7 +39,7 @@ namespace MivaTo
 			this.button8 = new Button();
 			this.button9 = new Button();
 			this.button10 = new Button();
-			this.he = new Panel();
+			this.pagesPanel = new Panel();
 			this.tabPage3 = new TabPage();
 			this.button11 = new Button();
 			this.label4 = new Label();
@@ -108,7 +108,7 @@ namespace MivaTo
 			this.jg = new ComboBox();
 			this.trackBar8 = new TrackBar();
 			this.pictureBox3 = new PictureBox();
-			this.gm = new Panel();
+			this.editingColumn = new Panel();
 			this.toolStrip1 = new ToolStrip();
 			this.toolStripButton1 = new ToolStripButton();
 			this.toolStripButton2 = new ToolStripButton();
@@ -287,7 +287,7 @@ namespace MivaTo
 			this.tabPage2.Controls.Add(this.button8);
 			this.tabPage2.Controls.Add(this.button9);
 			this.tabPage2.Controls.Add(this.button10);
-			this.tabPage2.Controls.Add(this.he);
+			this.tabPage2.Controls.Add(this.pagesPanel);
 			this.tabPage2.Location = new Point(4, 22);
 			this.tabPage2.Name = j.bg.aje(3386);
 			this.tabPage2.Padding = new Padding(3);
@@ -346,15 +346,15 @@ namespace MivaTo
 			this.button10.Text = j.bg.aje(3902);
 			this.button10.UseVisualStyleBackColor = true;
 			this.button10.Click += this.btnOpenFiles_Click;
-			this.he.AutoScroll = true;
-			this.he.BackColor = Color.WhiteSmoke;
-			this.he.BorderStyle = BorderStyle.FixedSingle;
-			this.he.Location = new Point(6, 7);
-			this.he.Name = j.bg.aje(3938);
-			this.he.Size = new Size(792, 454);
-			this.he.TabIndex = 1;
-			this.he.MouseEnter += this.control_MouseEnter;
-			this.he.MouseLeave += this.Toolstrip_MouseLeave;
+			this.pagesPanel.AutoScroll = true;
+			this.pagesPanel.BackColor = Color.WhiteSmoke;
+			this.pagesPanel.BorderStyle = BorderStyle.FixedSingle;
+			this.pagesPanel.Location = new Point(6, 7);
+			this.pagesPanel.Name = j.bg.aje(3938);
+			this.pagesPanel.Size = new Size(792, 454);
+			this.pagesPanel.TabIndex = 1;
+			this.pagesPanel.MouseEnter += this.control_MouseEnter;
+			this.pagesPanel.MouseLeave += this.Toolstrip_MouseLeave;
 			this.tabPage3.Controls.Add(this.button11);
 			this.tabPage3.Controls.Add(this.label4);
 			this.tabPage3.Controls.Add(this.numericUpDown1);
@@ -893,15 +893,15 @@ namespace MivaTo
 			this.pictureBox3.MouseDown += this.picture_MouseDown;
 			this.pictureBox3.MouseMove += this.picture_MouseMove;
 			this.pictureBox3.MouseUp += this.picture_MouseUp;
-			this.gm.AutoScroll = true;
-			this.gm.BackColor = Color.WhiteSmoke;
-			this.gm.BorderStyle = BorderStyle.FixedSingle;
-			this.gm.Location = new Point(4, 83);
-			this.gm.Name = j.bg.aje(7218);
-			this.gm.Size = new Size(197, 502);
-			this.gm.TabIndex = 7;
-			this.gm.MouseEnter += this.control_MouseEnter;
-			this.gm.MouseLeave += this.Toolstrip_MouseLeave;
+			this.editingColumn.AutoScroll = true;
+			this.editingColumn.BackColor = Color.WhiteSmoke;
+			this.editingColumn.BorderStyle = BorderStyle.FixedSingle;
+			this.editingColumn.Location = new Point(4, 83);
+			this.editingColumn.Name = j.bg.aje(7218);
+			this.editingColumn.Size = new Size(197, 502);
+			this.editingColumn.TabIndex = 7;
+			this.editingColumn.MouseEnter += this.control_MouseEnter;
+			this.editingColumn.MouseLeave += this.Toolstrip_MouseLeave;
 			this.toolStrip1.Dock = DockStyle.None;
 			this.toolStrip1.Items.AddRange(new ToolStripItem[]
 			{
@@ -1218,7 +1218,7 @@ namespace MivaTo
 			this.Controls.Add(this.statusStrip1);
 			this.Controls.Add(this.toolStripContainer1);
 			this.Controls.Add(this.menuStrip1);
-			this.Controls.Add(this.gm);
+			this.Controls.Add(this.editingColumn);
 			this.Controls.Add(this.tabControl1);
 			this.Controls.Add(this.button24);
 			this.Controls.Add(this.button25);

@@ -15,14 +15,14 @@ namespace MivaTo
             {
                 return;
             }
-            mo.fh(j.bg.aje(11774));
+            appLog.fh(j.bg.aje(11774));
             Bitmap source = (Bitmap)bitmapInfo.Thumbnail;
             CustomPictureBox picture = new CustomPictureBox();
             // The thumbnail is a clone, so the box owns its own copy apart from bitmapInfo.Thumbnail.
             Bitmap thumb = (Bitmap)source.Clone();
-            // lz gets the entry before the box joins gm, so the two stay index-aligned; the delete
-            // handlers remove from lz by the same index as the sorted picture list.
-            this.lz.Add(bitmapInfo);
+            // editingPages gets the entry before the box joins editingColumn, so the two stay index-aligned; the delete
+            // handlers remove from editingPages by the same index as the sorted picture list.
+            this.editingPages.Add(bitmapInfo);
             picture.BitmapInfo = bitmapInfo;
             picture.PictureBox.BackgroundImage = thumb;
             picture.PictureBox.BackgroundImageLayout = ImageLayout.Stretch;
@@ -54,9 +54,9 @@ namespace MivaTo
             picture.PictureBox.ContextMenuStrip = this.contextMenuStrip2;
             picture.PictureBox.Click += new EventHandler(this.OnPictureClick);
             picture.SelectionShape.Visible = false;
-            this.gm.Controls.Add(picture);
-            this.qe(this.gm);
-            this.gm.Refresh();
+            this.editingColumn.Controls.Add(picture);
+            this.qe(this.editingColumn);
+            this.editingColumn.Refresh();
             this.qf();
         }
 
@@ -67,7 +67,7 @@ namespace MivaTo
             {
                 return;
             }
-            mo.fh(j.bg.aje(11810));
+            appLog.fh(j.bg.aje(11810));
             PictureBox box = sender as PictureBox;
             if (box != null)
             {
@@ -81,7 +81,7 @@ namespace MivaTo
                 }
                 if (!flag)
                 {
-                    foreach (CustomPictureBox current in this.gm.Controls)
+                    foreach (CustomPictureBox current in this.editingColumn.Controls)
                     {
                         // Focused boxes keep their selection mark even without Control held.
                         if (current == target || current.Focused)
@@ -92,7 +92,7 @@ namespace MivaTo
                     }
                 }
             }
-            this.qe(this.gm);
+            this.qe(this.editingColumn);
             this.qf();
         }
 
@@ -103,7 +103,7 @@ namespace MivaTo
             {
                 return;
             }
-            mo.fh(j.bg.aje(11890));
+            appLog.fh(j.bg.aje(11890));
             List<CustomPictureBox> list = this.GetPictures();
             // Only the boxes after picture are restacked; picture keeps its place. If picture is
             // not in the list, IndexOf gives -1 and the loop restacks from the first box.
@@ -118,8 +118,8 @@ namespace MivaTo
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void ShowSelectedImage()
         {
-            mo.fh(j.bg.aje(11954));
-            int count = this.GetImagesFromPanel(this.gm, true);
+            appLog.fh(j.bg.aje(11954));
+            int count = this.GetImagesFromPanel(this.editingColumn, true);
             if (count == 0)
             {
                 MessageBox.Show(j.bg.aje(12004));
@@ -137,7 +137,7 @@ namespace MivaTo
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void OnPictureDoubleClick(object sender, EventArgs e)
         {
-            mo.fh(j.bg.aje(12150));
+            appLog.fh(j.bg.aje(12150));
             this.rp(sender);
         }
 
@@ -148,10 +148,10 @@ namespace MivaTo
             {
                 return;
             }
-            mo.fh(j.bg.aje(12202));
+            appLog.fh(j.bg.aje(12202));
             List<CustomPictureBox> list = this.GetPictures();
             // The walk goes from the end, so removing an item does not shift the indexes of items
-            // still to be checked, and lz stays aligned with the list.
+            // still to be checked, and editingPages stays aligned with the list.
             for (int index = list.Count - 1; index > -1; index--)
             {
                 CustomPictureBox item = list[index];
@@ -166,10 +166,10 @@ namespace MivaTo
                 // The height is read before removal so that every later box can move up by exactly
                 // that much and close the gap.
                 int height = item.Height;
-                this.lz.RemoveAt(index);
-                this.gm.Controls.Remove(item);
+                this.editingPages.RemoveAt(index);
+                this.editingColumn.Controls.Remove(item);
                 // This loops over the list taken before any removal, so boxes already removed in
-                // this pass are moved too; they are no longer in gm.
+                // this pass are moved too; they are no longer in editingColumn.
                 for (int i = index; i < list.Count; i++)
                 {
                     CustomPictureBox next = list[i];
@@ -178,16 +178,16 @@ namespace MivaTo
             }
             // The preview is cleared even when nothing was deleted.
             this.hw.BackgroundImage = null;
-            this.qe(this.gm);
+            this.qe(this.editingColumn);
             this.panel3.Refresh();
-            this.gm.Refresh();
+            this.editingColumn.Refresh();
             this.qf();
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         private CustomPictureBox GetMenuSourcePicture(object sender)
         {
-            mo.fh(j.bg.aje(12238));
+            appLog.fh(j.bg.aje(12238));
             ContextMenuStrip strip = ((ToolStripMenuItem)sender).Owner as ContextMenuStrip;
             if (strip != null)
             {
@@ -205,7 +205,7 @@ namespace MivaTo
             {
                 return;
             }
-            mo.fh(j.bg.aje(12286));
+            appLog.fh(j.bg.aje(12286));
             List<CustomPictureBox> list = this.GetPictures();
             CustomPictureBox selectedControl = this.GetMenuSourcePicture(sender);
             // Only a focused box triggers rm before removal, while the multi-delete checks
@@ -216,34 +216,34 @@ namespace MivaTo
             }
             int height = selectedControl.Height;
             int index = list.IndexOf(selectedControl);
-            // index comes from the sorted list and is used directly on lz, which relies on both
+            // index comes from the sorted list and is used directly on editingPages, which relies on both
             // being in the same order.
-            this.lz.RemoveAt(index);
-            this.gm.Controls.Remove(selectedControl);
+            this.editingPages.RemoveAt(index);
+            this.editingColumn.Controls.Remove(selectedControl);
             for (int i = index; i < list.Count; i++)
             {
                 CustomPictureBox next = list[i];
                 next.Location = new Point(next.Location.X, next.Location.Y - height);
             }
             this.hw.BackgroundImage = null;
-            this.qe(this.gm);
+            this.qe(this.editingColumn);
             this.panel3.Refresh();
-            this.gm.Refresh();
+            this.editingColumn.Refresh();
             this.qf();
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         private bool HasSingleSelection()
         {
-            mo.fh(j.bg.aje(12336));
+            appLog.fh(j.bg.aje(12336));
             // A count above one is refused with a message; zero shows another message, so true
             // means exactly one selected box.
-            if (this.GetImagesFromPanel(this.gm, true) > 1)
+            if (this.GetImagesFromPanel(this.editingColumn, true) > 1)
             {
                 MessageBox.Show(j.bg.aje(12358));
                 return false;
             }
-            if (this.GetImagesFromPanel(this.gm, true) != 0)
+            if (this.GetImagesFromPanel(this.editingColumn, true) != 0)
             {
                 return true;
             }
@@ -258,7 +258,7 @@ namespace MivaTo
             {
                 return;
             }
-            mo.fh(j.bg.aje(12498) + toTop.ToString());
+            appLog.fh(j.bg.aje(12498) + toTop.ToString());
             // Wrap to the top: every box but the last moves down by the moved box's height, and
             // the moved box takes the first box's old top. With heights 100,200,150 and the last
             // one moved, the tops become 150 and 250 and the moved box sits at 0.
@@ -291,7 +291,7 @@ namespace MivaTo
             {
                 return;
             }
-            mo.fh(j.bg.aje(12558));
+            appLog.fh(j.bg.aje(12558));
             Point otherLocation = other.Location;
             // Whichever box is higher gives its top to the other, and the lower one's top becomes
             // that top plus the other's height, so the pair stays packed even with different
@@ -313,7 +313,7 @@ namespace MivaTo
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void pw(bool up, object sender)
         {
-            mo.fh(string.Concat(j.bg.aje(12588), up.ToString()));
+            appLog.fh(string.Concat(j.bg.aje(12588), up.ToString()));
             List<CustomPictureBox> list = this.GetPictures();
             CustomPictureBox picture = this.GetMenuSourcePicture(sender);
             this.MovePicture(list, picture, up);
@@ -326,7 +326,7 @@ namespace MivaTo
             {
                 return;
             }
-            mo.fh(j.bg.aje(12664) + up.ToString());
+            appLog.fh(j.bg.aje(12664) + up.ToString());
             int index = list.IndexOf(picture);
             // Moving is skipped for fewer than two boxes; with one box the wrap would put it back
             // where it is.
@@ -360,15 +360,15 @@ namespace MivaTo
                     SwapPositions(picture, list[next]);
                 }
             }
-            // lz follows the column's new order, so later deletes and saves take the pages shown.
-            this.lz.Clear();
+            // editingPages follows the column's new order, so later deletes and saves take the pages shown.
+            this.editingPages.Clear();
             foreach (CustomPictureBox box in this.GetPictures())
             {
-                this.lz.Add(box.BitmapInfo);
+                this.editingPages.Add(box.BitmapInfo);
             }
             // The moved box may land at the other end of the column, so it is scrolled into view.
-            this.gm.ScrollControlIntoView(picture);
-            this.gm.Refresh();
+            this.editingColumn.ScrollControlIntoView(picture);
+            this.editingColumn.Refresh();
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -378,7 +378,7 @@ namespace MivaTo
             {
                 return;
             }
-            mo.fh(string.Concat(j.bg.aje(12752), up.ToString()));
+            appLog.fh(string.Concat(j.bg.aje(12752), up.ToString()));
             if (!this.HasSingleSelection())
             {
                 return;
@@ -387,7 +387,7 @@ namespace MivaTo
             CustomPictureBox selected = null;
             // The first visible mark found in control order is taken; HasSingleSelection has
             // already made sure there is exactly one.
-            foreach (CustomPictureBox picture in this.gm.Controls)
+            foreach (CustomPictureBox picture in this.editingColumn.Controls)
             {
                 if (picture.SelectionShape.Visible)
                 {
@@ -413,13 +413,13 @@ namespace MivaTo
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void OnSelectAllClick(object sender, EventArgs e)
         {
-            this.rb(this.gm, true);
+            this.rb(this.editingColumn, true);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void OnSelectNoneClick(object sender, EventArgs e)
         {
-            this.rb(this.gm, false);
+            this.rb(this.editingColumn, false);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -431,9 +431,9 @@ namespace MivaTo
         [MethodImpl(MethodImplOptions.NoInlining)]
         private List<CustomPictureBox> GetPictures()
         {
-            mo.fh(j.bg.aje(12790));
+            appLog.fh(j.bg.aje(12790));
             List<CustomPictureBox> list = new List<CustomPictureBox>();
-            foreach (object control in this.gm.Controls)
+            foreach (object control in this.editingColumn.Controls)
             {
                 CustomPictureBox picture = control as CustomPictureBox;
                 if (picture != null)

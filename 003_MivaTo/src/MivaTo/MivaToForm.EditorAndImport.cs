@@ -69,7 +69,7 @@ namespace MivaTo
             mb = box;
             mb.IsEditable = true;
             mb.IsPictureBoxBorderEnable = true;
-            ma = ImageUtil.GetBitmap(box.BitmapInfo, lx.DocumentResolution);
+            ma = ImageUtil.GetBitmap(box.BitmapInfo, appConfig.DocumentResolution);
             hw.BackgroundImage = rd();
             hk.Text = lt.ToString();
             hj.Text = ls.ToString();
@@ -89,7 +89,7 @@ namespace MivaTo
             }
             mb = null;
             ma = null;
-            mi.Clear();
+            pictureActions.Clear();
             mh = 0;
             hw.BackgroundImage = null;
             hw.Refresh();
@@ -133,9 +133,9 @@ namespace MivaTo
         /// <summary>Brightness: replays the edits from the original and brightens the result by the slider's value.</summary>
         private void rt()
         {
-            mo.fh("Change brightness");
+            appLog.fh("Change brightness");
             // The brightness action is reset to 0 before the new value is added, like contrast.
-            Action.UpdateAction(mi, new Action(ActionType.Brightness, 0));
+            Action.UpdateAction(pictureActions, new Action(ActionType.Brightness, 0));
             if (ip != null)
             {
                 ip.Dispose();
@@ -145,7 +145,7 @@ namespace MivaTo
             hw.BackgroundImage = Colors.ImageHelpers.AdjustBrightness(ip, trackBar3.Value);
             ip.Dispose();
             hx.SetToolTip(trackBar3, trackBar3.Value.ToString());
-            AddAction(mi, new Action(ActionType.Brightness, trackBar3.Value));
+            AddAction(pictureActions, new Action(ActionType.Brightness, trackBar3.Value));
             if (!il.Checked)
             {
                 ApplyActionsToBitmap();
@@ -271,7 +271,7 @@ namespace MivaTo
         /// </summary>
         private void ScanImages()
         {
-            mo.fh("Scanning pages");
+            appLog.fh("Scanning pages");
             string source = "";
             int pixelType = 0;
             double resolution = 0;
@@ -300,7 +300,7 @@ namespace MivaTo
             {
                 MivaToMain.Scanning.ScannerRegistry.AcquirePages(pages, IntPtr.Zero, delegate (Image image, int page)
                 {
-                    string fileName = Path.Combine(lx.TempFolder, Guid.NewGuid().ToString() + ".png");
+                    string fileName = Path.Combine(appConfig.TempFolder, Guid.NewGuid().ToString() + ".png");
                     image.Save(fileName, System.Drawing.Imaging.ImageFormat.Png);
                     nq((Bitmap)image, fileName, page, Math.Max(pages, page + 1), 1, 1);
                     return !stopLoading;

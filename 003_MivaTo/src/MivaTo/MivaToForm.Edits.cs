@@ -9,7 +9,7 @@ namespace MivaTo
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void ColorModeChanged()
         {
-            mo.fh("Change custom color");
+            appLog.fh("Change custom color");
             if (mb == null)
             {
                 return;
@@ -22,7 +22,7 @@ namespace MivaTo
             value.Threshold = trackBar1.Value;
             // The existing colour action is updated first, then AddAction records it again after
             // the preview is rebuilt.
-            Action.UpdateAction(mi, new Action(ActionType.ColorType, value));
+            Action.UpdateAction(pictureActions, new Action(ActionType.ColorType, value));
             ip = rd();
             mb.BitmapInfo.ColorType = comboBox3.Text;
             hw.BackgroundImage = Colors.ImageHelpers.ApplyNamedEffect(ip, value.ColorType, value.Threshold);
@@ -33,7 +33,7 @@ namespace MivaTo
             {
                 mb.BitmapInfo.Threshold = trackBar1.Value;
             }
-            AddAction(mi, new Action(ActionType.ColorType, value));
+            AddAction(pictureActions, new Action(ActionType.ColorType, value));
             // When il is checked, changes stay on the preview; otherwise the action list is
             // applied to the bitmap right away.
             if (!il.Checked)
@@ -46,7 +46,7 @@ namespace MivaTo
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void ThresholdTrackBar_ValueChanged(object sender, EventArgs e)
         {
-            mo.fh("Change threshold");
+            appLog.fh("Change threshold");
             hx.SetToolTip(trackBar1, trackBar1.Value.ToString());
             // A threshold move redraws only when the page is already in threshold mode; otherwise
             // it just refreshes the tooltip.
@@ -59,7 +59,7 @@ namespace MivaTo
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void ClearPictureBoxImage()
         {
-            mo.fh("Disposing the picture box image...");
+            appLog.fh("Disposing the picture box image...");
             // The image is disposed but stays assigned, so callers must give BackgroundImage a new
             // image before the box paints again.
             if (hw.BackgroundImage != null)
@@ -72,10 +72,10 @@ namespace MivaTo
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void ContrastChanged()
         {
-            mo.fh("Change contrast");
+            appLog.fh("Change contrast");
             // The contrast action is reset to 0 before the new value is added, so the preview
             // builds from a thumbnail without the old contrast.
-            Action.UpdateAction(mi, new Action(ActionType.Contrast, 0));
+            Action.UpdateAction(pictureActions, new Action(ActionType.Contrast, 0));
             if (ip != null)
             {
                 ip.Dispose();
@@ -87,7 +87,7 @@ namespace MivaTo
             // before disposing again.
             ip.Dispose();
             hx.SetToolTip(trackBar4, trackBar4.Value.ToString());
-            AddAction(mi, new Action(ActionType.Contrast, trackBar4.Value));
+            AddAction(pictureActions, new Action(ActionType.Contrast, trackBar4.Value));
             if (!il.Checked)
             {
                 ApplyActionsToBitmap();
@@ -99,10 +99,10 @@ namespace MivaTo
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void SaturationChanged()
         {
-            mo.fh("Change hue");
+            appLog.fh("Change hue");
             // Saturation resets to 100, its neutral value here, before the slider value is
             // recorded.
-            Action.UpdateAction(mi, new Action(ActionType.Saturation, 100));
+            Action.UpdateAction(pictureActions, new Action(ActionType.Saturation, 100));
             ClearPictureBoxImage();
             if (ip != null)
             {
@@ -112,7 +112,7 @@ namespace MivaTo
             hw.BackgroundImage = Colors.ImageHelpers.ApplySaturation(ip, (float)trackBar2.Value);
             ip.Dispose();
             hx.SetToolTip(trackBar2, trackBar2.Value.ToString());
-            AddAction(mi, new Action(ActionType.Saturation, trackBar2.Value));
+            AddAction(pictureActions, new Action(ActionType.Saturation, trackBar2.Value));
             if (!il.Checked)
             {
                 ApplyActionsToBitmap();
@@ -124,7 +124,7 @@ namespace MivaTo
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void AddAction(System.Collections.Generic.List<Action> actionList, Action action)
         {
-            mo.fh(string.Format("{0} {1}", action.ActionType, action.Value));
+            appLog.fh(string.Format("{0} {1}", action.ActionType, action.Value));
             Action.AddAction(actionList, action);
             // Some action lists disable controls; the undo control button11 is enabled after any added
             // action.
@@ -138,7 +138,7 @@ namespace MivaTo
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void ResizeImage()
         {
-            mo.fh("Resize using updown");
+            appLog.fh("Resize using updown");
             if (hw.BackgroundImage == null)
             {
                 return;
@@ -180,14 +180,14 @@ namespace MivaTo
                 ApplyActionsToBitmap();
             }
             hw.Size = new Size(hw.BackgroundImage.Width, hw.BackgroundImage.Height);
-            AddAction(mi, new Action(ActionType.Resize, new Size(width, height)));
+            AddAction(pictureActions, new Action(ActionType.Resize, new Size(width, height)));
             hw.Refresh();
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void WidthValueTextBox_TextChanged(object sender, EventArgs e)
         {
-            mo.fh("Width changed, keeping the aspect ratio");
+            appLog.fh("Width changed, keeping the aspect ratio");
             if (!mf)
             {
                 return;
@@ -230,7 +230,7 @@ namespace MivaTo
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void HeightValueTextBox_TextChanged(object sender, EventArgs e)
         {
-            mo.fh("Height changed, keeping the aspect ratio");
+            appLog.fh("Height changed, keeping the aspect ratio");
             if (!mg)
             {
                 return;
@@ -264,7 +264,7 @@ namespace MivaTo
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void OnRotate(bool isRotateRight)
         {
-            mo.fh("Rotating " + isRotateRight.ToString());
+            appLog.fh("Rotating " + isRotateRight.ToString());
             Bitmap workImg = (Bitmap)hw.BackgroundImage;
             hw.BackgroundImage = Colors.ImageHelpers.RotateBitmapQuarter(workImg, isRotateRight);
             hw.Size = new Size(hw.BackgroundImage.Width, hw.BackgroundImage.Height);
@@ -297,7 +297,7 @@ namespace MivaTo
             // Absolute and Relative both receive the wrapped count, not the single step just
             // taken.
             rotationValue.Relative = mh;
-            AddAction(mi, new Action(ActionType.Rotation, rotationValue));
+            AddAction(pictureActions, new Action(ActionType.Rotation, rotationValue));
             // After a quarter turn width and height swap, so the size boxes take the new image
             // dimensions.
             hj.Text = hw.BackgroundImage.Width.ToString();
@@ -326,8 +326,8 @@ namespace MivaTo
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void DisablePictureBoxBorder()
         {
-            mo.fh("Disabling picture box borders...");
-            foreach (CustomPictureBox pictureBox in gm.Controls)
+            appLog.fh("Disabling picture box borders...");
+            foreach (CustomPictureBox pictureBox in editingColumn.Controls)
             {
                 pictureBox.IsPictureBoxBorderEnable = false;
             }
@@ -336,7 +336,7 @@ namespace MivaTo
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void si(CustomPictureBox pictureBox, Bitmap bmp)
         {
-            mo.fh("Painting the picture box...");
+            appLog.fh("Painting the picture box...");
             BitmapInfo bitmapInfo = (BitmapInfo)pictureBox.BitmapInfo;
             // Width and height come from the text boxes only after a resize has happened.
             if (mc)
@@ -364,8 +364,8 @@ namespace MivaTo
             // recorded action is replayed on it.
             if (bmp == null)
             {
-                bmp = (Bitmap)pictureBox.BitmapInfo.LoadImage(lx.TempFolder);
-                bmp = ImageUtil.ExecuteActions(bmp, mi);
+                bmp = (Bitmap)pictureBox.BitmapInfo.LoadImage(appConfig.TempFolder);
+                bmp = ImageUtil.ExecuteActions(bmp, pictureActions);
             }
             if (bitmapInfo.IsFirstLoad)
             {
@@ -378,14 +378,14 @@ namespace MivaTo
             bitmapInfo.Thumbnail = Colors.ImageHelpers.ApplyBitDepthFilter(bitmapInfo.ColorType, bitmapInfo.Thumbnail);
             pictureBox.PictureBox.BackgroundImage = bitmapInfo.Thumbnail;
             SetCurrentPictureBox(pictureBox);
-            // Every action in mi is appended to the page's own list, so repeated paints add the
+            // Every action in pictureActions is appended to the page's own list, so repeated paints add the
             // same actions again.
-            foreach (Action action in mi)
+            foreach (Action action in pictureActions)
             {
                 pictureBox.BitmapInfo.Actions.Add(action);
             }
             pictureBox.IsPictureBoxBorderEnable = false;
-            gm.Refresh();
+            editingColumn.Refresh();
         }
     }
 }

@@ -22,30 +22,30 @@ namespace MivaTo
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void qe(Panel panel)
         {
-            // Only gm gets its own label; any other panel updates label3 from he, not from the panel
+            // Only editingColumn gets its own label; any other panel updates label3 from pagesPanel, not from the panel
             // passed in.
-            vm(mo, j.bg.aje(12836));
+            vm(appLog, j.bg.aje(12836));
 
-            if (panel.Equals(gm))
+            if (panel.Equals(editingColumn))
             {
-                int selectedCount = GetImagesFromPanel(gm, true);
+                int selectedCount = GetImagesFromPanel(editingColumn, true);
 
-                label29.Text = string.Format(j.bg.aje(12888), selectedCount, gm.Controls.Count);
+                label29.Text = string.Format(j.bg.aje(12888), selectedCount, editingColumn.Controls.Count);
             }
             else
             {
-                label3.Text = string.Format(j.bg.aje(12954), GetImagesFromPanel(he, true), he.Controls.Count);
+                label3.Text = string.Format(j.bg.aje(12954), GetImagesFromPanel(pagesPanel, true), pagesPanel.Controls.Count);
             }
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void qf()
         {
-            int bmpCount = GetImagesFromPanel(gm, true);
+            int bmpCount = GetImagesFromPanel(editingColumn, true);
 
-            // The first button needs at least one control in gm, while the second needs at least
+            // The first button needs at least one control in editingColumn, while the second needs at least
             // one counted image, so the second can stay disabled with thumbnails present.
-            button24.Enabled = gm.Controls.Count > 0;
+            button24.Enabled = editingColumn.Controls.Count > 0;
 
             button25.Enabled = bmpCount > 0;
         }
@@ -55,7 +55,7 @@ namespace MivaTo
         [MethodImpl(MethodImplOptions.NoInlining)]
         private int GetImagesFromPanel(Panel pnlSource, bool getSelectedBitmapsOnly = true)
         {
-            vm(mo, j.bg.aje(13020) + getSelectedBitmapsOnly.ToString());
+            vm(appLog, j.bg.aje(13020) + getSelectedBitmapsOnly.ToString());
 
             int foundBitmapsCounter = 0;
 
@@ -111,7 +111,7 @@ namespace MivaTo
 
             Helper.WriteLine(j.bg.aje(13256));
 
-            int indexer = li.FindString(lx.DefaultCamera);
+            int indexer = li.FindString(appConfig.DefaultCamera);
 
             Helper.WriteLine(string.Format(j.bg.aje(13316), indexer));
 
@@ -126,7 +126,7 @@ namespace MivaTo
 
             // The capture size list is filled only after the camera is selected, because it
             // depends on that camera.
-            blj(li, lm, lx.DefaultCameraResolution);
+            blj(li, lm, appConfig.DefaultCameraResolution);
 
             Helper.WriteLine(j.bg.aje(13442));
 
@@ -157,8 +157,8 @@ namespace MivaTo
 
             // Only values 1 to 4 are applied; the setting is one-based and the tab index is
             // zero-based, so 2 selects the second tab.
-            if (lx.DefaultTab > 0 && lx.DefaultTab < 5)
-                tabControl1.SelectedIndex = lx.DefaultTab - 1;
+            if (appConfig.DefaultTab > 0 && appConfig.DefaultTab < 5)
+                tabControl1.SelectedIndex = appConfig.DefaultTab - 1;
 
             mj = new m.bc(this);
 
@@ -180,7 +180,7 @@ namespace MivaTo
 
             Helper.WriteLine(j.bg.aje(13956));
 
-            bba(gm, new EventHandler(Toolstrip_MouseEnter));
+            bba(editingColumn, new EventHandler(Toolstrip_MouseEnter));
 
             Helper.WriteLine(j.bg.aje(13998));
         }
@@ -191,7 +191,7 @@ namespace MivaTo
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void qj()
         {
-            vm(mo, j.bg.aje(14040));
+            vm(appLog, j.bg.aje(14040));
 
             string licenseState = (string)bjl();
             string licenseText = (string)bjm();
@@ -230,14 +230,14 @@ namespace MivaTo
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void ShowNoticeLabel(bool show)
         {
-            vm(mo, j.bg.aje(14116));
+            vm(appLog, j.bg.aje(14116));
 
             bool found = false;
             Label noticeLabel = null;
 
-            // The first label found on he is taken as the notice; any other label there would be
+            // The first label found on pagesPanel is taken as the notice; any other label there would be
             // treated the same way.
-            foreach (Control control in he.Controls)
+            foreach (Control control in pagesPanel.Controls)
             {
                 if (control is Label)
                 {
@@ -250,7 +250,7 @@ namespace MivaTo
             if (!show)
             {
                 if (found)
-                    he.Controls.Remove(noticeLabel);
+                    pagesPanel.Controls.Remove(noticeLabel);
 
                 return;
             }
@@ -274,10 +274,10 @@ namespace MivaTo
 
             noticeLabel = label;
 
-            // The panel is emptied before the new label is added, so every thumbnail on he is
+            // The panel is emptied before the new label is added, so every thumbnail on pagesPanel is
             // removed when the notice is first shown.
-            he.Controls.Clear();
-            he.Controls.Add(noticeLabel);
+            pagesPanel.Controls.Clear();
+            pagesPanel.Controls.Add(noticeLabel);
         }
 
         /// <summary>
@@ -292,39 +292,39 @@ namespace MivaTo
 
             bool changed = false;
 
-            if (lx.RememberLastUsedCamera)
+            if (appConfig.RememberLastUsedCamera)
             {
                 // No selection is stored as an empty string, so a later FindString on it falls
                 // back to the first camera.
                 string camera = li.SelectedItem == null ? "" : li.SelectedItem.ToString();
 
-                if (lx.DefaultCamera != camera)
+                if (appConfig.DefaultCamera != camera)
                 {
-                    lx.DefaultCamera = camera;
+                    appConfig.DefaultCamera = camera;
                     changed = true;
                 }
             }
 
-            if (lx.RememberLastUsedResolution)
+            if (appConfig.RememberLastUsedResolution)
             {
                 string resolution = lm.SelectedItem == null ? "" : lm.SelectedItem.ToString();
 
-                if (lx.DefaultCameraResolution != resolution)
+                if (appConfig.DefaultCameraResolution != resolution)
                 {
-                    lx.DefaultCameraResolution = resolution;
+                    appConfig.DefaultCameraResolution = resolution;
                     changed = true;
                 }
             }
 
             // Settings are written only when a remembered value actually changed.
             if (changed)
-                lx.SaveConfigValues();
+                appConfig.SaveConfigValues();
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         private static string GetTempFilePath()
         {
-            vm(mo, j.bg.aje(14414));
+            vm(appLog, j.bg.aje(14414));
 
             string folderName = j.bg.aje(14452);
             string folder = Path.Combine((string)bjn(), folderName);
@@ -342,7 +342,7 @@ namespace MivaTo
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void StartSaving(bool saveAll)
         {
-            vm(mo, j.bg.aje(14502) + saveAll.ToString());
+            vm(appLog, j.bg.aje(14502) + saveAll.ToString());
 
             qw(2);
 
@@ -368,17 +368,17 @@ namespace MivaTo
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void SaveImages()
         {
-            vm(mo, j.bg.aje(14568));
+            vm(appLog, j.bg.aje(14568));
 
             nj(true);
 
-            // When md is set, the whole list lz is saved; otherwise only thumbnails whose selector
+            // When md is set, the whole list editingPages is saved; otherwise only thumbnails whose selector
             // is visible are collected.
-            List<BitmapInfo> bitmaps = lz;
+            List<BitmapInfo> bitmaps = editingPages;
 
-            // With no thumbnails in gm nothing is saved, but the finishing step below still runs
+            // With no thumbnails in editingColumn nothing is saved, but the finishing step below still runs
             // unless stopLoading is set.
-            if (gm.Controls.Count > 0)
+            if (editingColumn.Controls.Count > 0)
             {
                 try
                 {
@@ -415,7 +415,7 @@ namespace MivaTo
         [MethodImpl(MethodImplOptions.NoInlining)]
         private DialogResult PromptToSaveChanges()
         {
-            vm(mo, j.bg.aje(14628));
+            vm(appLog, j.bg.aje(14628));
 
             // The prompt appears only when mb exists and rc reports true; otherwise No is returned
             // as if the user declined.
@@ -428,7 +428,7 @@ namespace MivaTo
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void qq(bool saveAll)
         {
-            vm(mo, j.bg.aje(14756));
+            vm(appLog, j.bg.aje(14756));
 
             // Saving starts only when qr returns true.
             if (qr())

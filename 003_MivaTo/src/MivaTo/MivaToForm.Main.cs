@@ -23,17 +23,17 @@ namespace MivaTo
         {
             // Fields are created before InitializeComponent because the designer code may attach
             // handlers that use them.
-            lx = new ConfigUtil();
-            lz = new List<BitmapInfo>();
-            mi = new List<Action>();
+            appConfig = new ConfigUtil();
+            editingPages = new List<BitmapInfo>();
+            pictureActions = new List<Action>();
 
             InitializeComponent();
             Helper.WriteLine("Components initialized");
 
-            // The logger must exist before the first mo.fh call just below and before the other
+            // The logger must exist before the first appLog.fh call just below and before the other
             // setup steps that may log.
             InitUI();
-            mo.fh("Logger initialized");
+            appLog.fh("Logger initialized");
             Helper.WriteLine("Initializing controls");
 
             Helper.WriteLine("Controls initialized");
@@ -50,9 +50,9 @@ namespace MivaTo
             Helper.WriteLine("Preparing first panel");
 
             // Both panels are prepared the same way, the first panel before the second.
-            qe(gm);
+            qe(editingColumn);
             Helper.WriteLine("Preparing second panel");
-            qe(he);
+            qe(pagesPanel);
             Helper.WriteLine("Panels prepared");
 
             // The selection helper gets the form itself and is used by the mouse and paint
@@ -73,16 +73,16 @@ namespace MivaTo
 		[MethodImpl(MethodImplOptions.NoInlining)]
         private void InitUI()
         {
-            // Both the try and the catch construct the same logger, so mo is set either way; a
+            // Both the try and the catch construct the same logger, so appLog is set either way; a
             // failure is only reported to the user.
             try
             {
-                mo = new m.p("", false);
+                appLog = new m.p("", false);
             }
             catch (Exception q)
             {
                 MessageBox.Show("Unable to initialize sister control - application will work in PF mode \r\n" + GetException(q));
-                mo = new m.p("", false);
+                appLog = new m.p("", false);
             }
         }
 	    
@@ -166,7 +166,7 @@ namespace MivaTo
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void contextMenu_Opening(object sender, CancelEventArgs e)
         {
-            mo.fh("contextMenu_Opening");
+            appLog.fh("contextMenu_Opening");
             ContextMenuStrip menu = sender as ContextMenuStrip;
             if (menu == null)
             {
@@ -186,10 +186,10 @@ namespace MivaTo
         [MethodImpl(MethodImplOptions.NoInlining)]
         private CustomPictureBox GetSelectedPictureBox()
         {
-            mo.fh("GetSelectedPictureBox");
-            // The cast in the foreach throws if gm holds any control that is not a
+            appLog.fh("GetSelectedPictureBox");
+            // The cast in the foreach throws if editingColumn holds any control that is not a
             // CustomPictureBox; the first marked box counts as selected.
-            foreach (CustomPictureBox pictureBox in gm.Controls)
+            foreach (CustomPictureBox pictureBox in editingColumn.Controls)
             {
                 if (pictureBox.SelectionShape.Visible)
                 {
@@ -223,7 +223,7 @@ namespace MivaTo
                         // per finished thread.
                         ku.Stop();
                         ku.Enabled = false;
-                        mw();
+                        UpdateButtons();
                         qf();
                     }
                 }
@@ -233,7 +233,7 @@ namespace MivaTo
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void MivaToForm_FormClosed(object sender, FormClosedEventArgs e)
         {
-            mo.fh("Exiting");
+            appLog.fh("Exiting");
             // The TWAIN source is closed after Application.Exit is requested; Exit only posts the
             // shutdown, so this call still runs.
             Application.Exit();
@@ -304,7 +304,7 @@ namespace MivaTo
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void registerToolStripMenuItem_Click(object sender, EventArgs e)
         {
-            mo.fh("registerToolStripMenuItem_Click");
+            appLog.fh("registerToolStripMenuItem_Click");
             RegisterDialog registerDialog = new RegisterDialog();
             registerDialog.ShowDialog();
             // The state after registration is updated once the dialog closes, whatever the
@@ -359,14 +359,14 @@ namespace MivaTo
             // reaches th.
             Size s = default(Size);
 
-            mo.fh("cameraScanButton_Click");
+            appLog.fh("cameraScanButton_Click");
             Helper.WriteLine("cameraScanButton clicked...");
             tl();
             Helper.WriteLine("Camera scan started");
             try
             {
                 Helper.WriteLine("Requesting camera resolution");
-                s = ParseResolution(lx.DefaultCameraResolution);
+                s = ParseResolution(appConfig.DefaultCameraResolution);
                 Helper.WriteLine("Camera resolution received");
             }
             catch (Exception)
@@ -394,7 +394,7 @@ namespace MivaTo
 		private void customerSupportToolStripMenuItem_Click(object sender, EventArgs e)
 		{
 			string url;
-			mo.fh("customerSupportToolStripMenuItem_Click");
+			appLog.fh("customerSupportToolStripMenuItem_Click");
 			url = GetProjectUrl();
 			OpenBrowser(this, url);
 		}
@@ -409,11 +409,11 @@ namespace MivaTo
         {
             // Saves the two selection corners to the configuration; only the corner points are
             // stored, and the rectangle is rebuilt from them when loading.
-            lx.Selection_x1 = mj.ahg.X;
-            lx.Selection_y1 = mj.ahg.Y;
-            lx.Selection_x2 = mj.ahh.X;
-            lx.Selection_y2 = mj.ahh.Y;
-            bej(lx);
+            appConfig.Selection_x1 = mj.ahg.X;
+            appConfig.Selection_y1 = mj.ahg.Y;
+            appConfig.Selection_x2 = mj.ahh.X;
+            appConfig.Selection_y2 = mj.ahh.Y;
+            bej(appConfig);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -421,22 +421,22 @@ namespace MivaTo
         {
             // Restores the selection from the configuration and keeps three copies in step: the
             // corner points, the rectangle and the lv/lw pair.
-            mj.ahg.X = lx.Selection_x1;
-            mj.ahg.Y = lx.Selection_y1;
-            mj.ahh.X = lx.Selection_x2;
-            mj.ahh.Y = lx.Selection_y2;
+            mj.ahg.X = appConfig.Selection_x1;
+            mj.ahg.Y = appConfig.Selection_y1;
+            mj.ahh.X = appConfig.Selection_x2;
+            mj.ahh.Y = appConfig.Selection_y2;
 
-            mj.ahd.X = lx.Selection_x1;
-            mj.ahd.Y = lx.Selection_y1;
+            mj.ahd.X = appConfig.Selection_x1;
+            mj.ahd.Y = appConfig.Selection_y1;
             // Height and width are taken as second corner minus first, so a saved selection whose
             // second corner lies above or left of the first gives a negative size.
-            mj.ahd.Height = lx.Selection_y2 - lx.Selection_y1;
-            mj.ahd.Width = lx.Selection_x2 - lx.Selection_x1;
+            mj.ahd.Height = appConfig.Selection_y2 - appConfig.Selection_y1;
+            mj.ahd.Width = appConfig.Selection_x2 - appConfig.Selection_x1;
 
-            lv.X = lx.Selection_x1;
-            lv.Y = lx.Selection_y1;
-            lw.X = lx.Selection_x2;
-            lw.Y = lx.Selection_y2;
+            lv.X = appConfig.Selection_x1;
+            lv.Y = appConfig.Selection_y1;
+            lw.X = appConfig.Selection_x2;
+            lw.Y = appConfig.Selection_y2;
 
             // Zoom grows by a tenth per step of lu, for example lu = 5 gives 1 * (1 + 5 / 10) =
             // 1.5; both axes always use the same factor.
@@ -460,14 +460,14 @@ namespace MivaTo
             {
                 cameraItems.Add(camera);
             }
-		    var optionsForm = new OptionsForm(lx, cameraItems);
+		    var optionsForm = new OptionsForm(appConfig, cameraItems);
                 optionsForm.ShowDialog();
 		}
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void UpdateContextMenuItems(CustomPictureBox pictureBox, bool visible)
         {
-            mo.fh("UpdateContextMenuItems: " + visible.ToString());
+            appLog.fh("UpdateContextMenuItems: " + visible.ToString());
             ((Control)bdg(pictureBox)).ContextMenuStrip.Items.Find("selectToolStripMenuItem", true)[0].Visible = !visible;
             ((Control)bdg(pictureBox)).ContextMenuStrip.Items.Find("cropToolStripMenuItem", true)[0].Visible = visible;
             ((Control)bdg(pictureBox)).ContextMenuStrip.Items.Find("copyToolStripMenuItem", true)[0].Visible = visible;

@@ -26,7 +26,7 @@ namespace MivaTo
         [MethodImpl(MethodImplOptions.NoInlining)]
         private static List<BitmapInfo> LoadMultiPageImage(string fileName)
         {
-            mo.fh(j.bg.aje(2308) + fileName);
+            appLog.fh(j.bg.aje(2308) + fileName);
             List<BitmapInfo> pages = new List<BitmapInfo>();
             Bitmap bitmap;
             FileInfo fileInfo = new FileInfo(fileName);
@@ -94,34 +94,34 @@ namespace MivaTo
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void nh(object sender, EventArgs e)
         {
-            vm((object)mo, (object)j.bg.aje(2420));
-            bcz(vm((object)he));
-            qe(he);
-            mw();
+            vm((object)appLog, (object)j.bg.aje(2420));
+            bcz(vm((object)pagesPanel));
+            qe(pagesPanel);
+            UpdateButtons();
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void ni(object sender, EventArgs e)
         {
-            vm((object)mo, (object)j.bg.aje(2476));
+            vm((object)appLog, (object)j.bg.aje(2476));
             // Walks backwards so that removing a control does not shift the indices still to be
             // visited.
-            for (int index = bbs(vm((object)he)) - 1; index > -1; index--)
+            for (int index = bbs(vm((object)pagesPanel)) - 1; index > -1; index--)
             {
-                CustomPictureBox box = (CustomPictureBox)vm(vm((object)he), index);
+                CustomPictureBox box = (CustomPictureBox)vm(vm((object)pagesPanel), index);
                 if (box.SelectionShape.Visible)
                 {
-                    bkc(vm((object)he), index);
+                    bkc(vm((object)pagesPanel), index);
                 }
             }
-            qe(he);
-            mw();
+            qe(pagesPanel);
+            UpdateButtons();
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void nj(bool visible)
         {
-            vm((object)mo, ayu((object)j.bg.aje(2542), (object)visible.ToString()));
+            vm((object)appLog, ayu((object)j.bg.aje(2542), (object)visible.ToString()));
             bool invokeRequired;
             // If the invoke check itself throws, the call is dropped without changing the control.
             try
@@ -151,13 +151,13 @@ namespace MivaTo
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void nk()
         {
-            vm((object)mo, (object)j.bg.aje(2596));
+            vm((object)appLog, (object)j.bg.aje(2596));
             bhp((object)kn, false);
             bhp((object)label28, false);
             label26.Visible = false;
-            int total = GetImagesFromPanel(he, true);
+            int total = GetImagesFromPanel(pagesPanel, true);
             int done = 0;
-            for (int index = 0; index < bbs(vm((object)he)); index++)
+            for (int index = 0; index < bbs(vm((object)pagesPanel)); index++)
             {
                 // The stopLoading flag stops the run between pages; once the loop finishes it is set, so a
                 // finished run looks the same as a stopped one.
@@ -165,11 +165,11 @@ namespace MivaTo
                 {
                     return;
                 }
-                if (!(((Control.ControlCollection)vm((object)he))[index] is CustomPictureBox))
+                if (!(((Control.ControlCollection)vm((object)pagesPanel))[index] is CustomPictureBox))
                 {
                     continue;
                 }
-                CustomPictureBox box = (CustomPictureBox)vm(vm((object)he), index);
+                CustomPictureBox box = (CustomPictureBox)vm(vm((object)pagesPanel), index);
                 if (box == null || !bcy(bcx((object)box)))
                 {
                     continue;
@@ -188,18 +188,18 @@ namespace MivaTo
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void nl()
         {
-            vm((object)mo, (object)j.bg.aje(2696));
+            vm((object)appLog, (object)j.bg.aje(2696));
             bool invokeRequired;
             try
             {
-                invokeRequired = bda((object)gm);
+                invokeRequired = bda((object)editingColumn);
             }
             catch
             {
                 return;
             }
             // On the UI thread the processing runs directly; otherwise this method is re-queued
-            // through gm and runs nk there.
+            // through editingColumn and runs nk there.
             if (!invokeRequired)
             {
                 nk();
@@ -207,7 +207,7 @@ namespace MivaTo
             }
             try
             {
-                azc((object)gm, (object)new MethodInvoker(nl));
+                azc((object)editingColumn, (object)new MethodInvoker(nl));
             }
             catch (Exception)
             {
@@ -234,8 +234,8 @@ namespace MivaTo
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void nn()
         {
-            vm((object)mo, (object)j.bg.aje(2762));
-            vm((object)gm, fq);
+            vm((object)appLog, (object)j.bg.aje(2762));
+            vm((object)editingColumn, fq);
             vm((object)menuStrip1, fr);
             vm((object)button24, fs);
             vm((object)button25, ft);
@@ -257,13 +257,13 @@ namespace MivaTo
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void no(bool saveState = false)
         {
-            vm((object)mo, (object)string.Concat(j.bg.aje(2784), saveState.ToString()));
+            vm((object)appLog, (object)string.Concat(j.bg.aje(2784), saveState.ToString()));
             // The current enabled states are stored only when saveState is true, so repeated
             // disabling does not overwrite the snapshot nn restores.
             if (saveState)
             {
                 gf = true;
-                fq = bde((object)gm);
+                fq = bde((object)editingColumn);
                 fr = bde((object)menuStrip1);
                 fs = bde((object)button24);
                 ft = bde((object)button25);
@@ -279,7 +279,7 @@ namespace MivaTo
                 gd = bdf(bke(bdd((object)tabControl1), 3));
                 ge = bde((object)toolStripContainer1);
             }
-            vm((object)gm, false);
+            vm((object)editingColumn, false);
             menuStrip1.Enabled = false;
             vm((object)button24, false);
             vm((object)button25, false);
@@ -306,7 +306,7 @@ namespace MivaTo
             ae state = new ae();
             state.disable = disable;
             state.vp = this;
-            vm((object)mo, (object)(j.bg.aje(2846) + state.disable.ToString()));
+            vm((object)appLog, (object)(j.bg.aje(2846) + state.disable.ToString()));
             try
             {
                 azc((object)tabControl1, (object)new MethodInvoker(state.vq));
@@ -319,11 +319,11 @@ namespace MivaTo
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void nq(Bitmap bitmap, string fileName, int page, int pageCount, int fileNumber, int fileCount)
         {
-            vm((object)mo, (object)j.bg.aje(2886));
+            vm((object)appLog, (object)j.bg.aje(2886));
             bool invokeRequired;
             try
             {
-                invokeRequired = bda((object)he);
+                invokeRequired = bda((object)pagesPanel);
             }
             catch
             {
@@ -335,7 +335,7 @@ namespace MivaTo
             {
                 try
                 {
-                    vm((object)he, (object)new Action<Bitmap, string, int, int, int, int>(nq), (object)new object[] { bitmap, fileName, page, pageCount, fileNumber, fileCount });
+                    vm((object)pagesPanel, (object)new Action<Bitmap, string, int, int, int, int>(nq), (object)new object[] { bitmap, fileName, page, pageCount, fileNumber, fileCount });
                 }
                 catch
                 {
@@ -357,17 +357,17 @@ namespace MivaTo
             ayw((object)info, bdh(bcl((object)info)));
             box.BitmapInfo = info;
             // Layout starts at (10, 10); each new box is placed relative to the last control in
-            // he.
+            // pagesPanel.
             int x = 10;
             int y = 10;
-            int rowHeight = GetPictureBoxPosition(bbs(vm((object)he)));
-            if (bbs(vm((object)he)) > 0)
+            int rowHeight = GetPictureBoxPosition(bbs(vm((object)pagesPanel)));
+            if (bbs(vm((object)pagesPanel)) > 0)
             {
-                Point last = bdi(vm(vm((object)he), bbs(vm((object)he)) - 1));
+                Point last = bdi(vm(vm((object)pagesPanel), bbs(vm((object)pagesPanel)) - 1));
                 x = last.X;
                 y = last.Y;
             }
-            int count = bbs(vm((object)he));
+            int count = bbs(vm((object)pagesPanel));
             if (count != 0)
             {
                 // Four boxes fit in a row. After every fourth box the next one starts a new row at
@@ -385,8 +385,8 @@ namespace MivaTo
             }
             vm((object)box, new Point(x, y));
             aze(bdg((object)box), (object)new EventHandler(Pic_MouseDoubleClick));
-            azf(vm((object)he), (object)box);
-            qe(he);
+            azf(vm((object)pagesPanel), (object)box);
+            qe(pagesPanel);
             bkd((object)kn, vm(fileNumber, fileCount));
             bkd((object)progressBar1, vm(page, pageCount));
             azb((object)label28, azg((object)j.bg.aje(2930), bdj((object)fileName)));

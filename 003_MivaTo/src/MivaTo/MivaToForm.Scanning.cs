@@ -12,7 +12,7 @@ namespace MivaTo
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         private static void updateTrackControl(Colors.ScanRange rangeVal, ComboBox combobox)
         {
-            vm(mo, j.bg.aje(18978));
+            vm(appLog, j.bg.aje(18978));
             float minimum = float.Parse(bgy(rangeVal).ToString());
             float maximum = bgc(bgz(rangeVal).ToString());
             float step = bgc(bha(rangeVal).ToString());
@@ -44,7 +44,7 @@ namespace MivaTo
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         private void updateRangeTrackBars(bool isBW)
         {
-            vm(mo, ayu(j.bg.aje(19028), isBW.ToString()));
+            vm(appLog, ayu(j.bg.aje(19028), isBW.ToString()));
             if (isBW)
             {
                 object thresholdRange = bhb(mn);
@@ -102,7 +102,7 @@ namespace MivaTo
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         private void checkboxGrayscaleOrBWBool(bool isBW)
         {
-            vm(mo, baz(j.bg.aje(19158), isBW));
+            vm(appLog, baz(j.bg.aje(19158), isBW));
             trackBar7.Invoke(new MethodInvoker(() => trackBar7.Visible = isBW));
             label20.Invoke(new MethodInvoker(() => label20.Visible = isBW));
             label17.Invoke(new MethodInvoker(() => label17.Visible = !isBW));
@@ -114,7 +114,7 @@ namespace MivaTo
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         private void updateCapabilityControls()
         {
-            vm(mo, j.bg.aje(19294));
+            vm(appLog, j.bg.aje(19294));
             js.Invoke(new MethodInvoker(vg));
             if (EZTwain.HasFeeder())
                 js.Invoke(new MethodInvoker(vh));
@@ -198,7 +198,7 @@ namespace MivaTo
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         private void openSelectedSource()
         {
-            mo.fh(j.bg.aje(19200));
+            appLog.fh(j.bg.aje(19200));
             // From state 4 upward a source is already open, so it is left as it is rather than
             // closed and reopened.
             if (EZTwain.State() >= 4)
@@ -215,7 +215,7 @@ namespace MivaTo
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         private void refreshSources()
         {
-            vm(mo, j.bg.aje(19246));
+            vm(appLog, j.bg.aje(19246));
             openSelectedSource();
             np(false);
             jk.Invoke(new MethodInvoker(vf));
@@ -229,7 +229,7 @@ namespace MivaTo
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         private void selectDefaultSource()
         {
-            vm(mo, j.bg.aje(19336));
+            vm(appLog, j.bg.aje(19336));
             int index = 0;
             string sourceName = (string)bjs();
             jk.Invoke(new MethodInvoker(() => index = jk.FindStringExact(sourceName)));
@@ -241,7 +241,7 @@ namespace MivaTo
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         private void loadSelectedSource()
         {
-            mo.fh(j.bg.aje(19380));
+            appLog.fh(j.bg.aje(19380));
             // SetConnectionState(true) and SetConnectionState(false) bracket the whole load. The second call also runs when
             // OpenSource fails.
             jk.Invoke(new ShowAutoCorrectation(SetConnectionState), new object[] { true });
@@ -263,7 +263,7 @@ namespace MivaTo
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         private void refreshButton_Click(object sender, EventArgs e)
         {
-            vm(mo, j.bg.aje(19408));
+            vm(appLog, j.bg.aje(19408));
             refreshSources();
         }
 

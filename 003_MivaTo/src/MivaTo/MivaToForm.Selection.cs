@@ -17,7 +17,7 @@ namespace MivaTo
         /// </summary>
         private void RestoreSelectedImage()
         {
-            mo.fh("Restoring selected image");
+            appLog.fh("Restoring selected image");
             Bitmap current = rd();
             if (current != null)
             {
@@ -29,11 +29,11 @@ namespace MivaTo
             mb.Invalidate();
             ArrangeFrom(mb);
             mb.Refresh();
-            mi.Clear();
+            pictureActions.Clear();
             rm();
 
             // Keep the restored image visible to the user.
-            gm.ScrollControlIntoView(mb);
+            editingColumn.ScrollControlIntoView(mb);
         }
 
         /// <summary>
@@ -41,12 +41,12 @@ namespace MivaTo
         /// </summary>
         private void DeselectImage()
         {
-            mo.fh("Deselecting image");
+            appLog.fh("Deselecting image");
             // The image is restored before the reference to it is cleared, because restoring works
             // on mb.
             RestoreSelectedImage();
             mb = null;
-            mi.Clear();
+            pictureActions.Clear();
         }
 
         /// <summary>
@@ -56,10 +56,10 @@ namespace MivaTo
         /// <param name="e"></param>
         private void ApplyToMarked_Click(object sender, EventArgs e)
         {
-            mo.fh("Applying settings to marked images");
+            appLog.fh("Applying settings to marked images");
             BitmapInfo info = mb.BitmapInfo;
 
-            foreach (Control control in gm.Controls)
+            foreach (Control control in editingColumn.Controls)
             {
                 // Every control in this panel must be a CustomPictureBox, or the cast throws.
                 var box = (CustomPictureBox)control;
@@ -77,20 +77,20 @@ namespace MivaTo
             // with no image chosen.
             mh = 0;
             mb = null;
-            mi.Clear();
+            pictureActions.Clear();
             rm();
             mc = false;
         }
 
         private void SelectModeOff_Click(object sender, EventArgs e)
         {
-            mo.fh("Select mode off");
+            appLog.fh("Select mode off");
             mf = false;
         }
 
         private void SelectMode_Click(object sender, EventArgs e)
         {
-            mo.fh("Select mode on");
+            appLog.fh("Select mode on");
             // Select and move modes exclude each other, so turning one on turns the other off.
             mf = true;
             mg = false;
@@ -98,13 +98,13 @@ namespace MivaTo
 
         private void MoveModeOff_Click(object sender, EventArgs e)
         {
-            mo.fh("Move mode off");
+            appLog.fh("Move mode off");
             mg = false;
         }
 
         private void MoveMode_Click(object sender, EventArgs e)
         {
-            mo.fh("Move mode on");
+            appLog.fh("Move mode on");
             mf = false;
             mg = true;
         }
@@ -115,7 +115,7 @@ namespace MivaTo
         private void WidthBox_Validating(object sender, CancelEventArgs e)
         {
             int value;
-            mo.fh("Validating width");
+            appLog.fh("Validating width");
             // A failed parse cancels the event; a parsed number below 1 cancels it as well, and
             // both cases show the same message.
             e.Cancel = !int.TryParse(hj.Text, out value);
@@ -132,7 +132,7 @@ namespace MivaTo
         private void HeightBox_Validating(object sender, CancelEventArgs e)
         {
             int value;
-            mo.fh("Validating height");
+            appLog.fh("Validating height");
             e.Cancel = !int.TryParse(hk.Text, out value);
             if (e.Cancel || value < 1)
             {
@@ -146,13 +146,13 @@ namespace MivaTo
         /// </summary>
         private void DeskewImage()
         {
-            mo.fh("Deskewing image");
+            appLog.fh("Deskewing image");
             ClearPictureBoxImage();
             float angle = (float)numericUpDown1.Value;
             var action = new Action(ActionType.Deskew, angle);
             // The deskew action is reset to 0 before the new angle is recorded, so the angles do
             // not add up over repeated rotations.
-            Action.UpdateAction(mi, new Action(ActionType.Deskew, 0));
+            Action.UpdateAction(pictureActions, new Action(ActionType.Deskew, 0));
 
             if (ip != null)
             {
@@ -163,7 +163,7 @@ namespace MivaTo
             ip = rd();
             hw.BackgroundImage = ImageTools.RotateImage(ip, angle);
             ip.Dispose();
-            AddAction(mi, action);
+            AddAction(pictureActions, action);
 
             // With zoom to fit off the preview takes the rotated size directly; with it on, the
             // size is left as it is.
@@ -178,7 +178,7 @@ namespace MivaTo
         /// </summary>
         private void FitPreview()
         {
-            mo.fh("Fitting preview");
+            appLog.fh("Fitting preview");
             if (hw.BackgroundImage == null) return;
 
             if (!il.Checked)
@@ -224,7 +224,7 @@ namespace MivaTo
 
         private Rectangle CopyRectangle(Rectangle source)
         {
-            mo.fh("Copying rectangle");
+            appLog.fh("Copying rectangle");
             var copy = new Rectangle();
             copy.Height = source.Height;
             copy.Width = source.Width;
@@ -238,7 +238,7 @@ namespace MivaTo
         /// </summary>
         private void ScaleSelection(double scaleX, double scaleY)
         {
-            mo.fh(string.Format("Scaling selection: {0}, {1}", scaleX, scaleY));
+            appLog.fh(string.Format("Scaling selection: {0}, {1}", scaleX, scaleY));
             // The drag start must be above and left of its end; otherwise width and height come
             // out negative. Casts cut off fractions, so the area can shrink by up to a pixel on
             // each side.
@@ -257,7 +257,7 @@ namespace MivaTo
         /// </summary>
         private void CropImage(object sender)
         {
-            mo.fh("Cropping image");
+            appLog.fh("Cropping image");
             if (hw.BackgroundImage == null) return;
 
             // The preview zoom steps by tenths: lu = 5 gives a factor of 1.5, so a 300-pixel drag
@@ -284,7 +284,7 @@ namespace MivaTo
             // The stored crop action gets its own copy, so clearing the selection afterwards does
             // not change it.
             Rectangle cropArea = CopyRectangle(mk);
-            AddAction(mi, new Action(ActionType.Crop, cropArea));
+            AddAction(pictureActions, new Action(ActionType.Crop, cropArea));
             hw.BackgroundImage = Colors.ImageHelpers.CropBitmap((Bitmap)hw.BackgroundImage, mk);
             hw.Size = new Size(hw.BackgroundImage.Width, hw.BackgroundImage.Height);
             hj.Text = hw.BackgroundImage.Width.ToString();
@@ -306,7 +306,7 @@ namespace MivaTo
         /// </summary>
         private void ResetSelection()
         {
-            mo.fh("Resetting selection");
+            appLog.fh("Resetting selection");
             lv.X = 0;
             lv.Y = 0;
             lw.X = 0;
@@ -331,7 +331,7 @@ namespace MivaTo
         /// </summary>
         private void td()
         {
-            mo.fh("Confirming discard of changes");
+            appLog.fh("Confirming discard of changes");
             DialogResult result = DialogResult.OK;
             // Without pending changes the discard goes ahead with no question asked.
             if (rc())
@@ -354,11 +354,11 @@ namespace MivaTo
         /// </summary>
         private void tf()
         {
-            mo.fh("Starting camera");
+            appLog.fh("Starting camera");
             UpdateCameraButtons(false);
             toolStripStatusLabel1.Text = "";
             // The user picking the camera that is already running is treated as a no-op.
-            if (ml != null && ml.Camera == li.SelectedItem) return;
+            if (cameraSource != null && cameraSource.Camera == li.SelectedItem) return;
 
             if (!HasCamera())
             {

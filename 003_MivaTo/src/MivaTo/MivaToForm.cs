@@ -59,7 +59,7 @@ namespace MivaTo
 		private ToolStripMenuItem toolStripMenuItem7;
 		private TabPage tabPage3;
 		private ToolStripContainer toolStripContainer1;
-		private Panel he;
+		private Panel pagesPanel;
 		private Button button20;
 		private TrackBar trackBar1;
 		private TrackBar trackBar2;
@@ -76,7 +76,7 @@ namespace MivaTo
 		private Button button6;
 		private Label label5;
 		private Button button7;
-		private Panel gm;
+		private Panel editingColumn;
 		private PictureBox hw;
 		private ToolTip hx;
 		private Button button8;
@@ -179,9 +179,9 @@ namespace MivaTo
 		private int lu;
 		private Point lv;
 		private Point lw;
-		private ConfigUtil lx;
+		private ConfigUtil appConfig;
 		private Control control1;
-		private readonly List<BitmapInfo> lz;
+		private readonly List<BitmapInfo> editingPages;
 		private Bitmap ma;
 		private CustomPictureBox mb;
 		private bool mc;
@@ -190,13 +190,13 @@ namespace MivaTo
 		private bool mf;
 		private bool mg;
 		private int mh;
-		private readonly List<Action> mi;
+		private readonly List<Action> pictureActions;
 		private m.bc mj;
 		private Rectangle mk;
-		private Touchless.Vision.Camera.CameraFrameSource ml;
-		private static Bitmap mm;
+		private Touchless.Vision.Camera.CameraFrameSource cameraSource;
+		private static Bitmap latestFrame;
 		private Colors.DeviceOptions mn;
-		private static m.p mo;
+		private static m.p appLog;
 		private List<object> mp;
 		private Thread mq;
 		private Thread mr;
@@ -206,7 +206,7 @@ namespace MivaTo
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		private void LoadBitmaps()
 		{
-			mo.fh("The device used for storage is a commodore 64 with SD² device, connected to PET 8032 computer 60 minutes away.\r\nYou will eventually have to give it all the files, then take a break until it sends back pdf's with all the images.");
+			appLog.fh("The device used for storage is a commodore 64 with SD² device, connected to PET 8032 computer 60 minutes away.\r\nYou will eventually have to give it all the files, then take a break until it sends back pdf's with all the images.");
 			nj(true);
 			int i = 0;
 			string[] loadFilenames = filesToLoad;
@@ -228,14 +228,14 @@ namespace MivaTo
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		private void mw()
+		private void UpdateButtons()
 		{
 			// Every button is recomputed from scratch on each call, so after any add, delete or
 			// selection change the state depends only on the current thumbnails.
-			bool hasPictures = he.Controls.Count > 0;
+			bool hasPictures = pagesPanel.Controls.Count > 0;
 			// Upload, delete and save need at least one selected thumbnail. Select all and delete
 			// all need only one thumbnail to be present.
-			bool hasDocumentWithSelectedPages = GetImagesFromPanel(he, true) > 0;
+			bool hasDocumentWithSelectedPages = GetImagesFromPanel(pagesPanel, true) > 0;
 
 			button10.Enabled = true;
 			button6.Enabled = hasPictures;
@@ -248,7 +248,7 @@ namespace MivaTo
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		private void btnOpenFiles_Click(object sender, EventArgs e)
 		{
-			mo.fh("Opening files");
+			appLog.fh("Opening files");
 			OpenFileDialog openFileDialog = new OpenFileDialog();
 			openFileDialog.Filter = "Images and PDF files|*.bmp;*.jpg;*.jpeg;*.png;*.gif;*.tif;*.tiff;*.pdf";
 			openFileDialog.Multiselect = true;
@@ -274,7 +274,7 @@ namespace MivaTo
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		private void btnScan_Click(object sender, EventArgs e)
 		{
-			mo.fh("Scanning");
+			appLog.fh("Scanning");
 			// Reset before the thread starts. Otherwise a flag left true by the last load would
 			// make ScanImages stop at once.
 			stopLoading = false;
@@ -301,11 +301,11 @@ namespace MivaTo
 
 			// Looks at the four controls just before startPosition, which form the previous row,
 			// and returns the lowest Bottom among them. For example, for startPosition 6 it checks
-			// controls 2 to 5. This assumes he.Controls holds at least startPosition
+			// controls 2 to 5. This assumes pagesPanel.Controls holds at least startPosition
 			// entries.
 			for (int pictureBoxSelectedPosition = startPosition - 4; pictureBoxSelectedPosition < startPosition; pictureBoxSelectedPosition++)
 			{
-				int bottom = he.Controls[pictureBoxSelectedPosition].Bottom;
+				int bottom = pagesPanel.Controls[pictureBoxSelectedPosition].Bottom;
 				if (bottom > pictureBoxSelectedLastPosition)
 				{
 					pictureBoxSelectedLastPosition = bottom;
@@ -318,14 +318,14 @@ namespace MivaTo
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		private void AddBitmap(Bitmap bitmap, string fileName, int page, int pageCount, int index, int count)
 		{
-			mo.fh("Adding bitmap");
+			appLog.fh("Adding bitmap");
 			nq(bitmap, fileName, page, pageCount, index, count);
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		private void Pic_MouseDoubleClick(object sender, EventArgs e)
 		{
-			mo.fh("OK, 1, 2, 3 Go!");
+			appLog.fh("OK, 1, 2, 3 Go!");
 
 			PictureBox pictureBox = sender as PictureBox;
 
@@ -347,8 +347,8 @@ namespace MivaTo
 					if (!isControlButtonPressed)
 					{
 						// The foreach casts every child to CustomPictureBox. Any other control
-						// type in he would throw InvalidCastException here.
-						foreach (CustomPictureBox control in he.Controls)
+						// type in pagesPanel would throw InvalidCastException here.
+						foreach (CustomPictureBox control in pagesPanel.Controls)
 						{
 							if (control == customPictureBox) continue;
 							control.SelectionShape.Visible = false;
@@ -359,8 +359,8 @@ namespace MivaTo
 
 			// Layout and buttons are refreshed even when the sender was not a PictureBox inside a
 			// CustomPictureBox.
-			qe(he);
-			mw();
+			qe(pagesPanel);
+			UpdateButtons();
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
@@ -371,7 +371,7 @@ namespace MivaTo
 				return;
 			}
 
-			mo.fh(string.Format("loaidding & process : {0}", fileName, index, count));
+			appLog.fh(string.Format("loaidding & process : {0}", fileName, index, count));
 			string extension = Path.GetExtension(fileName);
 
 			// The extension check ignores case, so ".PDF" also takes this branch rather than the
@@ -390,9 +390,9 @@ namespace MivaTo
 						{
 							return;
 						}
-						// Each page is rendered at lx.DocumentResolution and then cloned, so the Bitmap
+						// Each page is rendered at appConfig.DocumentResolution and then cloned, so the Bitmap
 						// handed on is a separate object from the one GetPageImage returned.
-						Bitmap pageBitmap = (Bitmap)pdfFile.GetPageImage(page, (float)lx.DocumentResolution).Clone();
+						Bitmap pageBitmap = (Bitmap)pdfFile.GetPageImage(page, (float)appConfig.DocumentResolution).Clone();
 						AddBitmap(pageBitmap, fileName, page, pdfFile.PageCount, index, count);
 					}
 				}
@@ -453,7 +453,7 @@ namespace MivaTo
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		private static CustomPictureBox ClonePictureBox(CustomPictureBox source)
 		{
-			mo.fh("Passing!");
+			appLog.fh("Passing!");
 			CustomPictureBox customPictureBox = new CustomPictureBox();
 			// Image and Thumbnail are copied by reference in this initializer and then replaced
 			// below by clones, so the clone never keeps the source's bitmaps.
@@ -495,13 +495,13 @@ namespace MivaTo
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		private void btnSelectAll_Click(object sender, EventArgs e)
 		{
-			rb(he, true);
+			rb(pagesPanel, true);
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		private void btnSelectNone_Click(object sender, EventArgs e)
 		{
-			rb(he, false);
+			rb(pagesPanel, false);
 		}
 	}
 
