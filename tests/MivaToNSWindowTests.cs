@@ -86,7 +86,7 @@ namespace MivaTo.Tests
             Strip.AddImage(Picture(Color.Orange));
             Strip.AddImage(Picture(Color.Navy));
 
-            Call("amq", Strip.Items, ImageExport.ColorType.Color);
+            Call("ImportImages", Strip.Items, ImageExport.ColorType.Color);
 
             List<Image> pictures = ApplicationHost.asu().ReadImport();
             Assert.Equal(2, pictures.Count);

@@ -148,7 +148,7 @@ namespace MivaToNS
 			cameraControl.Name = StringTable.dnq(19246);
 			cameraControl.Size = new Size(471, 643);
 			cameraControl.TabIndex = 2;
-			cameraControl.Click += amv;
+			cameraControl.Click += OnCameraControlClick;
 			previewBox.BackColor = Color.Black;
 			previewBox.Location = new Point(0, 0);
 			previewBox.Margin = new Padding(0);
@@ -156,7 +156,7 @@ namespace MivaToNS
 			previewBox.Size = new Size(391, 643);
 			previewBox.TabIndex = 1;
 			previewBox.TabStop = false;
-			previewBox.Click += amu;
+			previewBox.Click += OnPreviewBoxClick;
 			tabImagesPage.BackColor = Color.White;
 			tabImagesPage.Controls.Add(documentView);
 			tabImagesPage.Location = new Point(4, 44);
@@ -185,8 +185,8 @@ namespace MivaToNS
 			documentView.SubHeaderVisible = true;
 			documentView.TabIndex = 1;
 			documentView.TitleText = StringTable.dnq(19420);
-			documentView.DragDrop += amw;
-			documentView.DragEnter += amz;
+			documentView.DragDrop += OnDocumentsDragDrop;
+			documentView.DragEnter += OnDocumentsDragEnter;
 			tabSettingsPage.BackColor = Color.White;
 			tabSettingsPage.Controls.Add(TabStrip);
 			tabSettingsPage.Location = new Point(4, 44);
@@ -381,7 +381,7 @@ namespace MivaToNS
 			closeButton.TabIndex = 59;
 			closeButton.Text = StringTable.dnq(20854);
 			closeButton.UseVisualStyleBackColor = false;
-			closeButton.Click += amt;
+			closeButton.Click += ShowFilterDialog;
 			contrastLabel.AutoSize = true;
 			contrastLabel.Font = new Font(StringTable.dnq(15126), 9.75f, FontStyle.Bold, GraphicsUnit.Point, (byte)238);
 			contrastLabel.Location = new Point(14, 13);
@@ -533,7 +533,7 @@ namespace MivaToNS
 			saveButton.TabIndex = 58;
 			saveButton.Text = StringTable.dnq(21580);
 			saveButton.UseVisualStyleBackColor = false;
-			saveButton.Click += amn;
+			saveButton.Click += ShowScanSettings;
 			actionButton.Anchor = AnchorStyles.Bottom | AnchorStyles.Left;
 			actionButton.BackColor = Color.FromArgb(0, 120, 215);
 			actionButton.ConfirmButtonStyle = true;
@@ -565,7 +565,7 @@ namespace MivaToNS
 			printButton.TabIndex = 57;
 			printButton.Text = StringTable.dnq(21684);
 			printButton.UseVisualStyleBackColor = false;
-			printButton.Click += amm;
+			printButton.Click += OnPreviewScanClick;
 			cameraPanel.BackColor = Color.DarkGray;
 			cameraPanel.BorderStyle = BorderStyle.FixedSingle;
 			cameraPanel.Dock = DockStyle.Left;
@@ -605,7 +605,7 @@ namespace MivaToNS
 			scanButton.TabIndex = 43;
 			scanButton.Text = StringTable.dnq(17642);
 			scanButton.UseVisualStyleBackColor = false;
-			scanButton.Click += amp;
+			scanButton.Click += OnScanSnapScanClick;
 			leftPanel2.Controls.Add(autoRotateBox);
 			leftPanel2.Controls.Add(qualityComboLabel);
 			leftPanel2.Controls.Add(formatComboLabel);
@@ -821,7 +821,7 @@ namespace MivaToNS
 			allButton.Size = new Size(87, 47);
 			allButton.TabIndex = 1;
 			allButton.Text = StringTable.dnq(22694);
-			allButton.MouseClick += anb;
+			allButton.MouseClick += ShowAllItemsMenu;
 			removeButton.ButtonImage = MivaToMain.Properties.Resources.down_arrow;
 			removeButton.Enabled = false;
 			removeButton.Font = new Font(StringTable.dnq(15126), 8.25f);
@@ -830,7 +830,7 @@ namespace MivaToNS
 			removeButton.Size = new Size(87, 47);
 			removeButton.TabIndex = 0;
 			removeButton.Text = StringTable.dnq(22762);
-			removeButton.MouseClick += anc;
+			removeButton.MouseClick += ShowSelectionMenu;
 			ImageList.Dock = DockStyle.Fill;
 			ImageList.Location = new Point(3, 3);
 			ImageList.Name = StringTable.dnq(22796);
@@ -863,7 +863,7 @@ namespace MivaToNS
 			TopMost = true;
 			UseBottomBar = true;
 			Load += OnWindowLoad;
-			Shown += ana;
+			Shown += OnWindowShown;
 			FlatTabControl.ResumeLayout(false);
 			BottomPanel.ResumeLayout(false);
 			ContainterForm.ResumeLayout(false);

@@ -168,32 +168,32 @@ namespace MivaToNS
 
         private void OnSelectedActionA(object sender, EventArgs e)
         {
-            amq(ImageList.SelectedItems, ColorType.Gray);
+            ImportImages(ImageList.SelectedItems, ColorType.Gray);
         }
 
         private void OnSelectedActionB(object sender, EventArgs e)
         {
-            amq(ImageList.SelectedItems, ColorType.BlackWhite);
+            ImportImages(ImageList.SelectedItems, ColorType.BlackWhite);
         }
 
         private void OnSelectedActionC(object sender, EventArgs e)
         {
-            amq(ImageList.SelectedItems, ColorType.Color);
+            ImportImages(ImageList.SelectedItems, ColorType.Color);
         }
 
         private void OnAllActionA(object sender, EventArgs e)
         {
-            amq(ImageList.Items, ColorType.Gray);
+            ImportImages(ImageList.Items, ColorType.Gray);
         }
 
         private void OnAllActionB(object sender, EventArgs e)
         {
-            amq(ImageList.Items, ColorType.BlackWhite);
+            ImportImages(ImageList.Items, ColorType.BlackWhite);
         }
 
         private void OnAllActionC(object sender, EventArgs e)
         {
-            amq(ImageList.Items, ColorType.Color);
+            ImportImages(ImageList.Items, ColorType.Color);
         }
 
         #endregion ContextMenu Action
@@ -435,7 +435,7 @@ namespace MivaToNS
         {
             TabStrip.SelectTab(1);
             // When flag awv is off, the bitmap goes straight to the image view; otherwise it is
-            // stored as bytes under a new GUID key and passed to amq.
+            // stored as bytes under a new GUID key and passed to ImportImages.
             if (!ConfigStore.Create().Colors.silent)
             {
                 ImageView.AddImage(bitmap);
@@ -449,7 +449,7 @@ namespace MivaToNS
             // The item holds only the key and manager, with no image in memory, so later use reads
             // the bytes back from documentManager.
             items.Add(new StorageItem(documentManager, key, (Image)null));
-            amq(items);
+            ImportImages(items);
         }
 
         private void OnImageIdSelected(object sender, TwImageEventArgs e)

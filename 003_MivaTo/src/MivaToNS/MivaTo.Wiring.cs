@@ -55,7 +55,7 @@ namespace MivaToNS
         }
 
         /// <summary>Shown: the start-up steps; a joystick button then takes a picture.</summary>
-        private void ana(object sender, EventArgs e)
+        private void OnWindowShown(object sender, EventArgs e)
         {
             ApplyStartupTabs();
             UpdateWindowIcon();
@@ -65,30 +65,30 @@ namespace MivaToNS
         }
 
         /// <summary>A click on the DirectX camera view takes a picture.</summary>
-        private void amv(object sender, EventArgs e)
+        private void OnCameraControlClick(object sender, EventArgs e)
         {
             RunPostScanProcessing();
         }
 
         /// <summary>A click on the camera preview takes a picture.</summary>
-        private void amu(object sender, EventArgs e)
+        private void OnPreviewBoxClick(object sender, EventArgs e)
         {
             RunPostScanProcessing();
         }
 
         /// <summary>Files dropped on the Documents tab are added to it.</summary>
-        private void amw(object sender, DragEventArgs e)
+        private void OnDocumentsDragDrop(object sender, DragEventArgs e)
         {
             documentView.AddDocuments((string[])e.Data.GetData(DataFormats.FileDrop));
         }
 
-        private void amz(object sender, DragEventArgs e)
+        private void OnDocumentsDragEnter(object sender, DragEventArgs e)
         {
             e.Effect = e.Data.GetDataPresent(DataFormats.FileDrop) ? DragDropEffects.Copy : DragDropEffects.None;
         }
 
         /// <summary>Which scan settings are remembered.</summary>
-        private void amt(object sender, EventArgs e)
+        private void ShowFilterDialog(object sender, EventArgs e)
         {
             using (FilterDialog dialog = new FilterDialog())
             {
@@ -98,7 +98,7 @@ namespace MivaToNS
         }
 
         /// <summary>The scan options of the session, for the chosen colour mode.</summary>
-        private void amn(object sender, EventArgs e)
+        private void ShowScanSettings(object sender, EventArgs e)
         {
             using (ScanSettingsForm dialog = new ScanSettingsForm((string)colorTypeBox.SelectedItem))
             {
@@ -109,13 +109,13 @@ namespace MivaToNS
         }
 
         /// <summary>A preview scan.</summary>
-        private void amm(object sender, EventArgs e)
+        private void OnPreviewScanClick(object sender, EventArgs e)
         {
             RunScanAsync(true);
         }
 
         /// <summary>A scan on the sheet-fed scanner of the ScanSnapBridge tab.</summary>
-        private void amp(object sender, EventArgs e)
+        private void OnScanSnapScanClick(object sender, EventArgs e)
         {
             ScanWorker worker = new ScanWorker();
             worker.Owner = this;
@@ -132,13 +132,13 @@ namespace MivaToNS
         }
 
         /// <summary>Import all: the colour menu of the button.</summary>
-        private void anb(object sender, MouseEventArgs e)
+        private void ShowAllItemsMenu(object sender, MouseEventArgs e)
         {
             allButton.ContextMenu.Show(allButton, e.Location);
         }
 
         /// <summary>Import the selected pictures: the colour menu of the button.</summary>
-        private void anc(object sender, MouseEventArgs e)
+        private void ShowSelectionMenu(object sender, MouseEventArgs e)
         {
             removeButton.ContextMenu.Show(removeButton, e.Location);
         }
@@ -146,19 +146,19 @@ namespace MivaToNS
         /// <summary>Imports the pictures in colour (the hot keys' import).</summary>
         private void ProcessImages(List<StorageItem> items)
         {
-            amq(items);
+            ImportImages(items);
         }
 
-        private void amq(List<StorageItem> items)
+        private void ImportImages(List<StorageItem> items)
         {
-            amq(items, ImageExport.ColorType.Color);
+            ImportImages(items, ImageExport.ColorType.Color);
         }
 
         /// <summary>
         /// Writes the pictures in the colour mode into the import file, behind a progress
         /// dialog, and hands the file to the program that called this one.
         /// </summary>
-        private void amq(List<StorageItem> items, ImageExport.ColorType colorType)
+        private void ImportImages(List<StorageItem> items, ImageExport.ColorType colorType)
         {
             if (items.Count == 0)
             {
@@ -182,7 +182,7 @@ namespace MivaToNS
         }
 
         /// <summary>The import is written: the calling program is told where.</summary>
-        private void ams()
+        private void NotifyImportFolder()
         {
             ApplicationHost.asu().asy(new ImageExport.ImageExporter(ImageExport.ColorType.Color, null).GetOutputFolder());
         }

@@ -109,8 +109,8 @@ namespace MivaToNS
 					Logger.GetInstance().WriteMessage(StringTable.dnq(68914) + ex.Message, LogLevel.Error, true);
 					Logger.GetInstance().WriteMessage(StringTable.dnq(68914) + ex.StackTrace, LogLevel.Error, true);
 				}
-				// Runs after success or failure, so the dialog is closed and ams is called in both
-				// cases.
+				// Runs after success or failure, so the dialog is closed and NotifyImportFolder is called
+				// in both cases.
 				mainForm.Invoke(new Action(CloseAndComplete));
 			}
 			[MethodImpl(MethodImplOptions.NoInlining)]
@@ -128,9 +128,9 @@ namespace MivaToNS
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			internal void CloseAndComplete()
 			{
-				// The dialog is closed before ams runs.
+				// The dialog is closed before NotifyImportFolder runs.
 				waitDialog.Close();
-				Owner.Owner.ams();
+				Owner.Owner.NotifyImportFolder();
 			}
 		}
 		private sealed class ProgressReporter2
