@@ -20,8 +20,9 @@ namespace MivaTo
             CustomPictureBox picture = new CustomPictureBox();
             // The thumbnail is a clone, so the box owns its own copy apart from bitmapInfo.Thumbnail.
             Bitmap thumb = (Bitmap)source.Clone();
-            // editingPages gets the entry before the box joins editingColumn, so the two stay index-aligned; the delete
-            // handlers remove from editingPages by the same index as the sorted picture list.
+            // editingPages gets the entry before the box joins editingColumn, so the two stay
+            // index-aligned; the delete handlers remove from editingPages by the same index as the
+            // sorted picture list.
             this.editingPages.Add(bitmapInfo);
             picture.BitmapInfo = bitmapInfo;
             picture.PictureBox.BackgroundImage = thumb;
@@ -216,8 +217,8 @@ namespace MivaTo
             }
             int height = selectedControl.Height;
             int index = list.IndexOf(selectedControl);
-            // index comes from the sorted list and is used directly on editingPages, which relies on both
-            // being in the same order.
+            // index comes from the sorted list and is used directly on editingPages, which relies
+            // on both being in the same order.
             this.editingPages.RemoveAt(index);
             this.editingColumn.Controls.Remove(selectedControl);
             for (int i = index; i < list.Count; i++)
@@ -360,7 +361,8 @@ namespace MivaTo
                     SwapPositions(picture, list[next]);
                 }
             }
-            // editingPages follows the column's new order, so later deletes and saves take the pages shown.
+            // editingPages follows the column's new order, so later deletes and saves take the
+            // pages shown.
             this.editingPages.Clear();
             foreach (CustomPictureBox box in this.GetPictures())
             {

@@ -378,8 +378,8 @@ namespace MivaTo
             bitmapInfo.Thumbnail = Colors.ImageHelpers.ApplyBitDepthFilter(bitmapInfo.ColorType, bitmapInfo.Thumbnail);
             pictureBox.PictureBox.BackgroundImage = bitmapInfo.Thumbnail;
             SetCurrentPictureBox(pictureBox);
-            // Every action in pictureActions is appended to the page's own list, so repeated paints add the
-            // same actions again.
+            // Every action in pictureActions is appended to the page's own list, so repeated paints
+            // add the same actions again.
             foreach (Action action in pictureActions)
             {
                 pictureBox.BitmapInfo.Actions.Add(action);

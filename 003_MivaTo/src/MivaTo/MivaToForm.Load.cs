@@ -22,8 +22,8 @@ namespace MivaTo
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void qe(Panel panel)
         {
-            // Only editingColumn gets its own label; any other panel updates label3 from pagesPanel, not from the panel
-            // passed in.
+            // Only editingColumn gets its own label; any other panel updates label3 from
+            // pagesPanel, not from the panel passed in.
             vm(appLog, j.bg.aje(12836));
 
             if (panel.Equals(editingColumn))
@@ -43,8 +43,8 @@ namespace MivaTo
         {
             int bmpCount = GetImagesFromPanel(editingColumn, true);
 
-            // The first button needs at least one control in editingColumn, while the second needs at least
-            // one counted image, so the second can stay disabled with thumbnails present.
+            // The first button needs at least one control in editingColumn, while the second needs
+            // at least one counted image, so the second can stay disabled with thumbnails present.
             button24.Enabled = editingColumn.Controls.Count > 0;
 
             button25.Enabled = bmpCount > 0;
@@ -235,8 +235,8 @@ namespace MivaTo
             bool found = false;
             Label noticeLabel = null;
 
-            // The first label found on pagesPanel is taken as the notice; any other label there would be
-            // treated the same way.
+            // The first label found on pagesPanel is taken as the notice; any other label there
+            // would be treated the same way.
             foreach (Control control in pagesPanel.Controls)
             {
                 if (control is Label)
@@ -274,8 +274,8 @@ namespace MivaTo
 
             noticeLabel = label;
 
-            // The panel is emptied before the new label is added, so every thumbnail on pagesPanel is
-            // removed when the notice is first shown.
+            // The panel is emptied before the new label is added, so every thumbnail on pagesPanel
+            // is removed when the notice is first shown.
             pagesPanel.Controls.Clear();
             pagesPanel.Controls.Add(noticeLabel);
         }
@@ -372,12 +372,12 @@ namespace MivaTo
 
             nj(true);
 
-            // When md is set, the whole list editingPages is saved; otherwise only thumbnails whose selector
-            // is visible are collected.
+            // When md is set, the whole list editingPages is saved; otherwise only thumbnails whose
+            // selector is visible are collected.
             List<BitmapInfo> bitmaps = editingPages;
 
-            // With no thumbnails in editingColumn nothing is saved, but the finishing step below still runs
-            // unless stopLoading is set.
+            // With no thumbnails in editingColumn nothing is saved, but the finishing step below
+            // still runs unless stopLoading is set.
             if (editingColumn.Controls.Count > 0)
             {
                 try

@@ -390,8 +390,9 @@ namespace MivaTo
 						{
 							return;
 						}
-						// Each page is rendered at appConfig.DocumentResolution and then cloned, so the Bitmap
-						// handed on is a separate object from the one GetPageImage returned.
+						// Each page is rendered at appConfig.DocumentResolution and then cloned, so
+						// the Bitmap handed on is a separate object from the one GetPageImage
+						// returned.
 						Bitmap pageBitmap = (Bitmap)pdfFile.GetPageImage(page, (float)appConfig.DocumentResolution).Clone();
 						AddBitmap(pageBitmap, fileName, page, pdfFile.PageCount, index, count);
 					}
