@@ -22,14 +22,9 @@ namespace MivaTo.Tests
             return (T)target.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(target);
         }
 
-        [Fact]
-        public void TheOptionsFormWritesOnSaveAndNotOnCancel()
+        /// <summary>Closes every open form on each tick, so a message box does not wait for a user.</summary>
+        internal static Timer StartClosingOpenForms()
         {
-            ConfigUtil config = new ConfigUtil();
-            OptionsForm options = new OptionsForm(config, new List<Camera>());
-            Call(options, "OptionsForm_Load", null, EventArgs.Empty);
-            Field<NumericUpDown>(options, "qualityUpDown").Value = 300;
-            // The restart notice that Save shows is closed as soon as it opens.
             Timer closer = new Timer { Interval = 100 };
             closer.Tick += delegate
             {
@@ -39,6 +34,18 @@ namespace MivaTo.Tests
                 }
             };
             closer.Start();
+            return closer;
+        }
+
+        [Fact]
+        public void TheOptionsFormWritesOnSaveAndNotOnCancel()
+        {
+            ConfigUtil config = new ConfigUtil();
+            OptionsForm options = new OptionsForm(config, new List<Camera>());
+            Call(options, "OptionsForm_Load", null, EventArgs.Empty);
+            Field<NumericUpDown>(options, "qualityUpDown").Value = 300;
+            // The restart notice that Save shows is closed as soon as it opens.
+            Timer closer = StartClosingOpenForms();
 
             Call(Field<Button>(options, "cancelButton"), "OnClick", EventArgs.Empty);
             Assert.Equal(150, config.DocumentResolution);

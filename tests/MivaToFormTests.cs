@@ -126,14 +126,7 @@ namespace MivaTo.Tests
             // a message box, which the timer closes.
             string upperCase = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".PDF");
             File.Copy(Path.Combine(Data, "two.pdf"), upperCase);
-            Timer closer = new Timer { Interval = 500, Enabled = true };
-            closer.Tick += delegate
-            {
-                foreach (Form open in new ArrayList(Application.OpenForms))
-                {
-                    open.Close();
-                }
-            };
+            Timer closer = MivaToFormSettingsTests.StartClosingOpenForms();
             Open(upperCase);
             closer.Stop();
             Assert.EndsWith(" " + Path.GetFileName(upperCase) + "#0 " + Path.GetFileName(upperCase) + "#1", Pages(Array.ConvertAll(Boxes("pagesPanel"), box => box.BitmapInfo)));
