@@ -1015,7 +1015,6 @@ namespace BelreTo.Controls
             // The following UpdateImageControls reassigns indexes and images, so it must stay
             // after the removal.
             storageItems.RemoveAt(imageControl.GetIndex());
-            customData.Remove(imageControl.GetIndex());
             ShiftImageCustomData(imageControl.GetIndex());
             this.selectedImageIndexes.Clear();
             this.UpdateImageControls();
@@ -1039,7 +1038,6 @@ namespace BelreTo.Controls
                 storageItems.RemoveAt(current);
                 // The custom data is keyed by list index, not by storage item, so the entries that
                 // follow a removed item are renumbered.
-                customData.Remove(current);
                 ShiftImageCustomData(current);
             }
             this.selectedImageIndexes.Clear();
