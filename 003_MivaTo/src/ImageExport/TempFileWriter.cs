@@ -32,6 +32,9 @@ namespace ImageExport
                 fileInfo.Delete();
             }
             fileStream = fileInfo.Create();
+            // Mono keeps the "missing" state read above until Refresh, and would refuse the
+            // attributes of the file just created.
+            fileInfo.Refresh();
             // Marks the file as temporary once it has been created; any existing file at the path
             // is deleted first, so each writer starts empty.
             fileInfo.Attributes = FileAttributes.Temporary;
