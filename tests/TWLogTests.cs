@@ -53,6 +53,23 @@ namespace MivaTo.Tests
             Assert.Contains("debug entry", File.ReadAllText(debugLog));
         }
 
+        // The plain log is encrypted; an entry longer than one RSA block, such as a stack trace,
+        // takes one Base64 line a block instead of being lost.
+        [Fact]
+        public void ALongPlainEntryIsWrittenEncryptedBlockByBlock()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), "twlog-" + Guid.NewGuid().ToString("N"));
+            TWLog log = NewLogIn(folder);
+            log.Settings.LogLevel = LogLevel.INFO;
+            log.Settings.IsDebug = false;
+
+            log.Write(new string('x', 1000));
+
+            string[] lines = File.ReadAllLines(Assert.Single(Directory.GetFiles(folder)));
+            Assert.Equal(2, lines.Length);
+            Assert.All(lines, line => Assert.Equal(640, Convert.FromBase64String(line).Length));
+        }
+
         // The INI file beside TWLogging.dll is read through kernel32's private-profile calls.
         [Fact]
         public void LevelAndSwitchComeFromTheIniFileBesideTheAssembly()

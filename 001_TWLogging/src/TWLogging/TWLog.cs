@@ -377,7 +377,17 @@ namespace TWLogging
                     // client encrypting data with public key issued by server 
                     rsa.FromXmlString(key.ToString());
 
-                    return Convert.ToBase64String(rsa.Encrypt(toEncryptArray, true));
+                    // OAEP takes at most the key's size in bytes less 42 at a time, so a longer
+                    // message is encrypted block by block, one Base64 line each.
+                    int blockSize = rsa.KeySize / 8 - 42;
+                    var lines = new List<string>();
+                    for (int offset = 0; offset < toEncryptArray.Length; offset += blockSize)
+                    {
+                        byte[] block = new byte[Math.Min(blockSize, toEncryptArray.Length - offset)];
+                        Array.Copy(toEncryptArray, offset, block, 0, block.Length);
+                        lines.Add(Convert.ToBase64String(rsa.Encrypt(block, true)));
+                    }
+                    return string.Join(Environment.NewLine, lines);
                 }
                 finally
                 {
@@ -406,10 +416,13 @@ namespace TWLogging
                     // client decrypting data with private key 
                     rsa.FromXmlString(privatekey);
 
-                    var resultBytes = Convert.FromBase64String(cipherString);
-                    var decryptedBytes = rsa.Decrypt(resultBytes, true);
+                    var decryptedBytes = new List<byte>();
+                    foreach (string line in cipherString.Split(new[] { Environment.NewLine }, StringSplitOptions.None))
+                    {
+                        decryptedBytes.AddRange(rsa.Decrypt(Convert.FromBase64String(line), true));
+                    }
 
-                    return System.Text.Encoding.UTF8.GetString(decryptedBytes).ToString();
+                    return System.Text.Encoding.UTF8.GetString(decryptedBytes.ToArray()).ToString();
                 }
                 catch (System.Exception)
                 {

@@ -436,14 +436,22 @@ namespace Diagnostics2 {
             byte[] bytes = Encoding.UTF8.GetBytes(text);
 
             // The RSA provider is created with a 5120-bit key size and then replaced by the
-            // imported key. With OAEP padding, this size limits how long a single entry can be
-            // before Encrypt throws.
+            // imported key. OAEP takes at most the key's size in bytes less 42 at a time, so a
+            // longer entry is encrypted block by block, one Base64 line each.
             using (RSACryptoServiceProvider rsaCryptoServiceProvider = new RSACryptoServiceProvider(5120))
             {
                 try
                 {
                     rsaCryptoServiceProvider.FromXmlString(publicKey.ToString());
-                    return Convert.ToBase64String(rsaCryptoServiceProvider.Encrypt(bytes, true));
+                    int blockSize = rsaCryptoServiceProvider.KeySize / 8 - 42;
+                    var lines = new List<string>();
+                    for (int offset = 0; offset < bytes.Length; offset += blockSize)
+                    {
+                        byte[] block = new byte[Math.Min(blockSize, bytes.Length - offset)];
+                        Array.Copy(bytes, offset, block, 0, block.Length);
+                        lines.Add(Convert.ToBase64String(rsaCryptoServiceProvider.Encrypt(block, true)));
+                    }
+                    return string.Join(Environment.NewLine, lines);
                 }
                 finally
                 {
@@ -473,9 +481,12 @@ namespace Diagnostics2 {
                 try
                 {
                     rsaCryptoServiceProvider.FromXmlString(emvKeyText);
-                    byte[] bytes = Convert.FromBase64String(text);
-                    byte[] decrypted = rsaCryptoServiceProvider.Decrypt(bytes, true);
-                    return Encoding.UTF8.GetString(decrypted).ToString();
+                    var decrypted = new List<byte>();
+                    foreach (string line in text.Split(new[] { Environment.NewLine }, StringSplitOptions.None))
+                    {
+                        decrypted.AddRange(rsaCryptoServiceProvider.Decrypt(Convert.FromBase64String(line), true));
+                    }
+                    return Encoding.UTF8.GetString(decrypted.ToArray()).ToString();
                 }
                 catch (Exception)
                 {
