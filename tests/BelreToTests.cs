@@ -1,3 +1,5 @@
+using System;
+using System.Drawing;
 using System.Windows.Forms;
 using BelreTo.Controls;
 using BelreTo.Forms;
@@ -25,6 +27,30 @@ namespace MivaTo.Tests
             form.Close();
             Application.DoEvents();
             Assert.True(form.IsDisposed);
+        }
+
+        // A top menu button answers the strip's message filter where it is drawn, also after the
+        // window has been widened.
+        [Fact]
+        public void AMenuButtonIsClickedWhereItIsDrawnAfterAResize()
+        {
+            TwTabForm form = new TwTabForm();
+            TwFlatTabControl tabs = form.FlatTabControl;
+            tabs.Controls.Add(new TabPage("Page"));
+            tabs.AddTopMenuButton(new Bitmap(40, 40), "menu");
+            string clicked = null;
+            tabs.OnMenuButtonClick += (sender, e) => clicked = e.ItemName;
+            form.Show();
+            tabs.Refresh();
+            form.Width += 200;
+            tabs.Refresh();
+
+            Cursor.Position = tabs.PointToScreen(new Point(tabs.Width - 30, 20));
+            Message up = Message.Create(tabs.Handle, 0x202, IntPtr.Zero, IntPtr.Zero);
+            new TwFlatTabControlFilter(tabs).PreFilterMessage(ref up);
+
+            Assert.Equal("menu", clicked);
+            form.Close();
         }
 
         [Fact]
