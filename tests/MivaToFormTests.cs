@@ -246,9 +246,18 @@ namespace MivaTo.Tests
             Handle("cmd_Right_Clicked");
             Assert.Equal(new Size(30, 40), Preview.Size);
             Assert.Equal(Color.FromArgb(0, 0, 255), Preview.GetPixel(15, 35));
+            ((TextBox)Field("hj")).Text = "";
+            using (MivaToFormSettingsTests.StartClosingOpenForms())
+            {
+                Handle("scanMenuItem_Click");
+            }
+            Assert.Equal(new Size(30, 40), Preview.Size);
             ((TextBox)Field("hj")).Text = "15";
             Handle("scanMenuItem_Click");
             Assert.Equal(new Size(15, 20), Preview.Size);
+            ((TextBox)Field("hj")).Text = "";
+            Handle("scaleInButton_Click");
+            Assert.Equal(15, Boxes("editingColumn")[0].BitmapInfo.Width);
             ((NumericUpDown)Field("numericUpDown1")).Value = 90;
 
             Assert.Equal(new Size(20, 15), ((Bitmap)Call("rd")).Size);

@@ -143,8 +143,13 @@ namespace MivaTo
             {
                 return;
             }
-            int width = Convert.ToInt32(hj.Text);
-            int height = Convert.ToInt32(hk.Text);
+            int width;
+            int height;
+            if (!int.TryParse(hj.Text, out width) || !int.TryParse(hk.Text, out height))
+            {
+                MessageBox.Show("Unable to resize the image.");
+                return;
+            }
             // With aspect locking on, the height comes from the width and the current preview,
             // replacing any typed height.
             if (checkBox2.Checked)
@@ -338,11 +343,14 @@ namespace MivaTo
         {
             appLog.fh("Painting the picture box...");
             BitmapInfo bitmapInfo = (BitmapInfo)pictureBox.BitmapInfo;
-            // Width and height come from the text boxes only after a resize has happened.
+            // Width and height come from the text boxes only after a resize has happened; a box
+            // left empty or non-numeric gives the size the preview was last resized to.
             if (mc)
             {
-                pictureBox.BitmapInfo.Height = int.Parse(hk.Text);
-                pictureBox.BitmapInfo.Width = Convert.ToInt32(hj.Text);
+                int height;
+                int width;
+                pictureBox.BitmapInfo.Height = int.TryParse(hk.Text, out height) ? height : lt;
+                pictureBox.BitmapInfo.Width = int.TryParse(hj.Text, out width) ? width : ls;
             }
             bitmapInfo.Rotation = mh;
             // On first load the current colour becomes the original; later, a colour equal to the
