@@ -417,6 +417,7 @@ namespace BelreTo.Utils
 			FIMULTIBITMAP multiBitmap = FreeImage.LoadMultiBitmapFromStream(fileStream, FREE_IMAGE_FORMAT.FIF_TIFF, FREE_IMAGE_LOAD_FLAGS.DEFAULT, out memory);
 			int num = FreeImage.GetPageCount(multiBitmap);
 			FreeImage.CloseMultiBitmap(multiBitmap, FREE_IMAGE_SAVE_FLAGS.TIFF_NONE);
+			FreeImage.CloseMemory(memory);
 			multiBitmap.SetNull();
 			fileStream.Close();
 			return num;
@@ -468,6 +469,7 @@ namespace BelreTo.Utils
 			return (byte[])imageConverter.ConvertTo(img, typeof(byte[]));
 		}
 
+		[StructLayout(LayoutKind.Sequential, CharSet = CharSet.Unicode)]
 		internal struct OsVersionInfo
 		{
 			internal int OsVersionInfoSize;
