@@ -377,17 +377,7 @@ namespace TWLogging
                     // client encrypting data with public key issued by server 
                     rsa.FromXmlString(key.ToString());
 
-                    // OAEP takes at most the key's size in bytes less 42 at a time, so a longer
-                    // message is encrypted block by block, one Base64 line each.
-                    int blockSize = rsa.KeySize / 8 - 42;
-                    var lines = new List<string>();
-                    for (int offset = 0; offset < toEncryptArray.Length; offset += blockSize)
-                    {
-                        byte[] block = new byte[Math.Min(blockSize, toEncryptArray.Length - offset)];
-                        Array.Copy(toEncryptArray, offset, block, 0, block.Length);
-                        lines.Add(Convert.ToBase64String(rsa.Encrypt(block, true)));
-                    }
-                    return string.Join(Environment.NewLine, lines);
+                    return EncryptInBlocks(rsa, toEncryptArray);
                 }
                 finally
                 {
@@ -395,6 +385,34 @@ namespace TWLogging
                     rsa.PersistKeyInCsp = false;
                 }
             }
+        }
+
+        /// <summary>
+        /// OAEP takes at most the key's size in bytes less 42 at a time, so a longer message is
+        /// encrypted block by block, one Base64 line each. The Diagnostics2 logger shares this.
+        /// </summary>
+        internal static string EncryptInBlocks(RSACryptoServiceProvider rsa, byte[] data)
+        {
+            int blockSize = rsa.KeySize / 8 - 42;
+            var lines = new List<string>();
+            for (int offset = 0; offset < data.Length; offset += blockSize)
+            {
+                byte[] block = new byte[Math.Min(blockSize, data.Length - offset)];
+                Array.Copy(data, offset, block, 0, block.Length);
+                lines.Add(Convert.ToBase64String(rsa.Encrypt(block, true)));
+            }
+            return string.Join(Environment.NewLine, lines);
+        }
+
+        /// <summary>Decrypts the lines EncryptInBlocks wrote and joins their bytes.</summary>
+        internal static byte[] DecryptInBlocks(RSACryptoServiceProvider rsa, string lines)
+        {
+            var decrypted = new List<byte>();
+            foreach (string line in lines.Split(new[] { Environment.NewLine }, StringSplitOptions.None))
+            {
+                decrypted.AddRange(rsa.Decrypt(Convert.FromBase64String(line), true));
+            }
+            return decrypted.ToArray();
         }
 
         /// <summary>
@@ -416,13 +434,7 @@ namespace TWLogging
                     // client decrypting data with private key 
                     rsa.FromXmlString(privatekey);
 
-                    var decryptedBytes = new List<byte>();
-                    foreach (string line in cipherString.Split(new[] { Environment.NewLine }, StringSplitOptions.None))
-                    {
-                        decryptedBytes.AddRange(rsa.Decrypt(Convert.FromBase64String(line), true));
-                    }
-
-                    return System.Text.Encoding.UTF8.GetString(decryptedBytes.ToArray()).ToString();
+                    return System.Text.Encoding.UTF8.GetString(DecryptInBlocks(rsa, cipherString)).ToString();
                 }
                 catch (System.Exception)
                 {

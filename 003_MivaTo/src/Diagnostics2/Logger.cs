@@ -443,15 +443,7 @@ namespace Diagnostics2 {
                 try
                 {
                     rsaCryptoServiceProvider.FromXmlString(publicKey.ToString());
-                    int blockSize = rsaCryptoServiceProvider.KeySize / 8 - 42;
-                    var lines = new List<string>();
-                    for (int offset = 0; offset < bytes.Length; offset += blockSize)
-                    {
-                        byte[] block = new byte[Math.Min(blockSize, bytes.Length - offset)];
-                        Array.Copy(bytes, offset, block, 0, block.Length);
-                        lines.Add(Convert.ToBase64String(rsaCryptoServiceProvider.Encrypt(block, true)));
-                    }
-                    return string.Join(Environment.NewLine, lines);
+                    return TWLogging.TWLog.EncryptInBlocks(rsaCryptoServiceProvider, bytes);
                 }
                 finally
                 {
@@ -481,12 +473,7 @@ namespace Diagnostics2 {
                 try
                 {
                     rsaCryptoServiceProvider.FromXmlString(emvKeyText);
-                    var decrypted = new List<byte>();
-                    foreach (string line in text.Split(new[] { Environment.NewLine }, StringSplitOptions.None))
-                    {
-                        decrypted.AddRange(rsaCryptoServiceProvider.Decrypt(Convert.FromBase64String(line), true));
-                    }
-                    return Encoding.UTF8.GetString(decrypted.ToArray()).ToString();
+                    return Encoding.UTF8.GetString(TWLogging.TWLog.DecryptInBlocks(rsaCryptoServiceProvider, text)).ToString();
                 }
                 catch (Exception)
                 {
